@@ -1,0 +1,9 @@
+namespace UFIDA.U8.Edit.Data
+{
+    /// <summary>
+    /// 单元格值修改事件。
+    /// </summary>
+    /// <param name="sender">发送者。</param>
+    /// <param name="e">事件参数。</param>
+    public delegate void DataChangingEventHandler(object sender, DataChangingEventArgs e);
+}

@@ -1,0 +1,9 @@
+namespace UFIDA.U8.Edit.Data
+{
+    /// <summary>
+    /// UI属性改变事件。
+    /// </summary>
+    /// <param name="sender">发送者。</param>
+    /// <param name="e">事件参数。</param>
+    public delegate void UIPropertyChangedEventHandler(object sender, UIPropertyChangedEventArgs e);
+}

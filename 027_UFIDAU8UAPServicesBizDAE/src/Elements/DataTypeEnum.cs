@@ -1,0 +1,45 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace UFIDA.U8.UAP.Services.BizDAE.Elements
+{
+    /// <summary>
+    /// Members have no explicit values, so adding one in the middle shifts every later numeric
+    /// value.
+    /// </summary>
+    [DataContract]
+    public enum DataTypeEnum
+    {
+        [EnumMember]
+        Byte,
+        [EnumMember]
+        Int16,
+        [EnumMember]
+        Int32,
+        [EnumMember]
+        Int64,
+        [EnumMember]
+        Single,
+        [EnumMember]
+        Decimal,
+        [EnumMember]
+        Double,
+        /// <summary>
+        /// Has no EnumMember attribute, unlike the members around it, so data contract
+        /// serialization does not include it.
+        /// </summary>
+        Boolean,
+        [EnumMember]
+        DateTime,
+        [EnumMember]
+        String,
+        [EnumMember]
+        Text,
+        [EnumMember]
+        Array,
+        [EnumMember]
+        Guid,
+        [EnumMember]
+        Object,
+    }
+}
