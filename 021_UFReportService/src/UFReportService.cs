@@ -50,13 +50,13 @@ namespace UFReportService
 			//指定该家安文化
 			Application.CurrentCulture = new CultureInfo("zh-CN");
 			
-			string _path = System.IO.Path.GetDirectoryName(Application.ExecutablePath);
-			if(! _path.EndsWith("\\"))_path+="\\";
+			string _path = System.IO.Path.GetDirectoryName(typeof(UFReportService).Assembly.Location);
+			if(! _path.EndsWith(Path.DirectorySeparatorChar.ToString()))_path+=Path.DirectorySeparatorChar;
 
 			//First, load parallel config
 			InitParallelConfig(_path);
 
-			string _cachepath = _path.ToLower().Replace("\\uap\\", "\\ReportCache\\");
+			string _cachepath = Path.GetFullPath(Path.Combine(_path, "..", "ReportCache")) + Path.DirectorySeparatorChar;
 			DefaultConfigs.CachePath = _cachepath;
 
 			// load config
@@ -64,7 +64,7 @@ namespace UFReportService
 			string _port = "9023";
             bool _ipAddress = false;
             string _machineName = "";
-            string _configpath = _path.ToLower().Replace("\\uap\\", "\\AppServer\\");
+            string _configpath = System.Text.RegularExpressions.Regex.Replace(_path, @"\\uap\\", @"\AppServer\", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             _configpath += @"SelsaRo.U8.Framework.Login.BO.config";
 
             XmlDocument _doc = new XmlDocument();
