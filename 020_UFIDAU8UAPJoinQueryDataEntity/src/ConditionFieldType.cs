@@ -37,7 +37,14 @@ namespace UFIDA.U8.UAP.JoinQuery.DataEntity
         /// <summary>
         /// 查询条件ex谓词
         /// </summary>
-        FilterConditionEx
+        FilterConditionEx,
+
+        /// <summary>
+        /// Second names used by the link runtime (022) for the same stored numbers.
+        /// </summary>
+        NULL = None,
+        Time = DatePredicate,
+        LoginUser = LoginUserPredicate
 
 
     }

@@ -39,6 +39,19 @@ namespace UFIDA.U8.UAP.JoinQuery.DataEntity
         /// <summary>
         /// 档案
         /// </summary>
-        Archive
+        Archive,
+        /// <summary>
+        /// A report's links to vouchers (022 CreateReportJointQueryVoucher); opened as a voucher.
+        /// </summary>
+        Report,
+        /// <summary>
+        /// A target whose key is the condition value itself (022 ExcuteJoinQuery skips the
+        /// voucher-number lookup).
+        /// </summary>
+        Proc,
+        /// <summary>
+        /// Second name used by the link runtime (022) for a report target.
+        /// </summary>
+        ReportView = UAPReport
     }
 }

@@ -9,6 +9,10 @@ namespace UFIDA.U8.UAP.JoinQuery.DataEntity
         /// Separates U8 vouchers from UAP vouchers.
         /// </summary>
         U8Voucher,
-        UAPVoucher
+        UAPVoucher,
+        /// <summary>
+        /// Second name used by the link runtime (022).
+        /// </summary>
+        U8 = U8Voucher
     }
 }

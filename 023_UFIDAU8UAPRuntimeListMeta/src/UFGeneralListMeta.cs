@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Xml.XPath;
 using UFIDA.U8.UAP.Runtime.Common;
 using System.Xml.Linq;
@@ -110,10 +111,12 @@ namespace UFIDA.U8.UAP.Runtime.List.Meta
         {
             // A section that is null is written as nothing. The <Business> and <UI> wrappers are
             // always written, even when empty. supportVoucherSum is written as "True" or "False".
+            // The archive tree (<TreeNavArchive>) goes directly under the root.
             const string structure =
-                @"<UFGeneralList supportVoucherSum=""{0}"">{1}<Business>{2}</Business><UI>{3}{4}</UI><ExtendInfo>{5}</ExtendInfo></UFGeneralList>";
+                @"<UFGeneralList supportVoucherSum=""{0}"">{1}<Business>{2}</Business><UI>{3}{4}</UI>{6}<ExtendInfo>{5}</ExtendInfo></UFGeneralList>";
             return string.Format(structure, this.SupportVoucherSum, this.DataAccess == null ? "" : this.DataAccess.Serialize(), this.FilterSet == null ? "" : this.FilterSet.Serialize(),
-                this.DisplaySet == null ? "" : this.DisplaySet.Serialize(), this.ColumnSet == null ? "" : this.ColumnSet.Serialize(), this.ExtendInfo);
+                this.DisplaySet == null ? "" : this.DisplaySet.Serialize(), this.ColumnSet == null ? "" : this.ColumnSet.Serialize(), this.ExtendInfo,
+                this.TreeArchive == null ? "" : this.TreeArchive.Serialize());
         }
 
         public void Deserialize(string xml)
@@ -169,9 +172,9 @@ namespace UFIDA.U8.UAP.Runtime.List.Meta
                 this.ColumnSet = new ColumnMeta();
                 this.ColumnSet.Deserialize(columnNode);
             }
-            // The tree is read from <TreeArchive> directly under the root. Its attributes use the
-            // names that TreeArchiveMeta.Deserialize expects.
-            path = "//UFGeneralList/TreeArchive";
+            // The tree is read from <TreeNavArchive> (as TreeArchiveMeta.Serialize writes it)
+            // directly under the root.
+            path = "//UFGeneralList/TreeNavArchive";
             var treeArchiveNode = node.XPathSelectElement(path);
             if (treeArchiveNode != null)
             {
@@ -182,9 +185,8 @@ namespace UFIDA.U8.UAP.Runtime.List.Meta
             XElement extendInfoNode = node.XPathSelectElement(path);
             if (null != extendInfoNode)
             {
-                // ToString keeps the <ExtendInfo> tags themselves, so ExtendInfo holds the whole
-                // element and not just its inner content.
-                this.ExtendInfo = extendInfoNode.ToString();
+                // Only the inner content is kept; Serialize writes the <ExtendInfo> tags around it.
+                this.ExtendInfo = string.Concat(extendInfoNode.Nodes().Select(n => n.ToString(SaveOptions.DisableFormatting)));
             }
         }
         #endregion

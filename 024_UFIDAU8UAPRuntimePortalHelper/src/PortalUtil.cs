@@ -1,5 +1,4 @@
 using UFIDA.U8.Portal.Framework.Commands;
-using UFIDA.U8.Portal.Proxy.Accessory;
 using UFIDA.U8.Portal.Proxy;
 
 namespace UFIDA.U8.UAP.Runtime.PortalHelper
