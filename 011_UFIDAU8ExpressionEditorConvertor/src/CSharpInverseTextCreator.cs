@@ -22,20 +22,18 @@ namespace UFIDA.U8.ExpressionEditor.Convertor
         /// <param name="offset">表达式在整个描述式中的偏移量。</param>
         public override void CreateFunctionText(StringWriter writer, ExpressionContext context, Match match, int offset)
         {
-            // The function is expected as "Class.Name". Text without a dot is rejected with its
-            // offset and length.
+            // The function is stored as "Class.Name" (Stringify) or as a bare "Name".
             string func = ReadFuncContent(match.Value).Trim();
             int length = func.Length;
             string[] tmp = func.Split(".".ToCharArray());
-            if (tmp.Length <= 1)
-                throw new ConvertorException(offset, length, string.Format(RsManager.GetString("Expression.001.NonrecFunc", func)));
-            // Everything after the first dot is the name, so "A.B.C" looks up "B.C".
-            string funcName = func.Substring(tmp[0].Length + 1);
+            // Everything after the first dot is the name, so "A.B.C" looks up "B.C"; without a dot
+            // the whole text is the name.
+            string funcName = tmp.Length <= 1 ? func : func.Substring(tmp[0].Length + 1);
             string key = CommonUtils.GenerateFuncCacheKey(funcName);
             Cache cache = context.Cache.Get<Cache>("FUNC_CACHE_KEY");
             Function f = cache.Get<Function>(key);
             if (f == null)
-                throw new ConvertorException(offset, key.Length, string.Format(RsManager.GetString("Expression.001.NonrecFunc", funcName)));
+                throw new ConvertorException(offset, funcName.Length, string.Format(RsManager.GetString("Expression.001.NonrecFunc", funcName)));
             // Only the opening parenthesis is written. The arguments and ")" come through from the
             // surrounding scan.
             string funcFormat = "$<{0}>(";//对于调用的自定义的函数，函数类名已经包含在originalClass中了。
@@ -65,7 +63,7 @@ namespace UFIDA.U8.ExpressionEditor.Convertor
             Cache cache = context.Cache.Get<Cache>("ARG_CACHE_KEY");
             Argument a = cache.Get<Argument>(key);
             if (a == null)
-                throw new ConvertorException(offset, key.Length, string.Format(RsManager.GetString("Expression.001.NonrecArg", argName)));
+                throw new ConvertorException(offset, argName.Length, string.Format(RsManager.GetString("Expression.001.NonrecArg", argName)));
             writer.Write(string.Format("$<{0}>", a.DisplayName));
         }
         #endregion

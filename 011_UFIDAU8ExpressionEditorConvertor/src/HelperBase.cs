@@ -73,14 +73,14 @@ namespace UFIDA.U8.ExpressionEditor.Convertor
         }
 
         /// <summary>
-        /// Drops two characters at each end, so "$&lt;abc&gt;(" (7 chars) gives "abc". Four or
-        /// fewer characters throw.
+        /// Drops "$&lt;" and everything from the last "&gt;", so "$&lt;abc&gt;(" and
+        /// "$&lt;abc&gt; (" give "abc". Four or fewer characters throw.
         /// </summary>
         internal virtual string ReadFuncContent(string text)
         {
             int len = text.Length;
             if (len <= 4) throw new Exception();
-            return text.Substring(2, len - 4);
+            return text.Substring(2, text.LastIndexOf('>') - 2);
         }
 
         /// <summary>

@@ -28,7 +28,7 @@ namespace UFIDA.U8.ExpressionEditor.Convertor
         /// <summary>
         /// 匹配CSharpCallFunction
         /// </summary>
-        internal static readonly Regex CSharpCallFuncRegex = new Regex(@"^[_a-zA-Z0-9]+.[_a-zA-Z0-9]+$", RegexOptions.Compiled | RegexOptions.IgnoreCase);
+        internal static readonly Regex CSharpCallFuncRegex = new Regex(@"^[_a-zA-Z0-9]+\.[_a-zA-Z0-9]+$", RegexOptions.Compiled | RegexOptions.IgnoreCase);
         /// <summary>
         /// 匹配C#变量
         /// </summary>
