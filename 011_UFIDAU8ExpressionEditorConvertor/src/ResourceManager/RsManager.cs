@@ -11,7 +11,7 @@ namespace UFIDA.U8.ExpressionEditor.ResourceManager
     {
         private static readonly Dictionary<string, string> messages = new Dictionary<string, string>
         {
-            { "Expression.001.NotClosed", "'{0}' is not closed." },
+            { "Expression.001.NotClosed", "{0} is not closed." },
             { "Expression.001.NonrecFunc", "Unrecognised function: {0}" },
             { "Expression.001.NonrecArg", "Unrecognised argument: {0}" },
             { "Expression.001.LoginArgUninit", "The login arguments are not initialised." }
