@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Documents;
 using System.Xml.Linq;
 using System.Runtime.Serialization;
 namespace UFIDA.U8.UAP.Services.BizDAE.Elements

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows;
-using System.Windows.Controls;
 using System.Runtime.Serialization;
 namespace UFIDA.U8.UAP.Services.BizDAE.Elements
 {

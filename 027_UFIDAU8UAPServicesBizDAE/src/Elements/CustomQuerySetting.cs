@@ -1,6 +1,4 @@
 using System;
-using System.Windows;
-using System.Windows.Controls;
 using System.Xml.Linq;
 using System.Runtime.Serialization;
 namespace UFIDA.U8.UAP.Services.BizDAE.Elements

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using System.Windows;
 using System.Xml.Linq;
 using System.Runtime.Serialization;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Xml.Linq;
-using UFIDA.U8.SecDevCommon.SL;
 
 namespace UFIDA.U8.UAP.Services.BizDAE.Elements
 {
@@ -12,7 +11,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
     /// flag) lives on the owning entity and is only forwarded here, so every part added here
     /// reports to that entity.
     /// </summary>
-    [KnownType(typeof(List<UFIDA.U8.SecDevCommon.SL.SecDevItem>))]
+    [KnownType(typeof(List<SecDevItem>))]
     [KnownType(typeof(PhysicsTableRef))]
     [KnownType(typeof(PhysicsTableRelation))]
     [DataContract()]
@@ -52,7 +51,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
             set { throw new NotSupportedException("EntityBaseSetting::IXmlFormatter.XPath.Set"); }
         }
         [DataMember()]
-        List<UFIDA.U8.SecDevCommon.SL.SecDevItem> IXmlFormatter.SecDevItems
+        List<SecDevItem> IXmlFormatter.SecDevItems
         {
             get
             {
@@ -476,7 +475,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
             {
                 IXmlFormatter t_d = r;
                 bool isSecDev = false;
-                string curXml = SecDevUtil.Serialize(t_d, th, tablesXPath, out isSecDev);
+                string curXml = SecDevUtil.Serialize(t_d, th, tablesXPath, ref isSecDev);
                 // Non-customisation entries are always written; customisation entries only when
                 // the owner's IncludeSecDevInfo is set.
                 if ((isSecDev && th.IncludeSecDevInfo) || !isSecDev)
@@ -490,7 +489,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
             {
                 IXmlFormatter t_d = r;
                 bool isSecDev = false;
-                string curXml = SecDevUtil.Serialize(t_d, th, relationsXPath, out isSecDev);
+                string curXml = SecDevUtil.Serialize(t_d, th, relationsXPath, ref isSecDev);
                 if ((isSecDev && th.IncludeSecDevInfo) || !isSecDev)
                 {
                     xmlRelations += curXml;

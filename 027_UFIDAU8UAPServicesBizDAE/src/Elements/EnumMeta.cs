@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Xml.Linq;
-using UFIDA.U8.SecDevCommon.SL;
 
 namespace UFIDA.U8.UAP.Services.BizDAE.Elements
 {
@@ -11,7 +10,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
     /// key "otheritem".
     /// </summary>
     [KnownType(typeof(VBHashtable))]
-    [KnownType(typeof(List<UFIDA.U8.SecDevCommon.SL.SecDevItem>))]
+    [KnownType(typeof(List<SecDevItem>))]
     [DataContract()]
     public class EnumMeta:IXmlFormatter
     {

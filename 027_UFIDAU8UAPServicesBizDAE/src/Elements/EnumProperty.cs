@@ -82,7 +82,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
             {
                 // One attribute holds table and column together. ParseName writes straight into
                 // the fields, bypassing the setters.
-                AssembliedNameUtil.ParseName(att.Value, out _enumValueTable, out _enumValueColumn);
+                AssembliedNameUtil.ParseName(att.Value, ref _enumValueTable, ref _enumValueColumn);
             }
             att = xdoc.Element("Property").Element("EnumSet").Attribute("enumID");
             if (att != null)

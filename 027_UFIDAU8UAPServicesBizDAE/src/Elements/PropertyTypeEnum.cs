@@ -1,7 +1,3 @@
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 using System.Runtime.Serialization;
 namespace UFIDA.U8.UAP.Services.BizDAE.Elements
 {
