@@ -151,10 +151,8 @@ namespace UFIDA.U8.UAP.Services.BizDAE
                 return list;
             }
 
-            // Uses round brackets and captures exactly one character, so only single-character
-            // names such as "#Entity(A)" are listed; this does not match the square-bracket form
-            // ReplaceEntity rewrites.
-            string sPatten = @"#[eE][nN][tT][iI][tT][yY]\((?<Name>[^\[\]\.,])\)";
+            // The same square-bracket form ReplaceEntity rewrites, e.g. "#Entity[Order]".
+            string sPatten = @"#[eE][nN][tT][iI][tT][yY]\[(?<Name>[^\[\]\.,]+)\]";
 
             MatchCollection matches = Regex.Matches(FromPart, sPatten);
             foreach (Match match in matches)

@@ -94,7 +94,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.ConfigureServices
         }
 
         /// <summary>
-        /// Both keys are always set here, even to null, so the getters do not throw on an instance
+        /// Every key is always set here, even to null, so the getters do not throw on an instance
         /// built by a constructor.
         /// </summary>
         public InvokeExtensionInfo(string dbConnStr, RemotingObjectInfo cacheServiceInfo)
@@ -102,6 +102,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.ConfigureServices
             _htExtensionInfos = new Dictionary<object, object>();
             CacheServiceInfo = cacheServiceInfo;
             DBConnStr = dbConnStr;
+            AppDBConnStr = "";
         }
         #endregion
     }

@@ -149,7 +149,8 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
         public virtual string Serialize()
         {
             StringWriter sr = new StringWriter();
-            var writer = XmlWriter.Create(sr);
+            // No XML declaration: the condition is written as a fragment inside the query's XML.
+            var writer = XmlWriter.Create(sr, new XmlWriterSettings { OmitXmlDeclaration = true });
             writer.WriteStartElement("Condition");
             // bool.ToString writes "True" or "False", and Deserialize lowercases the value, so it
             // reads back as true or false.
@@ -159,8 +160,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
             // The full end element is written so that empty content still round-trips as element
             // text and not as a self-closing tag.
             writer.WriteFullEndElement();
-            // Without Flush the buffered output would not yet be in the StringWriter. The
-            // XmlWriter default settings also emit an XML declaration first.
+            // Without Flush the buffered output would not yet be in the StringWriter.
             writer.Flush();
 
             return sr.ToString();

@@ -24,10 +24,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
         Decimal,
         [EnumMember]
         Double,
-        /// <summary>
-        /// Has no EnumMember attribute, unlike the members around it, so data contract
-        /// serialization does not include it.
-        /// </summary>
+        [EnumMember]
         Boolean,
         [EnumMember]
         DateTime,

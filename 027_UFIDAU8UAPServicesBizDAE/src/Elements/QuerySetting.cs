@@ -250,15 +250,16 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
         public virtual void Deserialize(XElement node)
         {
             IXmlFormatter owner = this;
-            string tableXPath = GetTableXPath();
-            string paramXPath = this.GetParamXPath();
-            string filterXPath = this.GetFilterXPath();
 
 
             if (node.Attribute("name") != null)
             {
                 this.Name = node.Attribute("name").Value;
             }
+            // The paths embed Name, so they are built after the name attribute is read.
+            string tableXPath = GetTableXPath();
+            string paramXPath = this.GetParamXPath();
+            string filterXPath = this.GetFilterXPath();
             if (node.Attribute("querist") != null)
             {
                 this._queristName = node.Attribute("querist").Value;

@@ -90,6 +90,8 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
                     this.UseTempTable = Convert.ToBoolean(node.Attribute("useTempTable").Value);
                 if (node.Attribute("tempTableShared") != null)
                     this.TempTableShared = Convert.ToBoolean(node.Attribute("tempTableShared").Value);
+                // The element's text is the script SerializeContent wrote.
+                this.SQLScript = node.Value;
             }
             else
                 base.DeserializeContent(node);
