@@ -101,7 +101,7 @@ namespace Tests.BizDAE
             Assert.Equal("o", cols[0].DataSourceAlias);
             Assert.Equal("#P[b.qty]*#P[o.rate]", cols[1].CalcFormula);
             Assert.Equal(ERColumnSourceTypeEnum.CalculateFormula, cols[1].SourceType);
-            Assert.Equal("o", back.BaseSetting.GetAllRelations()[0].DataSourceAlias);
+            Assert.Equal("o", back.BaseSetting.GetRelationByDataSourceAlias("b")[0].DataSourceAlias);
         }
 
         [Fact] // J4

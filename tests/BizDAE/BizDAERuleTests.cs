@@ -26,7 +26,7 @@ namespace Tests.BizDAE
             q.BaseSetting.RemoveDataSource("a");
             Assert.Equal(new[] { "b" }, q.BaseSetting.GetAllDataSource().Select(d => d.Alias));
             Assert.Empty(q.Sorts);
-            Assert.Empty(q.BaseSetting.GetAllRelations());
+            Assert.Empty(q.BaseSetting.GetRelationByDataSourceAlias("b"));
             Assert.Equal(new[] { "amt" }, q.QueryResultTable.Columns.Select(c => c.Name));
             Assert.Equal(new[] { "rel-", "ds-" }, events);
         }

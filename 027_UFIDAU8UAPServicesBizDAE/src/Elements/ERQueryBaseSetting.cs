@@ -173,10 +173,6 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
             }
             return al.ToArray();
         }
-        public DataSourceRelation[] GetAllRelations()
-        {
-            return _alRelations.ToArray();
-        }
         /// <summary>A relation is a duplicate when it joins the same properties in either direction.</summary>
         public bool ContainsRelation(DataSourceRelation relation)
         {
