@@ -8,6 +8,7 @@ namespace SelsaRo.U8.Framework.Resource
     /// 传递资源参数的组件（定制资源参数）
     /// </summary>
     [ComVisible(false)]
+    [DataContract]
     public class CResource
     {
         /// <summary>
@@ -15,8 +16,10 @@ namespace SelsaRo.U8.Framework.Resource
         /// </summary>
         public const string Prefix_SingleString = "string:";
 
+        [DataMember]
         public readonly string Id;
 
+        [DataMember]
         public readonly object[] Arguments;
 
         //

@@ -151,8 +151,7 @@ namespace SelsaRo.U8.Framework.Resource
             fs.Position = 0;
 
             
-            // The buffer is sized in bytes. Multi-byte text decodes to fewer chars, which leaves
-            // trailing '\0' chars in the returned array.
+            // The buffer is sized in bytes, which bounds the char count; it is cut to the chars read.
             char[] m_CharArray = new char[fileLen];
 
             int index = 0;
@@ -168,13 +167,12 @@ namespace SelsaRo.U8.Framework.Resource
             while (sr.Peek() >= 0)
             {
                 offset = sr.Read(m_CharArray, index, tempLen);
-                // A short read means end of file, so the loop stops without advancing index.
+                index += offset;
+                // A short read means end of file.
                 if (offset < tempLen)
                 {
                     break;
                 }
-                else
-                    index += offset;
                 totalLen -= offset;
                 if (totalLen <= 0)
                     break;
@@ -183,6 +181,7 @@ namespace SelsaRo.U8.Framework.Resource
             }
             sr.Close();
             fs.Close();
+            Array.Resize(ref m_CharArray, index);
             return m_CharArray;
         }
 

@@ -201,9 +201,8 @@ namespace SelsaRo.U8.Framework.Resource
 
         public static void WriteResLog(string msg)
         {
-            // Shows a dialog, so it must run on the UI thread, and every log message interrupts
-            // the user.
-            MessageBox.Show(msg);
+            // Written to the trace listeners (the debug output unless the host configures others).
+            System.Diagnostics.Trace.WriteLine(msg);
         }
 
         public static bool NeedDebug

@@ -127,9 +127,9 @@ namespace SelsaRo.U8.Framework.Resource
 
                         string localId = LocalService.GetLocalID();
                         string fileName = _resFileName + "." + localId;
-                        AssemblyPart assemblyPart = new AssemblyPart();
-
-                        Assembly resAssemblyMgr = assemblyPart.Load(ResSrvCommon.GetFileStream(ResSrvCommon.SL_RESOURCEPATH + fileName + ".dll"));
+                        MemoryStream assemblyPart = new MemoryStream();
+                        using (Stream s = ResSrvCommon.GetFileStream(ResSrvCommon.SL_RESOURCEPATH + fileName + ".dll")) s.CopyTo(assemblyPart);
+                        Assembly resAssemblyMgr = Assembly.Load(assemblyPart.ToArray());
 
                         if (resAssemblyMgr == null)
                         {
@@ -218,7 +218,7 @@ namespace SelsaRo.U8.Framework.Resource
         /// <summary>
         /// 没有做线程锁定
         /// </summary>
-        private void Reload()
+        private void Reload(string cultureName)
         {
             // 清除缓存
             if (this._resMgr != null)
@@ -226,10 +226,11 @@ namespace SelsaRo.U8.Framework.Resource
                 this._resMgr.ReleaseAllResources();
             }
 
-            string localId = LocalService.GetLocalID();
+            string localId = cultureName;
             string fileName = _resFileName + "." + localId;
-            AssemblyPart assemblyPart = new AssemblyPart();
-            Assembly resAssemblyMgr = assemblyPart.Load(ResSrvCommon.GetFileStream(ResSrvCommon.SL_RESOURCEPATH + fileName + ".dll"));
+            MemoryStream assemblyPart = new MemoryStream();
+            using (Stream s = ResSrvCommon.GetFileStream(ResSrvCommon.SL_RESOURCEPATH + fileName + ".dll")) s.CopyTo(assemblyPart);
+            Assembly resAssemblyMgr = Assembly.Load(assemblyPart.ToArray());
             if (resAssemblyMgr == null)
             {
                 string Msg = "加载资源dll:" + ResSrvCommon.SL_RESOURCEPATH + fileName + "失败";
@@ -260,7 +261,7 @@ namespace SelsaRo.U8.Framework.Resource
             // mismatch and reload on every call.
             if (this._resMgr != null && this._resMgr.BaseName.Substring(this._resMgr.BaseName.Length - 5).ToLower() != cultureName.ToLower())
             {
-                this.Reload();
+                this.Reload(cultureName);
             }
 
             if (this._resMgr != null)
