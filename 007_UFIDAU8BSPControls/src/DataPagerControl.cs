@@ -10,7 +10,7 @@ using System.Windows.Input;
 using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Resources;
-using UFIDA.U8.Controls.Resources;
+using UFIDA.U8.BSP.Controls.Resources;
 using UFIDA.U8.Controls;
 using UFIDA.U8.Portal.Framework.Utils;
 
@@ -108,7 +108,7 @@ namespace UFIDA.U8.BSP.Controls
             var info = Application.GetResourceStream(new Uri("/UFIDA.U8.BSP.Controls;component/Themes/DataPagerControlStyle.xaml", UriKind.Relative));
             using (var reader = new StreamReader(info.Stream))
             {
-                var dictionary = XamlReader.Load(reader.ReadToEnd()) as ResourceDictionary;
+                var dictionary = XamlReader.Parse(reader.ReadToEnd()) as ResourceDictionary;
                 if (dictionary == null)
                     return null;
 
@@ -244,12 +244,14 @@ namespace UFIDA.U8.BSP.Controls
                                            {
                                                if (e.Key == Key.Enter)
                                                {
-                                                   // Unlike the page size box, Enter here does not set
-                                                   // IsManual.
+                                                   // Enter here marks the change as manual, as in the
+                                                   // page size box.
+                                                   IsManual = true;
                                                    ProcessUserInput(_textBoxCurrentPage, _textBoxCurrentPageText);
                                                }
                                            };
-            // The baseline is whatever text the template shows when it is applied.
+            // The baseline starts as the template's text; SetControlState, run right after,
+            // replaces it with the PageSet's current page.
             _textBoxCurrentPageText = _textBoxCurrentPage.Text;
         }
 
@@ -442,6 +444,9 @@ namespace UFIDA.U8.BSP.Controls
             }
 
             IsEnabled = true;
+            // The typed-page baseline follows the PageSet, also when the buttons or the host move
+            // the page, so typed input is compared with the page shown and always parses.
+            _textBoxCurrentPageText = PageSet.CurrentPage.ToString(CultureInfo.CurrentCulture);
             // A CurrentPage of 0, as produced by clamping with PageCount 0, is treated as the
             // first page.
             if (PageSet.CurrentPage == 0 || PageSet.CurrentPage == 1)

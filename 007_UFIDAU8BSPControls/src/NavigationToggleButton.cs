@@ -75,7 +75,7 @@ namespace UFIDA.U8.BSP.Controls
 
             using (var reader = new StreamReader(info.Stream))
             {
-                var resourceDictionary = XamlReader.Load(reader.ReadToEnd()) as ResourceDictionary;
+                var resourceDictionary = XamlReader.Parse(reader.ReadToEnd()) as ResourceDictionary;
                 if (resourceDictionary == null)
                     return null;
 

@@ -86,7 +86,7 @@ namespace UFIDA.U8.BSP.Controls
 			using (var reader = new StreamReader(streamResourceInfo.Stream))
 			{
 				// Load the style from the ResourceDictionary
-				var resourceDictionary = XamlReader.Load(reader.ReadToEnd()) as ResourceDictionary;
+				var resourceDictionary = XamlReader.Parse(reader.ReadToEnd()) as ResourceDictionary;
 				if (resourceDictionary == null)
 				{
 					return null;
@@ -143,10 +143,11 @@ namespace UFIDA.U8.BSP.Controls
 			{
 				this._resetButton.Click += (sender, e) =>
 					{
-						// Clearing the text also triggers OnTextChanged, which can raise
-						// ButtonClick a second time when IsSearchTextAutoClear is false.
+						// Clearing the text triggers OnTextChanged, which raises ButtonClick
+						// itself when IsSearchTextAutoClear is false.
 						this.Text = null;
-						this.RaiseButtonClick();
+						if (this.IsSearchTextAutoClear)
+							this.RaiseButtonClick();
 					};
 			}
 
@@ -172,11 +173,14 @@ namespace UFIDA.U8.BSP.Controls
 			this.UpdateResetButton();
 
 			// An empty text counts as a search for everything: when IsSearchTextAutoClear is
-			// false, ButtonClick fires so listeners can reload the unfiltered data.
+			// false, ButtonClick fires so listeners can reload the unfiltered data. An empty
+			// string is first turned into null, and that nested change raises it once.
 			if (string.IsNullOrEmpty(this.Text) && !this.IsSearchTextAutoClear)
 			{
-				this.ResetSearchText();
-				this.RaiseButtonClick();
+				if (this.Text != null)
+					this.ResetSearchText();
+				else
+					this.RaiseButtonClick();
 			}
 
 			// Runs after ButtonClick, so handlers see the reset button in its old visibility

@@ -58,7 +58,7 @@ namespace UFIDA.U8.BSP.Controls
 			using (var reader = new StreamReader(streamResourceInfo.Stream))
 			{
 				// Load the style from the ResourceDictionary
-				var resourceDictionary = XamlReader.Load(reader.ReadToEnd()) as ResourceDictionary;
+				var resourceDictionary = XamlReader.Parse(reader.ReadToEnd()) as ResourceDictionary;
 				if (resourceDictionary == null)
 				{
 					return null;

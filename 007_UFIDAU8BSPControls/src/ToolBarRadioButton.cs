@@ -116,7 +116,7 @@ namespace UFIDA.U8.BSP.Controls
             var info = Application.GetResourceStream(new Uri("/UFIDA.U8.BSP.Controls;component/Themes/ToolBarRadioButtonStyle.xaml", UriKind.Relative));
             using (var reader = new StreamReader(info.Stream))
             {
-                var dictionary = XamlReader.Load(reader.ReadToEnd()) as ResourceDictionary;
+                var dictionary = XamlReader.Parse(reader.ReadToEnd()) as ResourceDictionary;
                 if (dictionary == null)
                     return null;
 

@@ -20,7 +20,7 @@ namespace UFIDA.U8.Controls
         public static readonly DependencyProperty ValueFieldProperty = DependencyProperty.Register("ValueField", typeof(string), typeof(ReferEditor), null);
         public static readonly DependencyProperty TextFieldProperty = DependencyProperty.Register("TextField", typeof(string), typeof(ReferEditor), null);
         public static readonly DependencyProperty RefTypeProperty = DependencyProperty.Register("RefType", typeof(RefTypes), typeof(ReferEditor), new PropertyMetadata(RefTypes.Ref));
-        public static readonly DependencyProperty RefMetaXmlProperty = DependencyProperty.Register("RefMetaXmlProperty", typeof(string), typeof(ReferEditor), null);
+        public static readonly DependencyProperty RefMetaXmlProperty = DependencyProperty.Register("RefMetaXml", typeof(string), typeof(ReferEditor), null);
         public static readonly DependencyProperty RefParameterProperty = DependencyProperty.Register("RefParameter", typeof(string), typeof(ReferEditor), null);
 
         public ReferEditor()
@@ -97,7 +97,8 @@ namespace UFIDA.U8.Controls
         }
 
         void RefereEditor_Editing(object sender, TextValueEditEventArgs e)        {
-            // The flag is static, so it is shared by every ReferEditor; ReferClosed clears it.
+            // The flag is static, so it is shared by every ReferEditor; it is set while a refer is
+            // open and ReferClosed clears it.
             if (isReferOpened)
             {
                 return;
@@ -122,13 +123,17 @@ namespace UFIDA.U8.Controls
                     }
 
                     refClient.ReferColosed += new ReferClosedHandler(ReferClosed);
+                    // Set before ShowRef, which may close the refer (and clear the flag) before it returns.
+                    isReferOpened = true;
                     if (!refClient.ShowRef(this.LoginObject as clsLogin,ref msg))
                     {
+                        isReferOpened = false;
                         MessageDialog.Notify(msg);
                     }
                 }
                 catch (Exception ex)
                 {
+                    isReferOpened = false;
                     MessageDialog.Notify(ex.ToString());
                 }
             }

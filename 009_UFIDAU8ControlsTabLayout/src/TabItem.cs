@@ -28,6 +28,19 @@ namespace UFIDA.U8.Controls.TabLayout
         #endregion
 
         /// <summary>
+        /// The template's CloseButton closes the page.
+        /// </summary>
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            var closeButton = GetTemplateChild("CloseButton") as System.Windows.Controls.Primitives.ButtonBase;
+            if (closeButton != null)
+            {
+                closeButton.Click += (sender, e) => Close();
+            }
+        }
+
+        /// <summary>
         /// 被订阅以处理TabItem的Closing事件；
         /// </summary>
         public event EventHandler<TabItemClosingEventArgs> Closing;
