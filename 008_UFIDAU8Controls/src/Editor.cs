@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -39,7 +40,7 @@ namespace UFIDA.U8.Controls
         public object Value { get; set; }
     }
 
-    public class TextValueEditEventArgs : RoutedEventArgs
+    public class TextValueEditEventArgs : EventArgs
     {
         public TextValueEditEventArgs()
         {
