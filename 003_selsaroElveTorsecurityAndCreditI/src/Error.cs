@@ -46,7 +46,7 @@ namespace selsaro.ElveTor.securityAndCreditIdentity
             _internalMessage = message;
             _internalResID = resid;
             System.IO.StringWriter s = new System.IO.StringWriter();
-            System.Xml.XmlWriter xr = System.Xml.XmlWriter.Create(s);
+            System.Xml.XmlWriter xr = System.Xml.XmlWriter.Create(s, new System.Xml.XmlWriterSettings { ConformanceLevel = System.Xml.ConformanceLevel.Fragment, OmitXmlDeclaration = true });
             // A null array still yields the writer's output, so ResourceArg is never null here.
             if (resarg != null)
             {

@@ -20,7 +20,7 @@ namespace selsaro.ElveTor.security.CommonLib
         }
 
         /// <summary>
-        /// Defaults to the server-side verifier. Only USB_KEY uses that choice.
+        /// Defaults to the server-side verifier. Only CACERT (the USB key) uses that choice.
         /// </summary>
         public object CreateInstance(AuthenticationMode authMode)
         {
@@ -33,7 +33,7 @@ namespace selsaro.ElveTor.security.CommonLib
         }
 
         /// <summary>
-        /// Returns null for any mode without a case below. Only USB_KEY reads isServer.
+        /// Returns null for any mode without a case below. Only CACERT reads isServer.
         /// </summary>
         private object InternalCreateInstance(AuthenticationMode authMode, bool isServer)
         {
@@ -42,15 +42,15 @@ namespace selsaro.ElveTor.security.CommonLib
             IMethodBindInvoker inv = new DotnetMethodBindInvoker();
             switch (authMode)
             {
-                case AuthenticationMode.SYNCHRONIZED_DYNAMIC_PASSWORD:
+                case AuthenticationMode.DYNAMICPASSWORD:
                     obj = inv.NewInstance("selsaro.ElveTor.security.CommonLib.SeaMoonDynamiCode,SecurityLib");
                     break;
 
-                case AuthenticationMode.AD_ACCOUNT:
+                case AuthenticationMode.ADDomain:
                     obj = inv.NewInstance("selsaro.ElveTor.security.CommonLib.ADDomain,SecurityLib");
                     break;
 
-                case AuthenticationMode.USB_KEY:
+                case AuthenticationMode.CACERT:
                     if (isServer)
                     {
                         obj = inv.NewInstance(this.GetTypeInfo("CertCAIdentityServer"));
@@ -61,7 +61,7 @@ namespace selsaro.ElveTor.security.CommonLib
                     }
                     break;
 
-                case AuthenticationMode.UFIDA_BANK:
+                case AuthenticationMode.ZaldeRen:
                     obj = inv.NewInstance(this.GetTypeInfo("CertCAIdentityZaldeRen"));
                     break;
             }
@@ -90,8 +90,8 @@ namespace selsaro.ElveTor.security.CommonLib
 
             if ((str == null) || (str.Length == 0))
             {
-                // Resolved against the process current directory.
-                string configFile = Path.Combine(System.Environment.CurrentDirectory, @"UFCOMSQL\UFIDA.U8.Framework.LoginPlugin.config");
+                // The host's LoginPluginConfig setting, else resolved against the process current directory.
+                string configFile = System.Configuration.ConfigurationManager.AppSettings["LoginPluginConfig"] ?? Path.Combine(System.Environment.CurrentDirectory, "UFCOMSQL", "UFIDA.U8.Framework.LoginPlugin.config");
                 var reader = CustomTypeAlias.CreateXmlReader(configFile);
 
                 while (reader.Read())
