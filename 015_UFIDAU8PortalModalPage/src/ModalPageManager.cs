@@ -161,8 +161,8 @@ namespace UFIDA.U8.Portal.ModalPage
             Panel viewPanel = (Panel)panel;
             // Never smaller than 800x650, otherwise the host size less 200. For example, a
             // 1200x900 host gives 1000x700, and a 900x700 host gives 800x650.
-            double height = Math.Max(this.Height, Application.Current.Host.Content.ActualHeight - 200);
-            double width = Math.Max(this.Width, Application.Current.Host.Content.ActualWidth - 200);
+            double height = Math.Max(this.Height, Application.Current.MainWindow.ActualHeight - 200);
+            double width = Math.Max(this.Width, Application.Current.MainWindow.ActualWidth - 200);
             viewPanel.HorizontalAlignment = System.Windows.HorizontalAlignment.Stretch;
             viewPanel.VerticalAlignment = VerticalAlignment.Stretch;
 

@@ -3,14 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using UFIDA.U8.Portal.Framework.MainFrames;
 using UFIDA.U8.Portal.Scenario.Runtime;
-using UFIDA.U8.Portal.Scenario.Runtime.Services.Menus;
-using UFIDA.U8.Portal.Common.NavEntries;
-using UFIDA.U8.Portal.Framework.Services;
 using UFIDA.U8.Portal.Scenario.Common.Entities;
-using UFIDA.U8.Portal.Scenario.Runtime.Navigation;
-using CommonMenus = UFIDA.U8.Portal.Scenario.Runtime.Services.Menus;
-using UFIDA.U8.Portal.Scenario.Runtime.Navigation.Chromes;
-using UFIDA.U8.Portal.Framework.Controls;
 
 namespace UFIDA.U8.Portal.Viewers.DockingLayout
 {

@@ -37,7 +37,7 @@ namespace UFIDA.U8.Portal.Common.Communication
                                 AsyncReceiveMessageHandler call = new AsyncReceiveMessageHandler(receiver.ReceiveMessage);
                                 // Delivery is posted to the UI dispatcher, so subscribers run
                                 // later on the UI thread, not inside this call.
-                                Application.Current.RootVisual.Dispatcher.BeginInvoke(call, m);
+                                Application.Current.Dispatcher.BeginInvoke(call, m);
                             }
                         }
                     

@@ -23,5 +23,4 @@ namespace UFIDA.U8.Portal.Common.Core
         event LicHandleDelegate DeRegisterHandler;
     }
 
-    public delegate bool LicHandleDelegate(LicArgs args);
 }

@@ -91,7 +91,7 @@ namespace UFIDA.U8.Portal.Common.Utils {
             string ELEMENT_START = "Element";
 
             StringWriter fileWriter = new StringWriter();
-            XmlWriter xmlWriter = XmlWriter.Create(fileWriter);
+            XmlWriter xmlWriter = XmlWriter.Create(fileWriter, new XmlWriterSettings { OmitXmlDeclaration = true });
             xmlWriter.WriteStartElement(SELECTION_START);
             xmlWriter.WriteAttributeString(SELECTION_CONTEXT, m_SelectionContext);
             // The foreach casts each entry, so a non-dictionary entry in the list throws

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UFIDA.U8.Portal.Framework.MainFrames;
 using UFIDA.U8.Portal.Scenario.Common.Entities;
-using UFIDA.U8.Portal.Viewers.DockingLayout;
 
 namespace UFIDA.U8.Portal.Scenario.Runtime {
     /// <summary>
@@ -51,8 +50,10 @@ namespace UFIDA.U8.Portal.Scenario.Runtime {
         /// 根基场景实体创建场景。
         /// </summary>
         public IScenario CreateScenario(ScenarioEntity scenarioEntity) {
-            // Every entity becomes an EditorScenario, whatever its Type.
-            IScenario scenario = new EditorScenario(scenarioEntity);
+            // Every entity becomes the docking layout's EditorScenario, whatever its Type; the type
+            // is taken from the type-name map.
+            System.Type type = System.Type.GetType(GetScenarioType("DockingLayout"), true);
+            IScenario scenario = (IScenario)System.Activator.CreateInstance(type, scenarioEntity);
             return scenario;
         }
     }

@@ -13,7 +13,6 @@ namespace UFIDA.U8.Portal.Scenario.Runtime {
     using UFIDA.U8.Portal.Framework.Layouts;
     using UFIDA.U8.Portal.Framework.Layouts.Containers;
     using UFIDA.U8.Portal.Framework.MainFrames;
-    using UFIDA.U8.Portal.Framework.Providers;
     using UFIDA.U8.Portal.Framework.Utils;
     using UFIDA.U8.Portal.ModalPage;
     using UFIDA.U8.Portal.Scenario.Common;

@@ -202,6 +202,17 @@ namespace UFIDA.U8.Portal.Scenario.Runtime
         /// <param name="message"></param>
         public void Subscribe(string message)
         {
+            // Every registered editor that lists the message type among its subscriptions is put
+            // into the scenario's subscribing directory, which the exchanger delivers to.
+            foreach (IEditorPart part in EditorParts.Values)
+            {
+                IMessageSubscriber subscriber = part as IMessageSubscriber;
+                if (subscriber != null && subscriber.SubscribingList != null
+                    && subscriber.SubscribingList.Collection.Exists(t => t != null && t.ToString() == message))
+                {
+                    SubscribingDirectory.Add(message, subscriber);
+                }
+            }
         }
         
         #endregion
@@ -231,6 +242,14 @@ namespace UFIDA.U8.Portal.Scenario.Runtime
             if (EditorParts.ContainsKey(part.Id) == false)
             {
                 EditorParts.Add(part.Id, part);
+                IMessageSubscriber subscriber = part as IMessageSubscriber;
+                if (subscriber != null && subscriber.SubscribingList != null)
+                {
+                    foreach (object messageType in subscriber.SubscribingList.Collection)
+                    {
+                        Subscribe(messageType.ToString());
+                    }
+                }
             }
         }
 
