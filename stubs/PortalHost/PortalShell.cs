@@ -25,6 +25,8 @@ namespace PortalHost
 
         public PortalShell()
         {
+            // The page functions come first: the parts' tracing asks the page isDebug on first use.
+            PortalPage.Register(CloseNETabs);
             LayoutManager layoutManager = new LayoutManager();
             layoutManager.PaneSummer = paneSummer;
             PortalFrame frame = new PortalFrame(layoutManager, new UserData { UserId = Environment.UserName });
@@ -32,7 +34,6 @@ namespace PortalHost
             ScenarioMiner.PortalAdvisor = frame;
 
             new PortalLicence(new LicenceClient()).Attach(licMgr, AuthMgr.getLoader());
-            PortalPage.Register(CloseNETabs);
             AutoLogout4NE.Instant.LogoutSubProductEventHandler += delegate { AuthMgr.getLoader().Remove("NE"); };
 
             paneSummer.TabPageClosed += OnPageClosed;
@@ -60,7 +61,7 @@ namespace PortalHost
             if (PageShowUtil.hasOpennedThisPageByUserClick(PageShowUtil.getHashCodeInward(menuId, scenario.ID), ref openPage, scenario))
             {
                 paneSummer.ActivateTabPage(openPage);
-                AutoLogout4NE.Instant.SetCurrentSubId(menuId);
+                SetCurrentProduct(menuId);
                 return command;
             }
 
@@ -83,7 +84,7 @@ namespace PortalHost
             workScenario.SubSystem = args.SubSysID;
             workScenario.RegisterEditor(part);
             workScenario.OpenEditor(part.Id, args, menuId, args.FromUserClick, args.IsOpenModal);
-            AutoLogout4NE.Instant.SetCurrentSubId(menuId);
+            SetCurrentProduct(menuId);
             if (IsNEPage(menuId))
             {
                 AutoLogout4NE.Instant.AddNETab();
@@ -123,6 +124,17 @@ namespace PortalHost
                 paneSummer.ClosePage(page);
             }
             return true;
+        }
+
+        /// <summary>
+        /// Tells auto-logout which product the user works in (it reads the menu id's first two letters).
+        /// </summary>
+        private static void SetCurrentProduct(string menuId)
+        {
+            if (menuId != null && menuId.Length >= 2)
+            {
+                AutoLogout4NE.Instant.SetCurrentSubId(menuId);
+            }
         }
 
         private static bool IsNEPage(string menuId)
