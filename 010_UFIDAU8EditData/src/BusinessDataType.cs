@@ -8,6 +8,10 @@ namespace UFIDA.U8.Edit.Data
         Common,
         Reference,
         Enum,
-        File
+        File,
+        // The names the voucher model (025) uses for the same editors.
+        EnumList = Reference,
+        List = Enum,
+        FileInfo = File
     }
 }

@@ -113,6 +113,8 @@ namespace UFIDA.U8.Edit.Data
 
             //apply修改
             this.Apply();
+            if (notifyUpdate)
+                this.NotifyCustomization();
         }
 
         /// <summary>

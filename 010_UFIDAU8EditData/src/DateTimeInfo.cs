@@ -18,17 +18,32 @@ namespace UFIDA.U8.Edit.Data
         public string DisplayFormat { get; set; }
 
         /// <summary>
-        /// Format is copied even when it is null, so an uncustomised format clears both display and
-        /// input formats.
+        /// A customised format replaces both display and input formats; without one they stay.
         /// </summary>
         public override void MergeCustomInfo(ColumnCustomInfo customInfo, bool notifyUpdate)
         {
-            base.MergeCustomInfo(customInfo, notifyUpdate);
-            this.DisplayFormat = customInfo.Format;
-            this.InputFormat = customInfo.Format;
+            if (customInfo == null)
+                return;
+            base.MergeCustomInfo(customInfo, false);
+            if (!string.IsNullOrEmpty(customInfo.Format))
+            {
+                this.DisplayFormat = customInfo.Format;
+                this.InputFormat = customInfo.Format;
+            }
             this.Apply();
             if (notifyUpdate)
                 this.NotifyCustomization();
+        }
+
+        public override void Reset()
+        {
+            DateTimeInfo meta = this.MetaColumnInfo as DateTimeInfo;
+            if (meta != null)
+            {
+                this.DisplayFormat = meta.DisplayFormat;
+                this.InputFormat = meta.InputFormat;
+            }
+            base.Reset();
         }
     }
 }

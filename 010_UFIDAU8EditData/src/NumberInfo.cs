@@ -74,10 +74,6 @@ namespace UFIDA.U8.Edit.Data
         /// </summary>
         public bool ShowSummary { get; set; }
 
-        /// <summary>
-        /// 是否允许置零
-        /// </summary>
-        public bool AllowZero { get; set; }
         #endregion
 
         #region 方法
@@ -103,8 +99,6 @@ namespace UFIDA.U8.Edit.Data
 
             this.ShowSummary = customInfo.AllowSum;
 
-            // This AllowZero hides the base property. Both are cleared, once here and once in the
-            // base call.
             if (!customInfo.AllowZero)
                 this.AllowZero = customInfo.AllowZero;
 

@@ -31,9 +31,10 @@ namespace UFIDA.U8.Edit.Data
         public override void MergeCustomInfo(ColumnCustomInfo customInfo, bool notifyUpdate)
         {
             // The base call applies the common rules and raises BusinessChanged; this override
-            // then applies again after setting MultiLine. The base returns early on a null
-            // customInfo, but the next line would still throw on it.
-            base.MergeCustomInfo(customInfo, notifyUpdate);
+            // then applies again after setting MultiLine, and notifies once all values are set.
+            if (customInfo == null)
+                return;
+            base.MergeCustomInfo(customInfo, false);
             //从客户化信息中取出多行信息
             this.MultiLine = customInfo.MultiLine;
 

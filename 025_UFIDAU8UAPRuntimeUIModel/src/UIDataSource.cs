@@ -549,7 +549,7 @@ namespace UFIDA.U8.UAP.Runtime.UIModel
                 return null;
             }
 
-            if (rowIndex > _dataSource.Count)
+            if (rowIndex >= _dataSource.Count)
             {
                 throw new ArgumentOutOfRangeException("rowIndex");
             }
@@ -670,7 +670,7 @@ namespace UFIDA.U8.UAP.Runtime.UIModel
                 return null;
             }
 
-            if (rowIndex > _dataSource.Count)
+            if (rowIndex >= _dataSource.Count)
             {
                 throw new ArgumentOutOfRangeException("rowIndex");
             }
@@ -720,7 +720,7 @@ namespace UFIDA.U8.UAP.Runtime.UIModel
             {
                 return dicRowData;
             }
-            if (rowIndex > _dataSource.Count)
+            if (rowIndex >= _dataSource.Count)
             {
                 throw new ArgumentOutOfRangeException("rowIndex");
             }
@@ -747,7 +747,7 @@ namespace UFIDA.U8.UAP.Runtime.UIModel
             {
                 return dicRowData;
             }
-            if (rowIndex > _dataSource.Count)
+            if (rowIndex >= _dataSource.Count)
             {
                 throw new ArgumentOutOfRangeException("rowIndex");
             }
@@ -787,6 +787,7 @@ namespace UFIDA.U8.UAP.Runtime.UIModel
         /// <param name="value"></param>
         public void SetData(int rowIndex, string columnKey, object value)
         {
+            SetData((object)_dataSource[rowIndex][RowKeyField], columnKey, value);
         }
 
         #endregion
@@ -830,7 +831,8 @@ namespace UFIDA.U8.UAP.Runtime.UIModel
         /// <returns></returns>
         public object GetData(object rowKey, string columnKey, int bandLevel)
         {
-            return null;
+            int rowIndex = _dataSource.IndexOf(_bizEntity.BizEntityRows[rowKey.ToString()].RowData);
+            return rowIndex < 0 ? null : GetData(rowIndex, columnKey, bandLevel);
         }
 
         /// <summary>
@@ -841,6 +843,7 @@ namespace UFIDA.U8.UAP.Runtime.UIModel
         /// <param name="value"></param>
         public void SetData(object rowKey, string columnKey, object value)
         {
+            _bizEntity.SetValue(rowKey.ToString(), columnKey, value == null ? null : value.ToString());
         }
 
         #endregion

@@ -67,8 +67,7 @@ namespace UFIDA.U8.UAP.Runtime.UIModel
 
                     foreach (XElement eitem_m in itemsM)
                     {
-                        // When the control value matches no case, item stays null and that null is
-                        // still added to the group.
+                        // When the control value matches no case, item stays null and is left out.
                         item = null;
                         itemKeyM = PublicFunction.GetNodeAttribValueToString(eitem_m, "id");
                         controlM = PublicFunction.GetNodeAttribValueToString(eitem_m, "control");
@@ -89,7 +88,8 @@ namespace UFIDA.U8.UAP.Runtime.UIModel
                                 break;
                         }
 
-                        tableStates.Add(item);
+                        if (item != null)
+                            tableStates.Add(item);
                     }
                     vs_m.Add(tableStates);//表头或表体表状态分组，加入
 
@@ -118,7 +118,8 @@ namespace UFIDA.U8.UAP.Runtime.UIModel
                                 btn = new ViewStateItem(btnKeyM) { Visible = Visibility.Visible, Enabled = false };
                                 break;
                         }
-                        funcStates.Add(btn);
+                        if (btn != null)
+                            funcStates.Add(btn);
                     }
                     vs_m.Add(funcStates);//表头或表体表状态分组，加入
                 }
@@ -146,7 +147,8 @@ namespace UFIDA.U8.UAP.Runtime.UIModel
                             btn = new ViewStateItem(btnKeyM) { Visible = Visibility.Visible, Enabled = false };
                             break;
                     }
-                    btnStates.Add(btn);
+                    if (btn != null)
+                        btnStates.Add(btn);
                 }
                 vs_m.Add(btnStates);//表头或表体表状态分组，加入
 

@@ -11,10 +11,8 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Xml.Linq;
 using UFIDA.U8.UAP.UI;
-using UFIDA.U8.ViewModel.Binding;
 using UFIDA.U8.ViewModel.Controls;
 using UFIDA.U8.ViewModel.Interactivity;
-using UFIDA.U8.ViewModel.UserInterface;
 
 namespace UFIDA.U8.UAP.Runtime.View
 {
