@@ -1,11 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Documents;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 using System.Text.RegularExpressions;
 
 namespace UFIDA.U8.UAP.Services.BizDAE
@@ -156,10 +151,8 @@ namespace UFIDA.U8.UAP.Services.BizDAE
                 return list;
             }
 
-            // Uses round brackets and captures exactly one character, so only single-character
-            // names such as "#Entity(A)" are listed; this does not match the square-bracket form
-            // ReplaceEntity rewrites.
-            string sPatten = @"#[eE][nN][tT][iI][tT][yY]\((?<Name>[^\[\]\.,])\)";
+            // The same square-bracket form ReplaceEntity rewrites, e.g. "#Entity[Order]".
+            string sPatten = @"#[eE][nN][tT][iI][tT][yY]\[(?<Name>[^\[\]\.,]+)\]";
 
             MatchCollection matches = Regex.Matches(FromPart, sPatten);
             foreach (Match match in matches)

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Documents;
 using System.Xml.Linq;
 using System.Runtime.Serialization;
 namespace UFIDA.U8.UAP.Services.BizDAE.Elements
@@ -253,15 +250,16 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
         public virtual void Deserialize(XElement node)
         {
             IXmlFormatter owner = this;
-            string tableXPath = GetTableXPath();
-            string paramXPath = this.GetParamXPath();
-            string filterXPath = this.GetFilterXPath();
 
 
             if (node.Attribute("name") != null)
             {
                 this.Name = node.Attribute("name").Value;
             }
+            // The paths embed Name, so they are built after the name attribute is read.
+            string tableXPath = GetTableXPath();
+            string paramXPath = this.GetParamXPath();
+            string filterXPath = this.GetFilterXPath();
             if (node.Attribute("querist") != null)
             {
                 this._queristName = node.Attribute("querist").Value;
