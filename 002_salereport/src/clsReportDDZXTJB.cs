@@ -550,6 +550,7 @@ namespace salereport
             if (myWhere.Length <= 4000 && myWhere.Length > 0)
             {
                 strTemp = myWhere;
+                myWhere = "";
             }
             else
             {

@@ -206,18 +206,18 @@ namespace salereport
                         case 0:
                         case 1:
                             {
-                                if (!string.IsNullOrEmpty(mySflt[strWhere].Value1))
+                                if (!string.IsNullOrEmpty(mySflt[strInvCode].Value1))
                                 {
-                                    sRe = " and " + strWhere + " in (" + mySflt[strWhere].Value1 + ") ";
+                                    sRe = " and " + strWhere + " in (" + mySflt[strInvCode].Value1 + ") ";
                                 }
                                 break;
                             }
                         case 2:
                         case 3:
                             {
-                                if (!string.IsNullOrEmpty(mySflt[strWhere].Value1))
+                                if (!string.IsNullOrEmpty(mySflt[strInvCode].Value1))
                                 {
-                                    sRe = " and " + strWhere + " in ('" + EscapeQuotes(mySflt[strWhere].Value1) + "') ";
+                                    sRe = " and " + strWhere + " in ('" + EscapeQuotes(mySflt[strInvCode].Value1) + "') ";
                                 }
                                 break;
                             }

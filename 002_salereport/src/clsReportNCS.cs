@@ -67,7 +67,7 @@ namespace salereport
 
             if (bAuth)
             {
-                strAuth = this.pubReport.GetAuthString(this.objLogin, "INVENTORY", null, "R", true);
+                strAuth = pubReport.GetAuthString(this.objLogin, "INVENTORY", null, "R", true);
                 if (strAuth == "1=2") { strWhere = "1=2"; }
                 else if (!string.IsNullOrEmpty(strAuth))
                 {
@@ -80,7 +80,7 @@ namespace salereport
 
             if (bAuthwh)
             {
-                strAuth = this.pubReport.GetAuthString(this.objLogin, "WAREHOUSE", null, "R", true);
+                strAuth = pubReport.GetAuthString(this.objLogin, "WAREHOUSE", null, "R", true);
                 if (strAuth == "1=2") { strWhere = "1=2"; }
                 else if (!string.IsNullOrEmpty(strAuth))
                 {

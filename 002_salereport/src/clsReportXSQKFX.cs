@@ -88,10 +88,6 @@ namespace salereport
             {
                 strAuthWhere = " ";
             }
-            if (strAuthWhere.Length > 4000)
-            {
-                strAuthWhere = " ";
-            }
 
             
 

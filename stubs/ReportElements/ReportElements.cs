@@ -51,6 +51,14 @@ namespace UFIDA.U8.UAP.Services.ReportElements
 
     public class ReportEngine : MarshalByRefObject
     {
+        /// <summary>Runs a report's custom data source: the named class of the named assembly fills the
+        /// temp table of e.DataSource; the data source comes back with the type the class set.</summary>
+        public ReportFilterService.CustomDataSource GetSql(string assemblyName, string className, ReportFilterService.FilterArgs e)
+        {
+            Type type = System.Reflection.Assembly.Load(assemblyName).GetType(className, true);
+            ((ReportFilterService.IGetSql)Activator.CreateInstance(type)).GetSql(e);
+            return e.DataSource;
+        }
     }
 
     public class RemoteDataHelper : MarshalByRefObject
