@@ -18,10 +18,10 @@ namespace UFIDA.U8.UAP.Services.ULinkMobileReportServiceImplement
         {
 
             string result = "";
-            string actionname = JsonTransfer.ReadJson(requestXml, "actionname").ToLower();
-
             try
             {
+                string actionname = JsonTransfer.ReadJson(requestXml, "actionname").ToLower();
+
                 if (!ActionDispatcher.IsRegistered(actionname))
                 {
                     ActionDispatcher.Register(actionname, typeDictionary[actionname]);
