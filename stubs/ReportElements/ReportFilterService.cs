@@ -68,9 +68,10 @@ namespace UFIDA.U8.UAP.Services.ReportFilterService
             }
         }
 
+        /// <summary>Adds a key's values; an empty value is "".</summary>
         public void Add(string key, string value1, string value2)
         {
-            innerlist[key.ToLower()] = new FilterItem { Key = key.ToLower(), Value1 = value1, Value2 = value2, HasSecondValue = value2 != null };
+            innerlist[key.ToLower()] = new FilterItem { Key = key.ToLower(), Value1 = value1 ?? "", Value2 = value2 ?? "", HasSecondValue = value2 != null };
         }
 
         public bool Contains(string key)
