@@ -34,7 +34,8 @@ namespace SelsaRo.U8.Framework.Login.UI
             return data;
         }
 
-        /// <summary>Signs in: refuses an empty user or a date that is no date; else issues a new token.
+        /// <summary>Signs in: refuses an empty user or a date that is no date; else issues a new token
+        /// and keeps what the sign-in gave in LoginUserData.
         /// The data source names the account as "[source@]account".</summary>
         public bool login(string cSubID, string userId, string password, string appServer, string operDate,
             string dataSource, string workStationSerial, bool isCheck)
@@ -55,6 +56,8 @@ namespace SelsaRo.U8.Framework.Login.UI
             signed.SetAttribute("AccID", (dataSource ?? "").Substring((dataSource ?? "").LastIndexOf('@') + 1));
             signed.SetAttribute("iYear", date.Year.ToString());
             userToken = dom.OuterXml;
+            LoginUserData = GetLoginInfo(userToken);
+            LoginUserData.Password = password;
             return true;
         }
     }
