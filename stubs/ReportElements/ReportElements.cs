@@ -1,5 +1,5 @@
 // Stand-in for the report engine (UFIDA.U8.UAP.Services.ReportElements), a host that is not in the
-// repository: only the members the report service calls, each doing the plain work its name says.
+// repository: only the members the report service and its report clients call, each doing the plain work its name says.
 using System;
 using System.Collections;
 
