@@ -90,10 +90,9 @@ namespace Tests.ReportService
             int port = FreePort();
             string dir = ServiceDir(null);
             MonoService(dir);
-            Thread.Sleep(3000);
-            Assert.False(Listening(port));
             string lockFile = Path.Combine(dir, "svc.lock");
-            Assert.False(File.Exists(lockFile) && ProcessAlive(File.ReadAllText(lockFile).Trim()));
+            Assert.True(WaitFor(() => !(File.Exists(lockFile) && ProcessAlive(File.ReadAllText(lockFile).Trim()))));
+            Assert.False(Listening(port));
         }
 
         static void LoadPolicy(string xml)
