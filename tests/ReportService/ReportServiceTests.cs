@@ -10,6 +10,7 @@ using Xunit;
 namespace Tests.ReportService
 {
     // The report service (021) started as the README starts it: mono-service in a folder of its own.
+    [Collection("ReportService")]
     public class ReportServiceTests
     {
         internal static string ServiceDir(string config)

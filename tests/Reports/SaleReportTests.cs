@@ -60,6 +60,7 @@ namespace Tests.Reports
         }
     }
 
+    [Collection("ReportService")]
     public class SaleReportTests : IClassFixture<ReportServiceHost>
     {
         private readonly ReportServiceHost host;
