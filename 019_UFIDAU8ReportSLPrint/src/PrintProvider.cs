@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using System.Windows.Printing;
 using UFIDA.U8.Report.SLElements;
 using UFIDA.U8.Report.SLServiceProxy;
 

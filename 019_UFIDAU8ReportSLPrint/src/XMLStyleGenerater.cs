@@ -510,7 +510,7 @@ namespace UFIDA.U8.Report.SLPrint
             // The cast is assumed to succeed; a cell typed "Expression" that is not an Expression
             // object would throw here.
             Expression expression = cell as Expression;
-            string type = expression.Formula.Type;
+            FormulaType type = expression.Formula.Type;
             if(expression.bGetValueFromSemiRow)
             {
                 // Page-sum fields map to columns numbered after the visible columns, one per
