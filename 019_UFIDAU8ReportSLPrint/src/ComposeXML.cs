@@ -88,8 +88,7 @@ namespace UFIDA.U8.Report.SLPrint
             //得到纸张的尺寸
             String sPaper = report.PaperName;
 
-            // An unmatched paper name leaves both values null, and appendAttribute then writes
-            // empty attributes.
+            // An unmatched paper name gets the A4 values.
             String[] pagerarray = parsePagerValue(sPaper);
             //纸张属性有纸张大小、纸张类型、页边距、打印方向
             #region 纸张属性

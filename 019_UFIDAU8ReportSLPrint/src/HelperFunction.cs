@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Xml.Linq;
+using System.Xml.XPath;
 using System.Windows.Browser;
 using UFIDA.U8.Report.SLElements;
 
@@ -120,10 +121,10 @@ namespace UFIDA.U8.Report.SLPrint
         public String[] parsePagerValue(String sPaper)
         {
             // The result is two strings: a paper type code and "width,height" sizes.
-            String[] pagerarray = new String[2];
+            String[] pagerarray = new String[] { "9", "2100,2970" };
             // The checks are independent ifs, so when a name contains more than one token, the
-            // last match in this order (A4, A2, A3, A5, B4, B5) wins. A non-null name with no
-            // match leaves both entries null.
+            // last match in this order (A4, A2, A3, A5, B4, B5) wins. A name with no match keeps
+            // the A4 values.
             if (sPaper != null)
             {
                 if (sPaper.Contains("A4"))
@@ -153,7 +154,7 @@ namespace UFIDA.U8.Report.SLPrint
                 }
                 if (sPaper.Contains("B5"))
                 {
-                    pagerarray[0] = "66";
+                    pagerarray[0] = "13";
                     pagerarray[1] = "1820,2570";
                 }
             }
@@ -273,15 +274,14 @@ namespace UFIDA.U8.Report.SLPrint
         public static XDocument constructStyleXML(String localsettings, String modulesettings)
         {
             XDeclaration xmlDeclaration = new XDeclaration("1.0", null, null);
-            // The document gets two sibling roots, so Save or other use can fail. Both Element
-            // lookups below return the first element, so the second one is never filled.
-            XDocument styleDocument = new XDocument(xmlDeclaration, new XElement("格式"), new XElement("格式"));
+            // The one root holds the local settings followed by the module settings.
+            XDocument styleDocument = new XDocument(xmlDeclaration, new XElement("格式"));
             XElement eleStyle = styleDocument.Root;
             eleStyle.SetAttributeValue("版本", "2.0");
             XElement eleLocalsettings = styleDocument.Element("格式");
             eleLocalsettings.Value = localsettings;
             XElement eleModulesettings = styleDocument.Element("格式");
-            eleModulesettings.Value = localsettings;
+            eleModulesettings.Add(modulesettings);
             return styleDocument;
         }
 
@@ -320,8 +320,7 @@ namespace UFIDA.U8.Report.SLPrint
                 //key = 关键字，
                 sb.Append(node.Attribute("关键字").Value);
                 sb.Append("']");
-                // The built string is used as an element name, not evaluated as XPath.
-                XElement targetEle = docTarget.Element(sb.ToString());
+                XElement targetEle = docTarget.XPathSelectElement(sb.ToString());
                 return targetEle;
             }
             return null;
@@ -335,10 +334,9 @@ namespace UFIDA.U8.Report.SLPrint
         {
             String xpath = GetXPath(node);
 
-            // The path string is used as an element name. If no element is found, targetEle is
-            // null and the .Name access throws.
-            XElement targetEle = docTarget.Element(xpath);
-            if ("字段" == targetEle.Name)
+            // A path the target lacks gives null, and the node keeps its own attributes.
+            XElement targetEle = docTarget.XPathSelectElement(xpath);
+            if (targetEle != null && "字段" == targetEle.Name)
             {
 
                 XNode xNode =  filterAttrib(xpath, docTarget, node);

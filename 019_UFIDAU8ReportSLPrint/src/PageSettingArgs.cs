@@ -55,16 +55,16 @@ namespace UFIDA.U8.Report.SLPrint
         }
 
         /// <summary>
-        /// Returns true for "纵向" and for an unknown or missing value, and false only for "横向".
+        /// Returns true only for "横向" (landscape); "纵向" and an unknown or missing value give false.
         /// </summary>
         public bool bLandScape
         {
             get
             {
                 string orientation = parsePCString(_localsettings, "打印方向");
-                if (orientation == "纵向") return true;
-                else if (orientation == "横向") return false;
-                return true;
+                if (orientation == "纵向") return false;
+                else if (orientation == "横向") return true;
+                return false;
             }
             set { }
         }
