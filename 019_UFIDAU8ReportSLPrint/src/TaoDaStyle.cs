@@ -51,7 +51,7 @@ namespace UFIDA.U8.Report.SLPrint
         {
             get
             {
-                // An unmatched name gives null, and a null name gives the A4 code.
+                // An unmatched or null name gives the A4 code.
                 HelperFunction hf = new HelperFunction();
                 String[] pparr = hf.parsePagerValue(paperDefine);
                 return pparr[0];

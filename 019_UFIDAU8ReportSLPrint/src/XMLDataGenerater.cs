@@ -223,7 +223,8 @@ namespace UFIDA.U8.Report.SLPrint
         private void getValueFromTask(Expression exprssion, XElement HeaderNode, U8PrintTask task)
         {
             string key = exprssion.Formula.FormulaExpression;
-            object o = task.DynamicValues[key];
+            object o;
+            task.DynamicValues.TryGetValue(key, out o);
             if (null != o)
             {
                 string value = o.ToString();
