@@ -8,7 +8,6 @@ using System.Xml.Linq;
 using System.Linq.Expressions;
 using Expression = System.Linq.Expressions.Expression;
 using System.Xml.XPath;
-using System.Linq.Dynamic;
 using System.Reflection;
 using System.Collections;
 using ELRIVEL.Windows.Data;

@@ -4,12 +4,10 @@ using System.Text;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Controls;
-using System.Windows.Controls.Data.Input;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Shapes;
 using ELRIVEL.Controls.Primitives;
-using ELRIVEL.Controls.Behaviors;
 using System.Windows.Threading;
 
 namespace ELRIVEL.Controls

@@ -11,6 +11,7 @@ using System.Windows.Shapes;
 using System.Windows.Media;
 using SysPoint = System.Windows.Point;
 using SysRect = System.Windows.Rect;
+using ValidationResult = System.ComponentModel.DataAnnotations.ValidationResult;
 using ELRIVEL.Controls;
 using ELRIVEL.Controls.Primitives;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.Data.Input;
 using System.Windows.Controls.Primitives;
 
 namespace ELRIVEL.Controls

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Collections.ObjectModel;
 using System.Collections;
-using ELRIVEL.Controls.Skins.Stock;
 
 namespace ELRIVEL.Controls
 {

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Collections.ObjectModel;
-using System.Windows.Browser;
 
 namespace ELRIVEL.Controls.Primitives
 {
