@@ -68,7 +68,8 @@ namespace ELRIVEL.Controls
             foreach (var col in cols)
             {
                 string name = col.Attribute("name").Value;
-                string type = col.Attribute("type").Value;
+                // A string column with a MaxLength carries its type in an inline simpleType.
+                string type = (string)col.Attribute("type") ?? (string)col.Descendants(xs + "restriction").Select(r => r.Attribute("base")).FirstOrDefault() ?? "xs:string";
                 columns.Add(new columnInfo(name, type));
                 columNames.Add(name);
             }
@@ -101,9 +102,9 @@ namespace ELRIVEL.Controls
         }
         private IEnumerable<XElement> GetRows(XElement data)
         {
-            // Rows are matched on the full element name, so row elements must carry the table name
-            // with no namespace.
-            var ret= data.Elements().Where(Element => Element.Name == tableName);
+            // Rows are matched on the local name, so a DataSet with a namespace still gives its
+            // rows.
+            var ret= data.Elements().Where(Element => Element.Name.LocalName == tableName);
             var filter = Data.Expression;
             if (filter == null)
             {
@@ -166,7 +167,7 @@ namespace ELRIVEL.Controls
                 {
                     var data = this.Data;
                     var xml = data.Xml;
-                    var tableName = data.ParentTableName;
+                    var tableName = this.tableName;
                     if (tableName != null)
                     {
                         XNamespace xs = "http://www.w3.org/2001/XMLSchema";

@@ -371,11 +371,11 @@ namespace ELRIVEL.Controls
             {
                 return;
             }
-            Point p = e.GetPosition(null);
+            Point p = e.GetPosition(Owner);
             TendGridCell overCell = null;
             // The topmost grid cell under the pointer wins; the hit test returns elements starting
             // at the top of the visual order.
-            var elementsInHostCoordinates = VisualTreeHelper.FindElementsInHostCoordinates(p, Owner);
+            var elementsInHostCoordinates = Owner.FindElementsAt(p);
             foreach (UIElement uiElement in elementsInHostCoordinates)
             {
                 if (uiElement is TendGridCell)

@@ -237,10 +237,10 @@ namespace ELRIVEL.Controls {
                 {
                     // The popup is positioned in root coordinates, so the header and separator
                     // origins are converted from local to root space.
-                    var leftTop = this.ColumnHeaders.TransformToVisual(null).Transform(new Point());
+                    var leftTop = this.ColumnHeaders.TransformToVisual(this.GetRootVisual()).Transform(new Point());
                     // The indicator is placed one pixel left of the computed boundary.
                     this._separatorDropIndicatorPopup.HorizontalOffset = offset+leftTop.X-1;
-                    var sepatorleftTop = this._frozenColumnsSeparator.TransformToVisual(null).Transform(new Point());
+                    var sepatorleftTop = this._frozenColumnsSeparator.TransformToVisual(this.GetRootVisual()).Transform(new Point());
                     this._separatorDropIndicatorPopup.VerticalOffset = sepatorleftTop.Y;
 
                     this._separatorDropIndicatorPopup.IsOpen = true;

@@ -362,10 +362,7 @@ namespace ELRIVEL.Controls
         }
         #endregion
 
-        /// <summary>
-        /// The owner type is registered as TendGridTextColumn, not this class.
-        /// </summary>
-        public static readonly DependencyProperty FontFamilyProperty = DependencyProperty.Register("FontFamily", typeof(System.Windows.Media.FontFamily), typeof(TendGridTextColumn), new PropertyMetadata(new PropertyChangedCallback(OnFontFamilyPropertyChanged)));
+        public static readonly DependencyProperty FontFamilyProperty = DependencyProperty.Register("FontFamily", typeof(System.Windows.Media.FontFamily), typeof(TendGridComboBoxColumn), new PropertyMetadata(new PropertyChangedCallback(OnFontFamilyPropertyChanged)));
 
         /// <summary>
         /// A named property change updates only that property. Any other name reapplies all of

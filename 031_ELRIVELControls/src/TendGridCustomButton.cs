@@ -329,7 +329,7 @@ namespace ELRIVEL.Controls
             MatrixTransform matrixTransform = null;
             try
             {
-                matrixTransform = TransformToVisual(null) as MatrixTransform;
+                matrixTransform = TransformToVisual(this.GetRootVisual()) as MatrixTransform;
             }
             catch
             {
@@ -363,16 +363,15 @@ namespace ELRIVEL.Controls
         {
             if (InnerControl != null)
             {
-                if (Application.Current != null && Application.Current.Host != null &&
-                    Application.Current.Host.Content != null)
+                if (Application.Current != null && Application.Current.MainWindow != null)
                 {
-                    double hostHeight = Application.Current.Host.Content.ActualHeight;
-                    double hostWidth = Application.Current.Host.Content.ActualWidth;
+                    double hostHeight = Application.Current.MainWindow.ActualHeight;
+                    double hostWidth = Application.Current.MainWindow.ActualWidth;
                     double innerControlHeigth = InnerControl.ActualHeight;
                     double thisHeight = ActualHeight;
                     if (_root != null)
                     {
-                        GeneralTransform holdTransform = _root.TransformToVisual(null);
+                        GeneralTransform holdTransform = _root.TransformToVisual(Application.Current.MainWindow);
                         if (holdTransform != null)
                         {
                             Point relativePoint = new Point(0, 0);

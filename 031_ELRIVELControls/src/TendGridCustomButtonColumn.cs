@@ -62,7 +62,8 @@ namespace ELRIVEL.Controls
 
         private static void OnFontFamilyPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            TendGridTextColumn column = (TendGridTextColumn)d;
+            TendGridCustomButtonColumn column = (TendGridCustomButtonColumn)d;
+            column.NotifyPropertyChanged(TendGridTEXTCOLUMN_fontFamilyName);
         }
 
         private double? _fontSize;
@@ -254,9 +255,8 @@ namespace ELRIVEL.Controls
         protected override FrameworkElement GenerateEditingElement(TendGridCell cell, object dataItem)
         {
 
-            // Converts the row's slot to a row index and back to a slot so that GetString and
-            // GetData get the slot form the grid uses.
-            int slot = cell.OwningGrid.SlotFromRowIndex(cell.OwningRow.Slot);
+            // Converts the row's slot to the data row index that GetString and GetData take.
+            int slot = cell.OwningGrid.RowIndexFromSlot(cell.OwningRow.Slot);
             int columnIndex = cell.OwningColumn.Index;
             string currentContent = cell.OwningGrid.GetString(slot, columnIndex);
             cellContent = cell.OwningGrid.GetData(slot, columnIndex);
@@ -313,13 +313,13 @@ namespace ELRIVEL.Controls
         {
             // Looks up the value of this column in the row currently being edited, using this
             // column's Index.
-            int slot = _currentCell.OwningGrid.SlotFromRowIndex(_currentCell.OwningRow.Slot);
+            int slot = _currentCell.OwningGrid.RowIndexFromSlot(_currentCell.OwningRow.Slot);
             object rowContent = _currentCell.OwningGrid.GetData(slot, this.Index);
             RaiseDropingColumnEvent(rowContent, slot);
         }
 
         /// <summary>
-        /// Event data for a button click: the row's value for this column and its slot. A handler
+        /// Event data for a button click: the row's value for this column and its row index. A handler
         /// may set Content to replace the editor text.
         /// </summary>
         public class DropColumnArgs : EventArgs
@@ -631,7 +631,7 @@ namespace ELRIVEL.Controls
         public static readonly DependencyProperty FontFamilyProperty = DependencyProperty.Register(
             "FontFamily",
             typeof(System.Windows.Media.FontFamily),
-            typeof(TendGridTextColumn),
+            typeof(TendGridCustomButtonColumn),
             new PropertyMetadata(OnFontFamilyPropertyChanged));
 
         protected TendGridCell _currentCell;

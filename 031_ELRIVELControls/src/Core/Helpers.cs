@@ -173,6 +173,23 @@ namespace ELRIVEL.Controls
         }
 
         /// <summary>
+        /// The top of the element's visual tree (its window when shown): what Silverlight's
+        /// TransformToVisual(null) measured against.
+        /// </summary>
+        public static System.Windows.Media.Visual GetRootVisual(this DependencyObject element)
+        {
+            DependencyObject current = element;
+            System.Windows.Media.Visual root = element as System.Windows.Media.Visual;
+            while (current != null)
+            {
+                if (current is System.Windows.Media.Visual)
+                    root = (System.Windows.Media.Visual)current;
+                current = System.Windows.Media.VisualTreeHelper.GetParent(current);
+            }
+            return root;
+        }
+
+        /// <summary>
         /// The control's default style from the theme dictionary (Themes/Generic.xaml), found by
         /// its type.
         /// </summary>

@@ -67,6 +67,7 @@ namespace ELRIVEL.Controls
             this.Focusable = true;
             this.FreeSelection = new FreeSelection(this);
             this.DataConnection.Groups.GroupsChanged += (s, e) => RefreshRows();
+            this.Loaded += TendGrid_Loaded;
         }
 
         #region Nested hooks
@@ -726,6 +727,43 @@ namespace ELRIVEL.Controls
             RefreshRows();
             if (this.Groups.Count > 0)
                 this.Groups.UpdateGroupBoard();
+        }
+
+        /// <summary>
+        /// The elements under a point of the grid, topmost first (Silverlight's
+        /// FindElementsInHostCoordinates).
+        /// </summary>
+        internal IEnumerable<UIElement> FindElementsAt(Point point)
+        {
+            List<UIElement> hits = new List<UIElement>();
+            VisualTreeHelper.HitTest(this, null, result =>
+            {
+                DependencyObject d = result.VisualHit;
+                while (d != null)
+                {
+                    UIElement element = d as UIElement;
+                    if (element != null && !hits.Contains(element))
+                        hits.Add(element);
+                    if (d == this)
+                        break;
+                    d = VisualTreeHelper.GetParent(d);
+                }
+                return HitTestResultBehavior.Continue;
+            }, new PointHitTestParameters(point));
+            return hits;
+        }
+
+        /// <summary>
+        /// The frozen-separator indicator is placed in root coordinates: its popup is placed
+        /// relative to the root visual.
+        /// </summary>
+        private void TendGrid_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (_separatorDropIndicatorPopup != null)
+            {
+                _separatorDropIndicatorPopup.Placement = PlacementMode.Relative;
+                _separatorDropIndicatorPopup.PlacementTarget = this.GetRootVisual() as UIElement;
+            }
         }
 
         #endregion
