@@ -597,9 +597,17 @@ namespace ELRIVEL.Controls
             }
         }
 
+        /// <summary>
+        /// Data row headers take the header column's width; the total summary row's header
+        /// only starts from it, so its caption can widen the column (through the total summary
+        /// presenter's RowHeadersDesiredWidth).
+        /// </summary>
         internal void ApplyRowHeaderWidth(TendGridRow row)
         {
-            row.HeaderCell.Width = this.RowHeadersWidth;
+            if (row.IsTotalSummaryRow)
+                row.HeaderCell.MinWidth = this.RowHeadersWidth;
+            else
+                row.HeaderCell.Width = this.RowHeadersWidth;
         }
 
         private void ApplyRowHeaderWidths()

@@ -88,7 +88,11 @@ namespace ELRIVEL.Controls
                     if (_headerCell != null)
                         _headerCell.Visibility = value;
                     if (this.OwningGrid != null)
+                    {
+                        foreach (TendGridCell cell in this.OwningGrid.GetCellsOfColumn(this))
+                            cell.Visibility = value;
                         this.OwningGrid.OnColumnLayoutChanged();
+                    }
                 }
             }
         }
