@@ -172,9 +172,25 @@ namespace ELRIVEL.Controls
             get { return _itemsSource; }
             set
             {
+                System.Collections.Specialized.INotifyCollectionChanged old = _itemsSource as System.Collections.Specialized.INotifyCollectionChanged;
+                if (old != null)
+                    old.CollectionChanged -= ItemsSource_CollectionChanged;
                 _itemsSource = value;
+                System.Collections.Specialized.INotifyCollectionChanged changing = value as System.Collections.Specialized.INotifyCollectionChanged;
+                if (changing != null)
+                    changing.CollectionChanged += ItemsSource_CollectionChanged;
                 OnItemsSourceChanged();
             }
+        }
+
+        /// <summary>Items were added to or removed from the source: the rows are read again.</summary>
+        private void ItemsSource_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        {
+            if (_editingRow != null)
+                CancelEdit();
+            _rowHeights.Clear();
+            this.DataConnection.SetDataSource(_itemsSource, _datasourcetype);
+            RefreshRows();
         }
 
         private void OnItemsSourceChanged()
@@ -730,6 +746,7 @@ namespace ELRIVEL.Controls
                 Placement = PlacementMode.Relative,
                 AllowsTransparency = true
             };
+            _freeSelectionPopup.AddHandler(Mouse.MouseUpEvent, new MouseButtonEventHandler(FreeSelectionPopup_MouseUp), true);
             _templateApplied = true;
             ApplyRowHeaderWidths();
             RefreshRows();
@@ -1084,12 +1101,23 @@ namespace ELRIVEL.Controls
             if (this.FreeSelection != null && _rowsPresenter != null && _freeSelectionPopup != null && !this.IsRowLayout)
             {
                 // The canvas can take the mouse only once its popup is open.
-                if (this.FreeSelection.AllowSelect && !editing)
+                if (this.FreeSelection.AllowSelect && _editingRow == null)
                     _freeSelectionPopup.IsOpen = true;
                 if (!this.FreeSelection.ProcessMouseLeftButtonDown(columnIndex, slot, _editingRow != null, _rowsPresenter, _freeSelectionPopup))
                     _freeSelectionPopup.IsOpen = false;
             }
             return true;
+        }
+
+        /// <summary>
+        /// Silverlight let the mouse go when the button came up; WPF keeps it captured, so the
+        /// free-selection drag is ended here (its canvas then loses the capture).
+        /// </summary>
+        private void FreeSelectionPopup_MouseUp(object sender, MouseButtonEventArgs e)
+        {
+            if (e.ChangedButton == MouseButton.Left && Mouse.Captured != null && _freeSelectionPopup != null
+                && Mouse.Captured == _freeSelectionPopup.Child)
+                Mouse.Capture(null);
         }
 
         /// <summary>The free selection extends to the cell given.</summary>
@@ -1221,7 +1249,7 @@ namespace ELRIVEL.Controls
             _uneditedHiddenValue = data != null && column.key != null ? data[column.key + VALUE_COLUMNS] : null;
             _uneditedValue = column.PrepareCellForEditInternal(element, editingEventArgs);
             cell.ApplyCellState(true);
-            element.Focus();
+            element.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Input, new Action(() => element.Focus()));
             return true;
         }
 
@@ -1249,7 +1277,15 @@ namespace ELRIVEL.Controls
             object value = column.EnsureCellEditInternal(_editingElement);
             if (column.key != null && !column.IsReadOnly)
             {
-                this.DataConnection.SetData(row.Slot, column.key, value, column.BindingPath);
+                TendGridCell editedCell = row.Cells[_editingColumnIndex];
+                if (!this.DataConnection.SetData(row.Slot, column.key, value, column.BindingPath))
+                {
+                    // A value the column's type does not take keeps the cell editing, marked invalid.
+                    editedCell.IsValid = false;
+                    editedCell.ApplyCellState(true);
+                    return false;
+                }
+                editedCell.IsValid = true;
                 TendGridBoundColumn bound = column as TendGridBoundColumn;
                 object hidden = column.GetCellHiddenData(_editingElement, _uneditedHiddenValue);
                 if (bound != null && bound.WithHiddenData && !Equals(hidden, _uneditedHiddenValue))
@@ -1274,6 +1310,8 @@ namespace ELRIVEL.Controls
                 if (handler != null)
                     handler(this, new TendGridCellEditEndingEventArgs(column, row, false));
                 column.CancelCellEditInternal(_editingElement, _uneditedValue);
+                if (_editingColumnIndex < row.Cells.Count)
+                    row.Cells[_editingColumnIndex].IsValid = true;
             }
             EndEdit(row, column, false);
         }

@@ -68,6 +68,13 @@ namespace ELRIVEL.Controls
             this.CollectionView = null;
             this.IsCachedAllData = false;
             this.DataSourceProvide = CreateDataSource(source, mode);
+            // Groups set before stay on: the new rows are grouped the same way.
+            if (_groups != null && _groups.Count > 0 && this.DataSourceProvide != null)
+            {
+                CacheAllData();
+                foreach (TendGridGroup group in _groups)
+                    this.CollectionView.GroupDescriptions.Add(new PropertyGroupDescription(group.ColumnKey, true));
+            }
         }
 
         internal static IDataSource CreateDataSource(object source, DataSourceTypeMode mode)
@@ -230,17 +237,59 @@ namespace ELRIVEL.Controls
 
         /// <summary>
         /// Writes a value into the row at the slot given and on to the data source, under the
-        /// binding path.
+        /// binding path. The value is first converted to the type the data source gives for the path; a value
+        /// that does not convert is not written and false comes back.
         /// </summary>
-        public void SetData(int slot, string key, object value, string bindingPath)
+        public bool SetData(int slot, string key, object value, string bindingPath)
         {
             int rowIndex = RowIndexFromSlot(slot);
             RowData row = GetDataItem(rowIndex);
             if (row == null)
-                return;
-            row[key] = value;
-            this.DataSourceProvide.SetData(rowIndex, bindingPath ?? key, value,
+                return false;
+            object converted;
+            if (!TryConvert(value, GetColumnDataType(bindingPath ?? key), out converted))
+                return false;
+            row[key] = converted;
+            this.DataSourceProvide.SetData(rowIndex, bindingPath ?? key, converted,
                 new TendGridDataChangedEventArgs(TendGridDataChangeAction.Update, rowIndex, rowIndex));
+            return true;
+        }
+
+        /// <summary>
+        /// Converts an edited value (mostly text) to the column's type: "" is null for a
+        /// nullable or reference type; no type known leaves the value as it is.
+        /// </summary>
+        internal static bool TryConvert(object value, Type type, out object result)
+        {
+            result = value;
+            if (type == null || value == null || type.IsInstanceOfType(value))
+                return true;
+            Type target = TypeHelper.GetNonNullableType(type);
+            string text = value as string;
+            if (text != null && text.Trim().Length == 0 && (!type.IsValueType || target != type))
+            {
+                result = null;
+                return true;
+            }
+            if (target == typeof(string))
+            {
+                result = value.ToString();
+                return true;
+            }
+            if (!typeof(IConvertible).IsAssignableFrom(target) || !(value is IConvertible))
+                return false;
+            try
+            {
+                result = target.IsEnum ? Enum.Parse(target, value.ToString(), true)
+                                       : Convert.ChangeType(value, target, CultureInfo.CurrentCulture);
+                return true;
+            }
+            catch (FormatException) { }
+            catch (InvalidCastException) { }
+            catch (OverflowException) { }
+            catch (ArgumentException) { }
+            result = value;
+            return false;
         }
 
         private IEnumerable<decimal> NumericValues(string key)
