@@ -107,6 +107,11 @@ namespace ELRIVEL.Controls.Primitives
             double width = 0, height = 0;
             foreach (UIElement child in this.Children)
             {
+                if (IsHiddenByRowLayout(child))
+                {
+                    child.Measure(new Size(0, 0));
+                    continue;
+                }
                 child.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
                 width = Math.Max(width, child.DesiredSize.Width);
                 height += child.DesiredSize.Height;
@@ -127,6 +132,11 @@ namespace ELRIVEL.Controls.Primitives
             int first = -1, last = -1;
             foreach (UIElement child in this.Children)
             {
+                if (IsHiddenByRowLayout(child))
+                {
+                    child.Arrange(new Rect(0, 0, 0, 0));
+                    continue;
+                }
                 double h = child.DesiredSize.Height;
                 TendGridRow row = child as TendGridRow;
                 if (row != null)
@@ -146,6 +156,13 @@ namespace ELRIVEL.Controls.Primitives
             grid.DisplayData.LastScrollingSlot = last;
             grid.OnRowsArranged(finalSize);
             return finalSize;
+        }
+
+        /// <summary>The row layout shows the first record only.</summary>
+        private bool IsHiddenByRowLayout(UIElement child)
+        {
+            TendGridRow row = child as TendGridRow;
+            return row != null && this.OwningGrid.IsRowLayout && row.Slot != 0;
         }
     }
 }

@@ -551,6 +551,8 @@ namespace ELRIVEL.Controls
                 if (_isRowLayout != value)
                 {
                     _isRowLayout = value;
+                    foreach (TendGridRow row in _loadedRows)
+                        row.Visibility = value && row.Slot != 0 ? Visibility.Collapsed : Visibility.Visible;
                     OnColumnLayoutChanged();
                 }
             }
@@ -824,6 +826,8 @@ namespace ELRIVEL.Controls
                 if (_showRowIndex)
                     row.Header = rowIndex + 1;
                 row.IsSelected = data != null && _selectedRows.Contains(data);
+                if (this.IsRowLayout && slot != 0)
+                    row.Visibility = Visibility.Collapsed;
                 CompleteCellsCollection(row);
                 double height;
                 if (_rowHeights.TryGetValue(rowIndex, out height))
