@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Windows;
@@ -190,6 +191,28 @@ namespace ELRIVEL.Controls
                     this.OwningGrid.ApplyRowHeaderWidth(this);
             }
             ApplyState();
+        }
+
+        /// <summary>
+        /// The total summary presenter places its row at minus the horizontal offset (as the
+        /// rows of the original grid were); the cells scroll themselves, so the row's content is
+        /// put back at the offset and given the full row width.
+        /// </summary>
+        protected override Size ArrangeOverride(Size arrangeBounds)
+        {
+            TendGrid grid = this.OwningGrid;
+            if (this.IsTotalSummaryRow && grid != null && this.VisualChildrenCount > 0)
+            {
+                UIElement child = GetVisualChild(0) as UIElement;
+                if (child != null)
+                {
+                    double width = grid.RowHeadersWidth + grid.ColumnsInternal.VisibleEdgedColumnsWidth
+                                   + grid.ColumnsInternal.FillerColumn.KeepScrollFillerWidth;
+                    child.Arrange(new Rect(grid.HorizontalOffset, 0, Math.Max(width, arrangeBounds.Width), arrangeBounds.Height));
+                    return arrangeBounds;
+                }
+            }
+            return base.ArrangeOverride(arrangeBounds);
         }
 
         private static void DetachFromParent(FrameworkElement element)
