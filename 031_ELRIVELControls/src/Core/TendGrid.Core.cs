@@ -748,7 +748,6 @@ namespace ELRIVEL.Controls
                 Placement = PlacementMode.Relative,
                 AllowsTransparency = true
             };
-            _freeSelectionPopup.AddHandler(Mouse.MouseUpEvent, new MouseButtonEventHandler(FreeSelectionPopup_MouseUp), true);
             _templateApplied = true;
             ApplyRowHeaderWidths();
             RefreshRows();
@@ -1109,6 +1108,12 @@ namespace ELRIVEL.Controls
                     _freeSelectionPopup.IsOpen = true;
                 if (!this.FreeSelection.ProcessMouseLeftButtonDown(columnIndex, slot, _editingRow != null, _rowsPresenter, _freeSelectionPopup))
                     _freeSelectionPopup.IsOpen = false;
+                UIElement selectionCanvas = _freeSelectionPopup.Child;
+                if (selectionCanvas != null)
+                {
+                    selectionCanvas.RemoveHandler(Mouse.MouseUpEvent, new MouseButtonEventHandler(FreeSelectionPopup_MouseUp));
+                    selectionCanvas.AddHandler(Mouse.MouseUpEvent, new MouseButtonEventHandler(FreeSelectionPopup_MouseUp), true);
+                }
             }
             return true;
         }
