@@ -374,6 +374,8 @@ namespace ELRIVEL.Controls
                     _binding.Mode = BindingMode.OneWay;
                     _binding.Converter = new TendGridRowConverter { OwnerGrid = this.OwningGrid };
                     _binding.ConverterParameter = BindingInfos();
+                    // WPF hands a converter's result to a text property only as a string.
+                    _binding.StringFormat = "{0}";
                 }
                 return _binding;
             }
@@ -391,6 +393,7 @@ namespace ELRIVEL.Controls
                     _noFormatBinding.Mode = BindingMode.OneWay;
                     _noFormatBinding.Converter = new TendGridRawViewConverter { OwnerGrid = this.OwningGrid };
                     _noFormatBinding.ConverterParameter = BindingInfos();
+                    _noFormatBinding.StringFormat = "{0}";
                 }
                 return _noFormatBinding;
             }
