@@ -835,6 +835,7 @@ namespace ELRIVEL.Controls
                 _rowsPresenter.Children.Add(row);
             }
             _slotcount = count;
+            CalcMergedCells();
             if (_currentSlot >= count)
                 _currentSlot = count - 1;
             if (_vScrollBar != null && _verticalOffset > 0)
@@ -845,6 +846,15 @@ namespace ELRIVEL.Controls
             _rowsPresenter.InvalidateMeasure();
             if (_TendGridtotalsummarypresenter != null)
                 _TendGridtotalsummarypresenter.InvalidateMeasure();
+        }
+
+        /// <summary>Equal neighbouring values of AutoMerge columns show as one cell.</summary>
+        private void CalcMergedCells()
+        {
+            if (!this.Columns.Any(c => c.AutoMerge && c.Visibility == Visibility.Visible))
+                return;
+            foreach (TendGridRow row in _loadedRows)
+                TendGridMergeCellCalc.CalcColumnMerge(row);
         }
 
         /// <summary>Gives the row a cell for every column (a summary text in the total summary row).</summary>
@@ -1301,6 +1311,7 @@ namespace ELRIVEL.Controls
                     this.DataConnection.SetData(row.Slot, column.key + VALUE_COLUMNS, hidden, column.BindingPath + VALUE_COLUMNS);
             }
             EndEdit(row, column, true);
+            CalcMergedCells();
             if (_showtotalsummaryrow)
                 TotalSummaryLayout();
             return true;
