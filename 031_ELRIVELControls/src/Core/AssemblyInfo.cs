@@ -2,3 +2,4 @@ using System.Windows;
 
 // The controls' default styles live in Themes/Generic.xaml of this assembly.
 [assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
+

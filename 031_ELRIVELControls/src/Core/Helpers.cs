@@ -203,7 +203,7 @@ namespace ELRIVEL.Controls
     /// <summary>
     /// Value helpers for rows and converters.
     /// </summary>
-    internal static class TendGridFunction
+    public static class TendGridFunction
     {
         /// <summary>
         /// Reads a dotted property path ("Order.Customer.Name", "Lines[0]") from an item by
@@ -282,6 +282,65 @@ namespace ELRIVEL.Controls
             {
                 return value;
             }
+        }
+
+        /// <summary>
+        /// Converts an edited value (mostly text) to the column's type: "" is null for a
+        /// nullable or reference type; no type known leaves the value as it is.
+        /// </summary>
+        public static bool TryConvert(object value, Type type, out object result)
+        {
+            result = value;
+            if (type == null || value == null || type.IsInstanceOfType(value))
+                return true;
+            Type target = TypeHelper.GetNonNullableType(type);
+            string text = value as string;
+            if (text != null && text.Trim().Length == 0 && (!type.IsValueType || target != type))
+            {
+                result = null;
+                return true;
+            }
+            if (target == typeof(string))
+            {
+                result = value.ToString();
+                return true;
+            }
+            if (!typeof(IConvertible).IsAssignableFrom(target) || !(value is IConvertible))
+                return false;
+            try
+            {
+                result = target.IsEnum ? Enum.Parse(target, value.ToString(), true)
+                                       : Convert.ChangeType(value, target, CultureInfo.CurrentCulture);
+                return true;
+            }
+            catch (FormatException) { }
+            catch (InvalidCastException) { }
+            catch (OverflowException) { }
+            catch (ArgumentException) { }
+            result = value;
+            return false;
+        }
+
+        /// <summary>A number from a cell value (a number, or text in the current or invariant culture).</summary>
+        public static bool TryGetDecimal(object value, out decimal result)
+        {
+            result = 0m;
+            if (value == null || value is bool || value is DateTime)
+                return false;
+            if (value is IConvertible && !(value is string))
+            {
+                try
+                {
+                    result = Convert.ToDecimal(value, CultureInfo.CurrentCulture);
+                    return true;
+                }
+                catch (FormatException) { return false; }
+                catch (InvalidCastException) { return false; }
+                catch (OverflowException) { return false; }
+            }
+            string text = value.ToString();
+            return decimal.TryParse(text, NumberStyles.Number, CultureInfo.CurrentCulture, out result)
+                   || decimal.TryParse(text, NumberStyles.Number, CultureInfo.InvariantCulture, out result);
         }
     }
 

@@ -247,49 +247,12 @@ namespace ELRIVEL.Controls
             if (row == null)
                 return false;
             object converted;
-            if (!TryConvert(value, GetColumnDataType(bindingPath ?? key), out converted))
+            if (!TendGridFunction.TryConvert(value, GetColumnDataType(bindingPath ?? key), out converted))
                 return false;
             row[key] = converted;
             this.DataSourceProvide.SetData(rowIndex, bindingPath ?? key, converted,
                 new TendGridDataChangedEventArgs(TendGridDataChangeAction.Update, rowIndex, rowIndex));
             return true;
-        }
-
-        /// <summary>
-        /// Converts an edited value (mostly text) to the column's type: "" is null for a
-        /// nullable or reference type; no type known leaves the value as it is.
-        /// </summary>
-        internal static bool TryConvert(object value, Type type, out object result)
-        {
-            result = value;
-            if (type == null || value == null || type.IsInstanceOfType(value))
-                return true;
-            Type target = TypeHelper.GetNonNullableType(type);
-            string text = value as string;
-            if (text != null && text.Trim().Length == 0 && (!type.IsValueType || target != type))
-            {
-                result = null;
-                return true;
-            }
-            if (target == typeof(string))
-            {
-                result = value.ToString();
-                return true;
-            }
-            if (!typeof(IConvertible).IsAssignableFrom(target) || !(value is IConvertible))
-                return false;
-            try
-            {
-                result = target.IsEnum ? Enum.Parse(target, value.ToString(), true)
-                                       : Convert.ChangeType(value, target, CultureInfo.CurrentCulture);
-                return true;
-            }
-            catch (FormatException) { }
-            catch (InvalidCastException) { }
-            catch (OverflowException) { }
-            catch (ArgumentException) { }
-            result = value;
-            return false;
         }
 
         private IEnumerable<decimal> NumericValues(string key)
@@ -300,30 +263,9 @@ namespace ELRIVEL.Controls
                 RowData row = GetDataItem(i);
                 object value = row != null ? row[key] : null;
                 decimal d;
-                if (TryGetDecimal(value, out d))
+                if (TendGridFunction.TryGetDecimal(value, out d))
                     yield return d;
             }
-        }
-
-        internal static bool TryGetDecimal(object value, out decimal result)
-        {
-            result = 0m;
-            if (value == null || value is bool || value is DateTime)
-                return false;
-            if (value is IConvertible && !(value is string))
-            {
-                try
-                {
-                    result = Convert.ToDecimal(value, CultureInfo.CurrentCulture);
-                    return true;
-                }
-                catch (FormatException) { return false; }
-                catch (InvalidCastException) { return false; }
-                catch (OverflowException) { return false; }
-            }
-            string text = value.ToString();
-            return decimal.TryParse(text, NumberStyles.Number, CultureInfo.CurrentCulture, out result)
-                   || decimal.TryParse(text, NumberStyles.Number, CultureInfo.InvariantCulture, out result);
         }
 
         /// <summary>The sum of the column's numeric values (0 when it has none).</summary>
