@@ -10,6 +10,7 @@ using Xunit;
 namespace Tests.ReportService
 {
     // The report service (021) started as the README starts it: mono-service in a folder of its own.
+    [Collection("ReportService")]
     public class ReportServiceTests
     {
         internal static string ServiceDir(string config)
@@ -90,10 +91,9 @@ namespace Tests.ReportService
             int port = FreePort();
             string dir = ServiceDir(null);
             MonoService(dir);
-            Thread.Sleep(3000);
-            Assert.False(Listening(port));
             string lockFile = Path.Combine(dir, "svc.lock");
-            Assert.False(File.Exists(lockFile) && ProcessAlive(File.ReadAllText(lockFile).Trim()));
+            Assert.True(WaitFor(() => !(File.Exists(lockFile) && ProcessAlive(File.ReadAllText(lockFile).Trim()))));
+            Assert.False(Listening(port));
         }
 
         static void LoadPolicy(string xml)
