@@ -4,12 +4,10 @@ using System.Text;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Controls;
-using System.Windows.Controls.Data.Input;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Shapes;
 using ELRIVEL.Controls.Primitives;
-using ELRIVEL.Controls.Behaviors;
 using System.Windows.Threading;
 
 namespace ELRIVEL.Controls
@@ -373,11 +371,11 @@ namespace ELRIVEL.Controls
             {
                 return;
             }
-            Point p = e.GetPosition(null);
+            Point p = e.GetPosition(Owner);
             TendGridCell overCell = null;
             // The topmost grid cell under the pointer wins; the hit test returns elements starting
             // at the top of the visual order.
-            var elementsInHostCoordinates = VisualTreeHelper.FindElementsInHostCoordinates(p, Owner);
+            var elementsInHostCoordinates = Owner.FindElementsAt(p);
             foreach (UIElement uiElement in elementsInHostCoordinates)
             {
                 if (uiElement is TendGridCell)
