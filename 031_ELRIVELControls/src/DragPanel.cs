@@ -163,7 +163,8 @@ namespace ELRIVEL.Controls
             }
             if (fe.Parent is Panel)
             {
-                return ((Panel)fe.Parent).Children.Remove(fe);
+                ((Panel)fe.Parent).Children.Remove(fe);
+                return true;
             }
             return false;
         }

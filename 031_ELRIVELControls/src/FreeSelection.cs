@@ -183,11 +183,9 @@ namespace ELRIVEL.Controls
                 RowUpperIndex = Owner.RowIndexFromSlot(this.Range.UpperSlot);
                 RowLowerIndex = Owner.RowIndexFromSlot(this.Range.LowerSlot);
                 count = Owner.DataConnection.Count;
-                // The lower row is compared with Count itself, not Count - 1, so a range ending
-                // one past the last item still gets through; GetDataItem is then relied on to
-                // return null or throw into the catch below.
+                // A range must lie within the items: 0 to Count - 1.
                 if (RowUpperIndex < 0
-                    || RowLowerIndex > count)
+                    || RowLowerIndex >= count)
                 {
                     return false;
                 }
@@ -263,9 +261,9 @@ namespace ELRIVEL.Controls
             // old origin and current cell are cleared so later moves draw nothing.
             if (!AllowSelect || beginEdit || Owner.IsRowLayout)
             {
-                if (popup.IsOpen)
+                if (this._popup.IsOpen)
                 {
-                    popup.IsOpen = false;
+                    this._popup.IsOpen = false;
                 }
                 this._originCellLocation = null;
                 this._currentCell = null;
@@ -277,7 +275,7 @@ namespace ELRIVEL.Controls
             this._captureMouse = this.canvas.CaptureMouse();
             if (this._captureMouse)
             {
-                popup.IsOpen = true;
+                this._popup.IsOpen = true;
                 this._originCellLocation = new Tuple<int, int>(colIndex, slot);
                 this._currentCell = this.GetCell(colIndex, slot);
                 this.Range = new FreeSelectionRange(colIndex, colIndex, slot, slot);

@@ -15,7 +15,7 @@ namespace ELRIVEL.Controls {
     /// PanelGrid and AdjustPannelGrid hold the logical layout and MapPanel maps it onto the
     /// template Grid.
     /// </summary>
-    public class GridLayout : ItemsControl {
+    public partial class GridLayout : ItemsControl {
 
         #region constructor and events
         public GridLayout() {
@@ -178,7 +178,7 @@ namespace ELRIVEL.Controls {
         public bool AutoChangeHeaderWidth { get; set; }
         /// <summary>
         /// When AutoChangeHeaderWidth is on, dragging a panel's horizontal splitter copies its
-        /// header row height to every other Normal panel in the same grid row.
+        /// header row height to every other explicit (Active) panel in the same grid row.
         /// </summary>
         void panel_DragHoriSplitter(object sender, EventArgs e) {
             if (AutoChangeHeaderWidth==false){
@@ -186,14 +186,14 @@ namespace ELRIVEL.Controls {
             }
             DragPanel sPanel = sender as DragPanel;
             foreach (DragPanel p in panelGrid.getSpecifyRowPanels(sPanel.RowIndex)) {
-                if (p != sPanel && p.Type==panelType.Normal) {
+                if (p != sPanel && p.Type==panelType.Active) {
                     p.horiRowDef.Height = sPanel.horiRowDef.Height;
                 }
             }
         }
 
         /// <summary>
-        /// The vertical splitter counterpart: the header column width is copied to the other Normal
+        /// The vertical splitter counterpart: the header column width is copied to the other Active
         /// panels in the same grid column.
         /// </summary>
         void panel_DragVertSplitter(object sender, EventArgs e) {
@@ -202,7 +202,7 @@ namespace ELRIVEL.Controls {
             }
             DragPanel sPanel = sender as DragPanel;
             foreach (DragPanel p in panelGrid.getSpecifyColumnPanels(sPanel.ColumnIndex)) {
-                if (p != sPanel && p.Type == panelType.Normal) {
+                if (p != sPanel && p.Type == panelType.Active) {
                     p.vertColDef.Width = sPanel.vertColDef.Width;
                 }
             }
@@ -636,12 +636,12 @@ namespace ELRIVEL.Controls {
         }
 
         /// <summary>
-        /// Gives a moved panel the header width of the first other Normal panel in its column. A
+        /// Gives a moved panel the header width of the first other Active panel in its column. A
         /// panel alone in its column keeps its own width.
         /// </summary>
         private void alignHeaderWidth(DragPanel panel) {
             IEnumerable<DragPanel> orderset = adjustPanel.Grid.getSpecifyColumnPanels(panel.ColumnIndex);
-            IEnumerable<DragPanel> heads = orderset.Where(p => p.Type != panelType.Normal);
+            IEnumerable<DragPanel> heads = orderset.Where(p => p.Type != panelType.Active);
             IEnumerable<DragPanel> normals = orderset.Except(heads);
             IEnumerable<DragPanel> exceptSelf = normals.Except(new DragPanel[] { panel });
             if (exceptSelf.Count() > 0) {
@@ -803,7 +803,7 @@ namespace ELRIVEL.Controls {
                 int lastRow = panel.RowIndex + panel.RowSpan - 1;
                 double remainIpart = 0;
                 for (int i = panel.RowIndex; i < lastRow; i++) {
-                    remainIpart += _rowsHeight[i];
+                    remainIpart += panelGrid.RowsHeight[i];
                 }
                 double lastHeight = e.Length - remainIpart;
                 if (lastHeight <= 0) { lastHeight = 10.0; }
@@ -821,7 +821,7 @@ namespace ELRIVEL.Controls {
                 int lastCol = panel.ColumnIndex + panel.ColumnSpan - 1;
                 double remainIpart = 0;
                 for (int i = panel.ColumnIndex; i < lastCol; i++) {
-                    remainIpart += _columnsWidth[i];
+                    remainIpart += panelGrid.ColumnsWidth[i];
                 }
                 double lastWidth = e.Length - remainIpart;
                 if (lastWidth <= 0) { lastWidth = 20.0; }
@@ -852,8 +852,8 @@ namespace ELRIVEL.Controls {
             map.ReSizeGrid(adjustPanel.Grid);
         }
         /// <summary>
-        /// These lists go into the PanelGrid when the template is applied. A call after that
-        /// replaces only the lists read by the resize handlers.
+        /// These lists go into the PanelGrid when the template is applied; a call after that has
+        /// no effect.
         /// </summary>
         public void InitGridWidthAndHeight(List<double> columnsWidth, List<double> rowsHeight) {
             _columnsWidth = columnsWidth;

@@ -40,7 +40,7 @@ namespace ELRIVEL.Controls
 
 		public static DependencyProperty TextAlignmentProperty = DependencyProperty.Register("TextAlignment", typeof(TextAlignment), typeof(TendGridCell), new PropertyMetadata(TextAlignment.Left, OnTextAlignmentPropertyChanged));
 
-		private static readonly DependencyProperty FloatButtonVisibilityProperty = DependencyProperty.Register("FloatButtonVisibilityProperty", typeof(Visibility), typeof(TendGridCell), new PropertyMetadata(Visibility.Collapsed));
+		private static readonly DependencyProperty FloatButtonVisibilityProperty = DependencyProperty.Register("FloatButtonVisibility", typeof(Visibility), typeof(TendGridCell), new PropertyMetadata(Visibility.Collapsed));
 
 		#region Public Members
 		public class PublicDevelopHook

@@ -217,9 +217,9 @@ namespace ELRIVEL.Controls
            
             foreach (var visibleColumn in OwningGrid.ColumnsInternal.GetVisibleColumns())
             {
-                TendGridCell cell = OwningRow.Cells[visibleColumn.Index];
-                TendGridCellsSequenceLayout.EnsureCellStyle(cell, visibleColumn);
-                TendGridCellsSequenceLayout.EnsureCellBackColor(cell, visibleColumn);
+                TendGridCell styledCell = OwningRow.Cells[visibleColumn.Index];
+                TendGridCellsSequenceLayout.EnsureCellStyle(styledCell, visibleColumn);
+                TendGridCellsSequenceLayout.EnsureCellBackColor(styledCell, visibleColumn);
             }
 
             double desiredHeight = 0;
