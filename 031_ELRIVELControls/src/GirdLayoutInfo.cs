@@ -11,9 +11,11 @@ using System.Text;
 namespace ELRIVEL.Controls {
 	/// <summary>
 	/// Only [DataMember] properties are written. Saved layouts are matched by property name, so
-	/// renaming one leaves its stored value unread and the property at its default.
+	/// renaming one leaves its stored value unread and the property at its default. The XML
+	/// namespace is the default one for this CLR namespace, spelled out so that writing does not
+	/// read the assembly's attributes (a runtime without WPF cannot).
 	/// </summary>
-	[DataContract]
+	[DataContract(Namespace = "http://schemas.datacontract.org/2004/07/ELRIVEL.Controls")]
 	public class DragPanelInfo {
 		[DataMember]
 		public TitlePosition TitlePos { get; set; }
@@ -54,7 +56,7 @@ namespace ELRIVEL.Controls {
 		}
 	}
 
-	[DataContract]
+	[DataContract(Namespace = "http://schemas.datacontract.org/2004/07/ELRIVEL.Controls")]
 	public class GridLayoutInfo {
 		[DataMember]
 		public List<DragPanelInfo> panelInfos { get; set; }
