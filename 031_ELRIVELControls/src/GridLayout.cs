@@ -310,6 +310,9 @@ namespace ELRIVEL.Controls {
             panel.Height = panel.ActualHeight;
             grid.Children.Remove(panel);
             canvas.Children.Add(panel);           
+            // The moves add to Canvas.Left/Top, which start at 0 in Silverlight but NaN in WPF.
+            if (double.IsNaN(Canvas.GetLeft(panel))) { Canvas.SetLeft(panel, 0); }
+            if (double.IsNaN(Canvas.GetTop(panel))) { Canvas.SetTop(panel, 0); }
             Point pos = e.GetPosition(panel);//refresh lastdragposition           
             setPanelPosition(panel, pos);
             // Start point in grid coordinates. DragFinished compares it with the drop point to
