@@ -65,8 +65,17 @@ namespace ELRIVEL.Controls
                 }
                 _formatBox = null;
             }
+            if (_textBox != null)
+            {
+                _textBox.RemoveHandler(UIElement.LostFocusEvent, new RoutedEventHandler(TextBox_LostFocus));
+            }
             base.OnApplyTemplate();
             _textBox = GetTemplateChild(ElementTextBox) as TextBox;
+            if (_textBox != null)
+            {
+                // After the stock handler, which shows the date in the culture's format again.
+                _textBox.AddHandler(UIElement.LostFocusEvent, new RoutedEventHandler(TextBox_LostFocus), true);
+            }
             ApplyInputMode();
             ShowSelectedDate();
         }
@@ -74,6 +83,27 @@ namespace ELRIVEL.Controls
         protected override void OnSelectedDateChanged(SelectionChangedEventArgs e)
         {
             base.OnSelectedDateChanged(e);
+            ShowSelectedDate();
+        }
+
+        /// <summary>
+        /// The stock picker reads typed text with the culture only; text it cannot read but the
+        /// pattern can becomes the selected date instead of an error.
+        /// </summary>
+        protected override void OnDateValidationError(DatePickerDateValidationErrorEventArgs e)
+        {
+            DateTime date;
+            if (!string.IsNullOrEmpty(_pattern) && e.Text != null &&
+                DateTime.TryParseExact(e.Text, _pattern, CultureInfo.CurrentCulture, DateTimeStyles.AllowWhiteSpaces, out date))
+            {
+                SelectedDate = date;
+                return;
+            }
+            base.OnDateValidationError(e);
+        }
+
+        private void TextBox_LostFocus(object sender, RoutedEventArgs e)
+        {
             ShowSelectedDate();
         }
 
