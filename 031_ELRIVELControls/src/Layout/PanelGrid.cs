@@ -22,6 +22,8 @@ namespace ELRIVEL.Controls
         private readonly List<double> _columnsWidth;
         private readonly List<List<DragPanel>> _matrix = new List<List<DragPanel>>();
         private readonly List<DragPanel> _placeholders = new List<DragPanel>();
+        private int _rowCount;
+        private int _columnCount;
 
         public PanelGrid(List<DragPanel> panels, List<double> rowsHeight, List<double> columnsWidth)
         {
@@ -54,14 +56,20 @@ namespace ELRIVEL.Controls
             get { return _columnsWidth; }
         }
 
+        /// <summary>
+        /// Rows of the matrix: the row count of the lists when it was built.
+        /// </summary>
         public int RowCount
         {
-            get { return _rowsHeight.Count; }
+            get { return _rowCount; }
         }
 
+        /// <summary>
+        /// Columns of the matrix: the column count of the lists when it was built.
+        /// </summary>
         public int ColumnCount
         {
-            get { return _columnsWidth.Count; }
+            get { return _columnCount; }
         }
 
         /// <summary>
@@ -125,6 +133,8 @@ namespace ELRIVEL.Controls
                 }
             }
 
+            _rowCount = _rowsHeight.Count;
+            _columnCount = _columnsWidth.Count;
             for (int i = 0; i < RowCount; i++)
             {
                 _matrix.Add(new List<DragPanel>(new DragPanel[ColumnCount]));
