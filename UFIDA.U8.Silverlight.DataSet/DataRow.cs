@@ -19,11 +19,6 @@ namespace UFIDA.U8.Silverlight.DataSet
             }
         }
 
-        public DataTable Table
-        {
-            get { return _table; }
-        }
-
         public string this[int columnIndex]
         {
             get

@@ -42,7 +42,7 @@ namespace UFIDA.U8.UAP.Runtime.Common
         /// <summary>
         /// The login (operation) date; today when the sign-in gave none.
         /// </summary>
-        public DateTime LoginDate
+        private DateTime LoginDate
         {
             get
             {

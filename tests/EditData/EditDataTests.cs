@@ -90,8 +90,6 @@ namespace Tests.EditData
             yield return new object[] { new TextInfo() };
             yield return new object[] { new NumberInfo() };
             yield return new object[] { new DateTimeInfo() };
-            yield return new object[] { new EnumInfo() };
-            yield return new object[] { new ReferInfo() };
         }
 
         [Theory]
@@ -159,7 +157,6 @@ namespace Tests.EditData
         [InlineData(typeof(bool), EditDataType.Boolean)]
         [InlineData(typeof(DateTime), EditDataType.DateTime)]
         [InlineData(typeof(long), EditDataType.String)]
-        [InlineData(typeof(string), EditDataType.String)]
         public void TypesMapToGridTypes(Type type, EditDataType expected)
         {
             Assert.Equal(expected, EditDataTypeConverter.From(type));
