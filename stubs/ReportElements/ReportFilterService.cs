@@ -42,10 +42,8 @@ namespace UFIDA.U8.UAP.Services.ReportFilterService
     [Serializable]
     public class FilterItem
     {
-        public string Key { get; set; }
         public string Value1 { get; set; }
         public string Value2 { get; set; }
-        public bool HasSecondValue { get; set; }
     }
 
     /// <summary>The user's filter values by key (the engine hands keys in lower case).</summary>
@@ -53,8 +51,6 @@ namespace UFIDA.U8.UAP.Services.ReportFilterService
     public class FilterSrv
     {
         private readonly Dictionary<string, object> innerlist = new Dictionary<string, object>();
-
-        public Dictionary<string, object> Innerlist { get { return innerlist; } }
 
         public ICollection Keys { get { return innerlist.Keys; } }
 
@@ -71,7 +67,7 @@ namespace UFIDA.U8.UAP.Services.ReportFilterService
         /// <summary>Adds a key's values; an empty value is "".</summary>
         public void Add(string key, string value1, string value2)
         {
-            innerlist[key.ToLower()] = new FilterItem { Key = key.ToLower(), Value1 = value1 ?? "", Value2 = value2 ?? "", HasSecondValue = value2 != null };
+            innerlist[key.ToLower()] = new FilterItem { Value1 = value1 ?? "", Value2 = value2 ?? "" };
         }
 
         public bool Contains(string key)
