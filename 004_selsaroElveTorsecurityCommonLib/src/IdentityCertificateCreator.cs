@@ -90,8 +90,8 @@ namespace selsaro.ElveTor.security.CommonLib
 
             if ((str == null) || (str.Length == 0))
             {
-                // The host's LoginPluginConfig setting, else resolved against the process current directory.
-                string configFile = System.Configuration.ConfigurationManager.AppSettings["LoginPluginConfig"] ?? Path.Combine(System.Environment.CurrentDirectory, "UFCOMSQL", "UFIDA.U8.Framework.LoginPlugin.config");
+                // Resolved against the process current directory.
+                string configFile = Path.Combine(System.Environment.CurrentDirectory, "UFCOMSQL", "UFIDA.U8.Framework.LoginPlugin.config");
                 var reader = CustomTypeAlias.CreateXmlReader(configFile);
 
                 while (reader.Read())

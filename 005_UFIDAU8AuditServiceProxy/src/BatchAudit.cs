@@ -21,7 +21,6 @@ namespace UFIDA.U8.Audit.WorkList
 
         public BatchAudit(string taskId)
         {
-            TaskId = taskId;
             Title = "审核 " + taskId;
             Width = 400;
             SizeToContent = SizeToContent.Height;
@@ -48,8 +47,6 @@ namespace UFIDA.U8.Audit.WorkList
             panel.Children.Add(buttons);
             Content = panel;
         }
-
-        public string TaskId { get; private set; }
 
         public AuditAction AuditCode { get; private set; }
 

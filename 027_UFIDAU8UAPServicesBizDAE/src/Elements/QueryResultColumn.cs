@@ -8,8 +8,5 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
     [DataContract]
     public class QueryResultColumn : TableColumn
     {
-        public QueryResultColumn()
-        {
-        }
     }
 }
