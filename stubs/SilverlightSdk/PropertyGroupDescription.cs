@@ -10,11 +10,6 @@ namespace ELRIVEL.Windows.Data
     {
         private readonly bool _byIndexer;
 
-        public PropertyGroupDescription(string propertyName)
-            : this(propertyName, false)
-        {
-        }
-
         public PropertyGroupDescription(string propertyName, bool byIndexer)
             : base(propertyName)
         {

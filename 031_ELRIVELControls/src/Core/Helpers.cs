@@ -172,6 +172,14 @@ namespace ELRIVEL.Controls
                 element.Style = style;
         }
 
+        /// <summary>Takes the element out of the panel holding it, if any.</summary>
+        public static void DetachFromParent(this FrameworkElement element)
+        {
+            Panel parent = element.Parent as Panel;
+            if (parent != null)
+                parent.Children.Remove(element);
+        }
+
         /// <summary>
         /// The top of the element's visual tree (its window when shown): what Silverlight's
         /// TransformToVisual(null) measured against.

@@ -300,12 +300,6 @@ namespace ELRIVEL.Controls
             get { return _selectedRows.Count > 0 ? _selectedRows[_selectedRows.Count - 1] : null; }
         }
 
-        /// <summary>The RowData of the selected rows.</summary>
-        public IList<RowData> SelectedRowsData
-        {
-            get { return _selectedRows.AsReadOnly(); }
-        }
-
         public bool ShowTotalSummaryRow
         {
             get { return _showtotalsummaryrow; }
@@ -448,9 +442,7 @@ namespace ELRIVEL.Controls
         {
             if (_editingRow != null && _editingColumnIndex == index)
                 CancelEdit();
-            Panel headerParent = column.HeaderCell.Parent as Panel;
-            if (headerParent != null)
-                headerParent.Children.Remove(column.HeaderCell);
+            column.HeaderCell.DetachFromParent();
             this.MultiHeadersInternal.RemoveColumnHeadersCell(column);
             if (column.key != null && this.Columns[column.key] == null)
                 this.ColumnDataMetas.RemoveColumnMeta(this.ColumnDataMetas.GetColumnMeta(column.key));
@@ -702,14 +694,10 @@ namespace ELRIVEL.Controls
                 this.ColumnsInternal.FillerColumn.IsRepresented = false;
                 foreach (TendGridColumn column in this.Columns)
                 {
-                    Panel parent = column.HeaderCell.Parent as Panel;
-                    if (parent != null)
-                        parent.Children.Remove(column.HeaderCell);
+                    column.HeaderCell.DetachFromParent();
                     _columnHeadersPresenter.Children.Add(column.HeaderCell);
                 }
-                Panel fillerParent = this.ColumnsInternal.FillerColumn.HeaderCell.Parent as Panel;
-                if (fillerParent != null)
-                    fillerParent.Children.Remove(this.ColumnsInternal.FillerColumn.HeaderCell);
+                this.ColumnsInternal.FillerColumn.HeaderCell.DetachFromParent();
             }
             _TendGridtotalsummarypresenter = GetTemplateChild(TendGrid_elementTotalSummaryPresenterName) as TendGridTotalSummaryPresenter;
             if (_TendGridtotalsummarypresenter != null)
@@ -804,9 +792,7 @@ namespace ELRIVEL.Controls
             foreach (TendGridRow old in _loadedRows)
             {
                 old.OwningGrid = null;
-                Panel parent = old.Parent as Panel;
-                if (parent != null)
-                    parent.Children.Remove(old);
+                old.DetachFromParent();
             }
             _loadedRows.Clear();
             _slotcount = 0;
@@ -1116,7 +1102,10 @@ namespace ELRIVEL.Controls
                 // The canvas can take the mouse only once its popup is open.
                 if (this.FreeSelection.AllowSelect && _editingRow == null)
                     _freeSelectionPopup.IsOpen = true;
-                if (!this.FreeSelection.ProcessMouseLeftButtonDown(columnIndex, slot, _editingRow != null, _rowsPresenter, _freeSelectionPopup))
+                // Handed over once: FreeSelection closes a popup it is given again, and its canvas
+                // could then not take the mouse.
+                Popup handOver = _freeSelectionPopup.Child == null ? _freeSelectionPopup : null;
+                if (!this.FreeSelection.ProcessMouseLeftButtonDown(columnIndex, slot, _editingRow != null, _rowsPresenter, handOver))
                     _freeSelectionPopup.IsOpen = false;
                 UIElement selectionCanvas = _freeSelectionPopup.Child;
                 if (selectionCanvas != null)
@@ -1230,18 +1219,13 @@ namespace ELRIVEL.Controls
         }
 
         /// <summary>Puts the current cell into editing through its column's editing element.</summary>
-        public bool BeginEdit()
-        {
-            return BeginEdit(null);
-        }
-
         private bool BeginEdit(RoutedEventArgs editingEventArgs)
         {
             if (_editingRow != null)
                 return true;
             TendGridColumn column = this.CurrentColumn;
             TendGridRow row = GetRowFromSlot(_currentSlot);
-            if (column == null || row == null || column.IsReadOnly || this.IsReadOnlyGrid || column.Index >= row.Cells.Count)
+            if (column == null || row == null || column.IsReadOnly || column.Index >= row.Cells.Count)
                 return false;
             TendGridBeginningEditEventArgs e = new TendGridBeginningEditEventArgs(column, row);
             EventHandler<TendGridBeginningEditEventArgs> handler = this.BeginningEdit;
@@ -1257,9 +1241,7 @@ namespace ELRIVEL.Controls
             _editingColumnIndex = column.Index;
             _editingElement = element;
             _editingEventArgs = editingEventArgs;
-            Panel oldParent = element.Parent as Panel;
-            if (oldParent != null)
-                oldParent.Children.Remove(element);
+            element.DetachFromParent();
             ContentControl oldHost = element.Parent as ContentControl;
             if (oldHost != null)
                 oldHost.Content = null;
@@ -1359,9 +1341,6 @@ namespace ELRIVEL.Controls
             if (this.IsKeyboardFocusWithin)
                 Focus();
         }
-
-        /// <summary>No cell can be edited.</summary>
-        public bool IsReadOnlyGrid { get; set; }
 
         protected override void OnKeyDown(KeyEventArgs e)
         {

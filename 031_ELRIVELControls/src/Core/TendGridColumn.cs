@@ -447,89 +447,11 @@ namespace ELRIVEL.Controls
     /// </summary>
     public class TendGridTextColumn : TendGridBoundColumn
     {
-        private const string TendGridTextColumn_fontFamilyName = "FontFamily";
-        private const string TendGridTextColumn_fontSizeName = "FontSize";
-        private const string TendGridTextColumn_fontStyleName = "FontStyle";
-        private const string TendGridTextColumn_fontWeightName = "FontWeight";
-        private const string TendGridTextColumn_foregroundName = "Foreground";
-
-        public static readonly DependencyProperty FontFamilyProperty =
-            DependencyProperty.Register("FontFamily", typeof(System.Windows.Media.FontFamily), typeof(TendGridTextColumn), new PropertyMetadata(OnFontFamilyPropertyChanged));
-
-        private double? _fontSize;
-        private FontStyle? _fontStyle;
-        private FontWeight? _fontWeight;
-        private System.Windows.Media.Brush _foreground;
-
-        public System.Windows.Media.FontFamily FontFamily
-        {
-            get { return (System.Windows.Media.FontFamily)GetValue(FontFamilyProperty); }
-            set { SetValue(FontFamilyProperty, value); }
-        }
-
-        private static void OnFontFamilyPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            ((TendGridTextColumn)d).NotifyPropertyChanged(TendGridTextColumn_fontFamilyName);
-        }
-
-        public double FontSize
-        {
-            get { return _fontSize ?? double.NaN; }
-            set
-            {
-                if (_fontSize == null || _fontSize.Value != value)
-                {
-                    _fontSize = value;
-                    NotifyPropertyChanged(TendGridTextColumn_fontSizeName);
-                }
-            }
-        }
-
-        public FontStyle FontStyle
-        {
-            get { return _fontStyle ?? FontStyles.Normal; }
-            set
-            {
-                if (_fontStyle == null || _fontStyle.Value != value)
-                {
-                    _fontStyle = value;
-                    NotifyPropertyChanged(TendGridTextColumn_fontStyleName);
-                }
-            }
-        }
-
-        public FontWeight FontWeight
-        {
-            get { return _fontWeight ?? FontWeights.Normal; }
-            set
-            {
-                if (_fontWeight == null || _fontWeight.Value != value)
-                {
-                    _fontWeight = value;
-                    NotifyPropertyChanged(TendGridTextColumn_fontWeightName);
-                }
-            }
-        }
-
-        public System.Windows.Media.Brush Foreground
-        {
-            get { return _foreground; }
-            set
-            {
-                if (_foreground != value)
-                {
-                    _foreground = value;
-                    NotifyPropertyChanged(TendGridTextColumn_foregroundName);
-                }
-            }
-        }
-
         protected override FrameworkElement GenerateElement(TendGridCell cell, object dataItem)
         {
             TextBlock textBlock = new TextBlock();
             textBlock.Margin = new Thickness(4);
             textBlock.VerticalAlignment = VerticalAlignment.Center;
-            ApplyFont(textBlock);
             if (this.Binding != null)
             {
                 textBlock.SetBinding(TextBlock.TextProperty, this.Binding);
@@ -544,7 +466,6 @@ namespace ELRIVEL.Controls
             TextBox textBox = new TextBox();
             textBox.VerticalAlignment = VerticalAlignment.Stretch;
             textBox.Background = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.Transparent);
-            ApplyFont(textBox);
             RowData row = dataItem as RowData;
             if (row != null && !string.IsNullOrEmpty(this.key))
             {
@@ -575,54 +496,6 @@ namespace ELRIVEL.Controls
         {
             TextBox textBox = editedElement as TextBox;
             return textBox != null ? textBox.Text : null;
-        }
-
-        protected internal override void RefreshCellContent(FrameworkElement element, string propertyName)
-        {
-            if (element == null)
-                throw new ArgumentNullException("element");
-            if (!(element is TextBox) && !(element is TextBlock))
-                return;
-            if (propertyName == TendGridTextColumn_fontFamilyName)
-                element.SetValue(TextElementFontFamily, this.FontFamily);
-            else if (propertyName == TendGridTextColumn_fontSizeName)
-                SetTextFontSize(element);
-            else if (propertyName == TendGridTextColumn_fontStyleName)
-                element.SetValue(System.Windows.Documents.TextElement.FontStyleProperty, this.FontStyle);
-            else if (propertyName == TendGridTextColumn_fontWeightName)
-                element.SetValue(System.Windows.Documents.TextElement.FontWeightProperty, this.FontWeight);
-            else if (propertyName == TendGridTextColumn_foregroundName)
-                element.SetValue(System.Windows.Documents.TextElement.ForegroundProperty, this.Foreground);
-            else
-                ApplyFont(element);
-        }
-
-        private static DependencyProperty TextElementFontFamily
-        {
-            get { return System.Windows.Documents.TextElement.FontFamilyProperty; }
-        }
-
-        private void ApplyFont(FrameworkElement element)
-        {
-            if (DependencyProperty.UnsetValue != ReadLocalValue(FontFamilyProperty))
-                element.SetValue(TextElementFontFamily, this.FontFamily);
-            if (_fontSize != null)
-                SetTextFontSize(element);
-            if (_fontStyle != null)
-                element.SetValue(System.Windows.Documents.TextElement.FontStyleProperty, _fontStyle.Value);
-            if (_fontWeight != null)
-                element.SetValue(System.Windows.Documents.TextElement.FontWeightProperty, _fontWeight.Value);
-            if (_foreground != null)
-                element.SetValue(System.Windows.Documents.TextElement.ForegroundProperty, _foreground);
-        }
-
-        private void SetTextFontSize(DependencyObject textElement)
-        {
-            double fontSize = this.FontSize;
-            if (double.IsNaN(fontSize))
-                textElement.ClearValue(System.Windows.Documents.TextElement.FontSizeProperty);
-            else
-                textElement.SetValue(System.Windows.Documents.TextElement.FontSizeProperty, fontSize);
         }
     }
 

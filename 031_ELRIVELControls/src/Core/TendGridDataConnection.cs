@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using ELRIVEL.Windows.Data;
@@ -36,7 +35,7 @@ namespace ELRIVEL.Controls
             get { return this.DataSourceProvide != null ? this.DataSourceProvide.GetCount() : 0; }
         }
 
-        public ICollectionView CollectionView { get; private set; }
+        public PagedCollectionView CollectionView { get; private set; }
 
         public bool IsCachedAllData { get; private set; }
 
@@ -211,8 +210,7 @@ namespace ELRIVEL.Controls
         {
             if (this.IsGrouping)
             {
-                ListCollectionViewAccess view = new ListCollectionViewAccess(this.CollectionView);
-                RowData row = view.GetItemAt(slot) as RowData;
+                RowData row = slot >= 0 && slot < this.CollectionView.Count ? this.CollectionView.GetItemAt(slot) as RowData : null;
                 return row != null ? row.DataSourceItemIndex : -1;
             }
             return slot;
@@ -223,7 +221,7 @@ namespace ELRIVEL.Controls
             if (this.IsGrouping)
             {
                 RowData row = GetDataItem(rowIndex);
-                return row == null ? -1 : new ListCollectionViewAccess(this.CollectionView).IndexOf(row);
+                return row == null ? -1 : this.CollectionView.IndexOf(row);
             }
             return rowIndex;
         }
@@ -291,46 +289,6 @@ namespace ELRIVEL.Controls
         {
             List<decimal> values = NumericValues(key).ToList();
             return values.Count == 0 ? (object)null : values.Sum() / values.Count;
-        }
-
-        /// <summary>GetItemAt/IndexOf of the view, which ICollectionView itself lacks.</summary>
-        private struct ListCollectionViewAccess
-        {
-            private readonly ICollectionView _view;
-
-            public ListCollectionViewAccess(ICollectionView view)
-            {
-                _view = view;
-            }
-
-            public object GetItemAt(int index)
-            {
-                System.Windows.Data.CollectionView cv = _view as System.Windows.Data.CollectionView;
-                if (cv != null)
-                    return index >= 0 && index < cv.Count ? cv.GetItemAt(index) : null;
-                int i = 0;
-                foreach (object item in _view)
-                {
-                    if (i++ == index)
-                        return item;
-                }
-                return null;
-            }
-
-            public int IndexOf(object item)
-            {
-                System.Windows.Data.CollectionView cv = _view as System.Windows.Data.CollectionView;
-                if (cv != null)
-                    return cv.IndexOf(item);
-                int i = 0;
-                foreach (object o in _view)
-                {
-                    if (Equals(o, item))
-                        return i;
-                    i++;
-                }
-                return -1;
-            }
         }
     }
 }

@@ -18,7 +18,6 @@ namespace ELRIVEL.Controls
         private readonly Dictionary<string, string> _captions = new Dictionary<string, string>();
         private readonly HashSet<int> _filled = new HashSet<int>();
         private Style _style;
-        private double _top;
 
         public TendGridMultiHeader()
         {
@@ -74,9 +73,7 @@ namespace ELRIVEL.Controls
             if (_cells.TryGetValue(column, out cell))
             {
                 _cells.Remove(column);
-                Panel parent = cell.Parent as Panel;
-                if (parent != null)
-                    parent.Children.Remove(cell);
+                cell.DetachFromParent();
             }
         }
 
@@ -116,7 +113,6 @@ namespace ELRIVEL.Controls
 
         internal void MeasureCell(double top)
         {
-            _top = top;
             double height = double.IsNaN(this.Height) ? 20d : this.Height;
             foreach (KeyValuePair<TendGridColumn, TendGridColumnHeader> pair in _cells)
             {

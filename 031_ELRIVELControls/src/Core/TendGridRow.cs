@@ -173,10 +173,10 @@ namespace ELRIVEL.Controls
                 _cellsPresenter.OwningRow = this;
                 foreach (TendGridCell cell in this.Cells)
                 {
-                    DetachFromParent(cell);
+                    cell.DetachFromParent();
                     _cellsPresenter.Children.Add(cell);
                 }
-                DetachFromParent(this.FillerCell);
+                this.FillerCell.DetachFromParent();
                 _cellsPresenter.Children.Add(this.FillerCell);
             }
             TendGridRowHeader header = GetTemplateChild(TendGridRow_elementRowHeader) as TendGridRowHeader;
@@ -215,13 +215,6 @@ namespace ELRIVEL.Controls
             return base.ArrangeOverride(arrangeBounds);
         }
 
-        private static void DetachFromParent(FrameworkElement element)
-        {
-            Panel parent = element.Parent as Panel;
-            if (parent != null)
-                parent.Children.Remove(element);
-        }
-
         internal void OnCellInserted(int index, TendGridCell cell)
         {
             if (_cellsPresenter != null)
@@ -230,9 +223,7 @@ namespace ELRIVEL.Controls
 
         internal void OnCellRemoved(TendGridCell cell)
         {
-            Panel parent = cell.Parent as Panel;
-            if (parent != null)
-                parent.Children.Remove(cell);
+            cell.DetachFromParent();
         }
     }
 

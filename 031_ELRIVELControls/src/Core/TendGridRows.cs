@@ -40,11 +40,6 @@ namespace ELRIVEL.Controls
         {
             get { return GetRowItem(rowIndex); }
         }
-
-        internal void Clear()
-        {
-            _items.Clear();
-        }
     }
 
     /// <summary>The settings of one data row.</summary>

@@ -58,11 +58,7 @@ namespace ELRIVEL.Controls
         {
             if (_formatBox != null)
             {
-                Panel oldHost = _formatBox.Parent as Panel;
-                if (oldHost != null)
-                {
-                    oldHost.Children.Remove(_formatBox);
-                }
+                _formatBox.DetachFromParent();
                 _formatBox = null;
             }
             if (_textBox != null)
@@ -225,11 +221,7 @@ namespace ELRIVEL.Controls
             }
             else if (_formatBox != null)
             {
-                Panel formatHost = _formatBox.Parent as Panel;
-                if (formatHost != null)
-                {
-                    formatHost.Children.Remove(_formatBox);
-                }
+                _formatBox.DetachFromParent();
                 _formatBox = null;
                 _textBox.Visibility = Visibility.Visible;
             }
