@@ -7,7 +7,7 @@ namespace UFIDA.U8.Silverlight.DataSet
 {
     /// <summary>
     /// A set of tables whose values are held as text, filled from the XML that a Microsoft
-    /// DataSet writes (with or without inline schema, or as a diffgram).
+    /// DataSet writes with or without inline schema (not a diffgram, which loads no tables).
     /// </summary>
     public class DataSet
     {
