@@ -35,7 +35,15 @@ namespace UFIDA.U8.Report.SLPrint
         protected void InitPrintSection()
         {
             //标题要认识的Key
-            Section section = _report.Sections[SectionType.PageTitle];
+            Section section = _report.Sections[SectionType.ReportHeader];
+            if (section != null)
+            {
+                foreach (Cell cell in section.Cells)
+                {
+                    this._printpages.AddAKey(cell);
+                }
+            }
+            section = _report.Sections[SectionType.PrintPageTitle];
             if (section != null)
             {
                 foreach (Cell cell in section.Cells)

@@ -75,9 +75,7 @@ namespace UFIDA.U8.UAP.Runtime.UIModel
             _bizEntity = bizEntity;
             // The entity keeps this instance as its UI observer from here on.
             _bizEntity.UIObserver = this;
-            // Starts empty, so GetCount is 0 until rows are added or RefreshUIObserver supplies a
-            // list.
-            _dataSource = new List<DataRow>();
+            _dataSource = new List<DataRow>(bizEntity.Data.BaseTable.Rows);
         }
 
         /// <summary>

@@ -371,7 +371,7 @@ namespace ELRIVEL.Controls
                     double thisHeight = ActualHeight;
                     if (_root != null)
                     {
-                        GeneralTransform holdTransform = _root.TransformToVisual(Application.Current.MainWindow);
+                        GeneralTransform holdTransform = _root.TransformToVisual(this.GetRootVisual());
                         if (holdTransform != null)
                         {
                             Point relativePoint = new Point(0, 0);

@@ -3,6 +3,7 @@
 // A sign-in yields a token <selsaro><data><SignedToken id=".." UserId=".." .../></data></selsaro>
 // carrying what the login was given; the login COM stand-in (U8Login) reads the same token.
 using System;
+using System.Globalization;
 using System.Xml;
 using SelsaRo.U8.Framework.LoginContext;
 
@@ -58,6 +59,9 @@ namespace SelsaRo.U8.Framework.Login.UI
             userToken = dom.OuterXml;
             LoginUserData = GetLoginInfo(userToken);
             LoginUserData.Password = password;
+            LoginUserData.UserName = userId;
+            LoginUserData.iMonth = date.Month;
+            LoginUserData.LanguageID = CultureInfo.CurrentUICulture.Name;
             return true;
         }
     }

@@ -30,7 +30,7 @@ namespace Tests.Print
             return row;
         }
 
-        // A report grouped by region, two rows a page; the page footer shows the group's sums.
+        // A report grouped by region, two rows a page; the header shows a page's first qty, the page footer the group's sums.
         private static Report2 Report()
         {
             var report = new Report2 { CacheID = "c1", RowsCount = 5, GroupLevels = 1, HasGroupRelateExpression = true, bShowDetail = true };
@@ -39,6 +39,9 @@ namespace Tests.Print
             header.Cells.Add(new Cell { Type = "CommonLabel", Name = "title", Caption = "销售报表", X = 100, Y = 10, Width = 200, Height = 30, Visible = true });
             header.Cells.Add(Exp("pageno", "Page()", FormulaType.Common));
             report.Sections[SectionType.ReportHeader] = header;
+            var title = new Section();
+            title.Cells.Add(Exp("first", "getdata(\"qty\")", FormulaType.PrintPageSum, fromTask: true));
+            report.Sections[SectionType.PrintPageTitle] = title;
             var columns = new Section();
             columns.Cells.Add(new Label { Name = "qty", Caption = "数量", X = 80, Width = 60, Height = 20, Visible = true });
             columns.Cells.Add(new Label { Name = "region", Caption = "地区", X = 0, Width = 80, Height = 20, Visible = true });
@@ -82,7 +85,7 @@ namespace Tests.Print
             var parts = data.Root.Elements("任务").ToList();
             Assert.Equal(2, parts.Count);
             XElement first = parts[0];
-            Assert.Equal(new[] { "销售报表", "%p" }, first.Element("表头").Elements("字段").Select(f => f.Value));
+            Assert.Equal(new[] { "销售报表", "%p", "3" }, first.Element("表头").Elements("字段").Select(f => f.Value));
             Assert.Equal(new[] { "地区", "数量", "金额@2|单价,金额", "activeText0" }, first.Element("表体").Element("表体头").Elements("单元").Select(c => c.Value));
             Assert.Equal(new[] { "region", "qty", "price", "money", "pagesum(\"qty\")" },
                 first.Element("表体").Element("表体行").Elements("单元").Select(c => (string)c.Attribute("sCellName")));

@@ -55,9 +55,7 @@ namespace Tests.Voucher
 
         private static UIModelBase Model()
         {
-            var model = new UIModelBase(new BizModelParameter { BizModelMeta = Meta, BizModelType = BizModelTypeEnum.Archive }, Data());
-            model.Refresh(Data());
-            return model;
+            return new UIModelBase(new BizModelParameter { BizModelMeta = Meta, BizModelType = BizModelTypeEnum.Archive }, Data());
         }
 
         [Fact]

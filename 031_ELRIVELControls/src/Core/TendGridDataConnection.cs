@@ -172,6 +172,8 @@ namespace ELRIVEL.Controls
         private void FillRow(RowData row, int rowIndex)
         {
             IDataSource source = this.DataSourceProvide;
+            // An array source reads its slots by the columns it names when asked for them.
+            _ = this.ColumnsInfo;
             int bandLevel = _owner.BandLevel;
             foreach (ColumnDataMeta meta in _owner.ColumnDataMetas.GetColumnMeta())
             {
