@@ -406,10 +406,10 @@ namespace salereport
                         //dKeepdate 日期筛选
                         strdKeepDate = "dKeepDate>='" + EscapeQuotes(filterSvr[FilterKey].Value1) + "'";
                         int j = "dKeepDate >= '2012-12-13'".Length;
-                        int k = paramWhere.IndexOf("dKeepDate");
+                        int k = whereSB.ToString().IndexOf("dKeepDate");
                         if (k != -1)
                         {
-                            if (paramWhere.IndexOf("AND", k) != -1)
+                            if (whereSB.ToString().IndexOf("AND", k) != -1)
                             {
                                 whereSB.Remove(k, j + 4);
                             }
@@ -423,13 +423,13 @@ namespace salereport
                         switch (filterSvr[FilterKey].Value1)
                         {
                             case "已关闭":
-                                int iDetailOrderState = paramWhere.IndexOf("orderstate", 0);
+                                int iDetailOrderState = whereSB.ToString().IndexOf("orderstate", 0);
                                 whereSB.Remove(iDetailOrderState, sOrderState.Length);
 
                                 whereSB.Insert(iDetailOrderState, " isnull(so_sodetails.csCloser,'') <>'' ");//已关闭
                                 break;
                             case "未关闭":
-                                int iOrderState = paramWhere.IndexOf("orderstate", 0);
+                                int iOrderState = whereSB.ToString().IndexOf("orderstate", 0);
                                 whereSB.Remove(iOrderState, sOrderState.Length);
 
                                 whereSB.Insert(iOrderState, " isnull(so_sodetails.csCloser,'') ='' ");//未关闭

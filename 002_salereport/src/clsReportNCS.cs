@@ -146,7 +146,7 @@ namespace salereport
         //取 Where 条件
         private string GetWhere(ref string strWhere, ref int intUnitNum)
         {
-            strWhere = " ";
+            strWhere = "";
             String strBatchTemp = string.Empty;
             String strSpecialFilter = string.Empty;
 

@@ -120,6 +120,12 @@ namespace UFIDA.U8.ExpressionEditor.Convertor
                     {
                         string tempText = text.Substring(0, couS + 1);
                         char c = ReadChar(text, couS);
+                        // The text up to this parenthesis is written at the depth it was read in.
+                        string s = text.Substring(couBeforeS, couS - couBeforeS);
+                        writer.Write(s);
+                        if (parenthesesStack.Count > 1) funcWriter.Write(s.Replace(',', '#'));
+                        else funcWriter.Write(s);
+                        couBeforeS = couS;
                         if (parenthesesStack.Count > 0)
                         {
                             if (parenthesesStack.Peek() == c)

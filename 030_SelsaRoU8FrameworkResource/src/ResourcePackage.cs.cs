@@ -226,18 +226,29 @@ namespace SelsaRo.U8.Framework.Resource
                 this._resMgr.ReleaseAllResources();
             }
 
-            string localId = cultureName;
-            string fileName = _resFileName + "." + localId;
-            MemoryStream assemblyPart = new MemoryStream();
-            using (Stream s = ResSrvCommon.GetFileStream(ResSrvCommon.SL_RESOURCEPATH + fileName + ".dll")) s.CopyTo(assemblyPart);
-            Assembly resAssemblyMgr = Assembly.Load(assemblyPart.ToArray());
-            if (resAssemblyMgr == null)
+            try
             {
-                string Msg = "加载资源dll:" + ResSrvCommon.SL_RESOURCEPATH + fileName + "失败";
-                ResSrvCommon.WriteResLog(Msg);
-                return;
+                string localId = cultureName;
+                string fileName = _resFileName + "." + localId;
+                MemoryStream assemblyPart = new MemoryStream();
+                using (Stream s = ResSrvCommon.GetFileStream(ResSrvCommon.SL_RESOURCEPATH + fileName + ".dll")) s.CopyTo(assemblyPart);
+                Assembly resAssemblyMgr = Assembly.Load(assemblyPart.ToArray());
+                if (resAssemblyMgr == null)
+                {
+                    string Msg = "加载资源dll:" + ResSrvCommon.SL_RESOURCEPATH + fileName + "失败";
+                    ResSrvCommon.WriteResLog(Msg);
+                    return;
+                }
+                _resMgr = new System.Resources.ResourceManager(fileName, resAssemblyMgr);
             }
-            _resMgr = new System.Resources.ResourceManager(fileName, resAssemblyMgr);
+            catch (Exception e)
+            {
+                string Msg = "加载资源" + _resFileName + "失败，原因:" + e.Message;
+                ResSrvCommon.WriteResLog(Msg);
+                // No package for this culture: this lookup misses, and the next one loads afresh.
+                _resMgr = null;
+                _isLoaded = false;
+            }
         }
 
         /// <summary>

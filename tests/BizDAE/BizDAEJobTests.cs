@@ -240,6 +240,7 @@ namespace Tests.BizDAE
             var q = new SQLQuerySetting("Q", new SQLScript("select 1"), "q");
             q.Parameters.Add(new Parameter("own", DataTypeEnum.String, "", ""));
             q.Parameters.Add(new Parameter("partner", DataTypeEnum.Int32, "1", ""), "P9");
+            q.FilterConditions.Add(new FilterCondition("pf", "a > 1", ""), "P02");
             fn.QuerySettings.Add(q);
             bo.Functions.Add(fn);
             ((IXmlFormatter)bo).IncludeSecDevInfo = false;
@@ -253,6 +254,8 @@ namespace Tests.BizDAE
             var ps = ((QueryFunction)back.Functions["F"]).QuerySettings["Q"].Parameters.Cast<Parameter>().ToArray();
             Assert.Equal(new[] { "own", "partner" }, ps.Select(p => p.Name));
             Assert.Equal("P9", ((IXmlFormatter)ps[1]).SecDevProjectNo);
+            var fc = (FilterCondition)((QueryFunction)back.Functions["F"]).QuerySettings["Q"].FilterConditions[0];
+            Assert.Equal("P02", ((IXmlFormatter)fc).SecDevProjectNo);
         }
     }
 }

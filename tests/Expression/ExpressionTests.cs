@@ -105,6 +105,15 @@ namespace Tests.Expression
             Assert.Null(FuncRecognition.Instance.Recoginize(text, 1, Context(ExpressionType.CS)));
         }
 
+        [Fact] // commas of an inner call do not split the outer call's arguments
+        public void NestedCallUnderTheCursor()
+        {
+            string text = "$<求和>($<求和>(1, 2), 3)";
+            UIFunction f = FuncRecognition.Instance.Recoginize(text, 2, Context(ExpressionType.CS));
+            Assert.Equal(text.Length, f.Lenght);
+            Assert.Equal(new[] { "$<求和>(1, 2)", " 3" }, f.Arguments);
+        }
+
         [Fact] // J7
         public void DisplayHelpers()
         {

@@ -103,6 +103,7 @@ namespace Tests.Reports
         [InlineData("SalePlanReportSource", "iyear=2015;imonth=1|6;cdepcode=01|09;refercount=1", null, true)]
         [InlineData("clsReportDDYJ", "dcurdate=2015-06-30;ipreday=3;ioverday=5;ccuscode=C01", null, false)]
         [InlineData("clsReportDDZXTJB", "orderstate=未关闭;组合套件=1", "orderstate = '未关闭'", true)]
+        [InlineData("clsReportDDZXTJB", "dKeepDate=2015-01-01;orderstate=未关闭", "dKeepDate >= '2015-01-01' AND orderstate = '未关闭' AND cCusCode = '001'", false)]
         [InlineData("clsReportFYFX", "DocType=1,2;DocState=0;DepCode=01;PersonCode=P1;DocDate=2015-01-01|2015-06-30", null, false)]
         [InlineData("clsReportNCS", "cwhcode=01", null, true)]
         [InlineData("clsReportXSQKFX", "refercount=1;isshowoverorder=1;ccuscode=C01", null, false)]

@@ -137,6 +137,13 @@ namespace Tests.Resource
         }
 
         [Fact]
+        public void ACultureWithoutAPackageGivesTheKey()
+        {
+            Assert.Equal("U8.AA.Login.Title", ResourceHelper.GetString("U8.AA.Login.Title", "ja-JP"));
+            Assert.Equal("登录", ResourceHelper.GetString("U8.AA.Login.Title", "zh-CN"));
+        }
+
+        [Fact]
         public void TemplateIsLocalisedToAFile()
         {
             string dir = Path.Combine(Path.GetTempPath(), "res-" + Guid.NewGuid().ToString("N"));

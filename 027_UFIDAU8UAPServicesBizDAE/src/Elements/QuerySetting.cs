@@ -318,8 +318,8 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
             }
 
 
-            // Parameters coming from other projects are read from stored secondary-development
-            // items and added with that project's number, after the inline ones.
+            // Parameters and filter conditions coming from other projects are read from stored
+            // secondary-development items and added with that project's number, after the inline ones.
             SecDevItem[] items = SecDevUtil.FindByXPath(owner.SecDevItems, paramXPath);
             foreach (SecDevItem item in items)
             {
@@ -327,6 +327,14 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
                 IXmlFormatter child = parameter;
                 SecDevUtil.Deserialize(child, owner, paramXPath, item.ContentXml);
                 this.Parameters.Add(parameter, item.ProjectNo);
+            }
+            items = SecDevUtil.FindByXPath(owner.SecDevItems, filterXPath);
+            foreach (SecDevItem item in items)
+            {
+                FilterCondition filterCondition = new FilterCondition();
+                IXmlFormatter child = filterCondition;
+                SecDevUtil.Deserialize(child, owner, filterXPath, item.ContentXml);
+                this.FilterConditions.Add(filterCondition, item.ProjectNo);
             }
            
         }
