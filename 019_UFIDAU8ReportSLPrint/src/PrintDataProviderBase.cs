@@ -34,30 +34,16 @@ namespace UFIDA.U8.Report.SLPrint
         /// </summary>
         protected void InitPrintSection()
         {
-            //标题要认识的Key
-            Section section = _report.Sections[SectionType.ReportHeader];
-            if (section != null)
+            //标题要认识的Key, 页脚要认识的Key
+            foreach (SectionType type in new[] { SectionType.ReportHeader, SectionType.PrintPageTitle, SectionType.PageEnd })
             {
-                foreach (Cell cell in section.Cells)
+                Section section = _report.Sections[type];
+                if (section != null)
                 {
-                    this._printpages.AddAKey(cell);
-                }
-            }
-            section = _report.Sections[SectionType.PrintPageTitle];
-            if (section != null)
-            {
-                foreach (Cell cell in section.Cells)
-                {
-                    this._printpages.AddAKey(cell);
-                }
-            }
-            //页脚要认识的Key
-            section = _report.Sections[SectionType.PageEnd];
-            if (section != null)
-            {
-                foreach (Cell cell in section.Cells)
-                {
-                    this._printpages.AddAKey(cell);
+                    foreach (Cell cell in section.Cells)
+                    {
+                        this._printpages.AddAKey(cell);
+                    }
                 }
             }
             {
