@@ -104,7 +104,7 @@ namespace salereport
                     rd.Read();
                     int total = 0; int num;
                     string localValue = rd.GetValue(0).ToString();
-                    for (num = 1; num < localValue.Length; num++)
+                    for (num = 0; num < localValue.Length; num++)
                     {
                         total += int.Parse(localValue.Substring(num, 1));
                     }
@@ -134,7 +134,7 @@ namespace salereport
                     rd.Read();
                     int total = 0; int num;
                     string localValue = rd.GetValue(0).ToString();
-                    for (num = 1; num < localValue.Length; num++)
+                    for (num = 0; num < localValue.Length; num++)
                     {
                         total += int.Parse(localValue.Substring(num, 1));
                     }
