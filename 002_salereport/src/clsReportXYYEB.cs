@@ -462,6 +462,28 @@ namespace salereport
                         }
                         whereString += this.GetRecordAuth(3);
                         break;
+                    case "ccusheadcode":
+                        // 给当前过滤条件赋值
+                        if (filterService[mKey].Value1.Trim() != string.Empty && filterService[mKey].Value2.Trim() != string.Empty)
+                        {
+                            if (filterService[mKey].Value1 != filterService[mKey].Value2)
+                            {
+                                whereString = " and ccusheadcode >= " + "'" + EscapeQuote(filterService[mKey].Value1) + "'" + " and ccusheadcode<= " + "'" + EscapeQuote(filterService[mKey].Value2) + "'";
+                            }
+                            else
+                            {
+                                whereString = " and ccusheadcode= " + "'" + EscapeQuote(filterService[mKey].Value1) + "'";
+                            }
+                        }
+                        else if (filterService[mKey].Value1.Trim() != string.Empty && filterService[mKey].Value2.Trim() == string.Empty)
+                        {
+                            whereString = "and ccusheadcode >= " + "'" + EscapeQuote(filterService[mKey].Value1) + "'";
+                        }
+                        else if (filterService[mKey].Value1.Trim() == string.Empty && filterService[mKey].Value2.Trim() != string.Empty)
+                        {
+                            whereString = "and ccusheadcode <= " + "'" + EscapeQuote(filterService[mKey].Value2) + "'";
+                        }
+                        break;
                     case "ccuscreditcompany":
                         // 给当前过滤条件赋值
                         if (FilterResultDic.ContainsKey("ccuscreditcompany"))
