@@ -59,7 +59,7 @@ namespace salereport
                     RowAuthClass.Init(strConn, objU8Login.cUserId);
                     condition =RowAuthClass.GetAuthString("Customer", null, "R");
                 }
-                if (condition.Trim() != "1=2" && !string.IsNullOrEmpty(condition))
+                if (!string.IsNullOrEmpty(condition) && condition.Trim() != "1=2")
                 {
                     condition = "(isnull(" + StrField + ",N'')=N'' or " + StrField + " in (" + condition + "))";
                 }
@@ -99,7 +99,7 @@ namespace salereport
                     RowAuthClass.Init(strConn, objU8Login.cUserId);
                     condition = RowAuthClass.GetAuthString("vendor", null, "R");
                 }
-                if (condition.Trim() != "1=2" && !string.IsNullOrEmpty(condition))
+                if (!string.IsNullOrEmpty(condition) && condition.Trim() != "1=2")
                 {
                     condition = "(isnull(" + StrField + ",N'')=N'' or " + StrField + " in (" + condition + "))";
                 }
