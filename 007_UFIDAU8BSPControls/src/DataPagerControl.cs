@@ -147,7 +147,14 @@ namespace UFIDA.U8.BSP.Controls
         public void ResetCurrentPage()
         {
             // This goes through the same clamp path as typed input. If PageCount is 0, the page 1
-            // asked for is clamped down to 0.
+            // asked for is clamped down to 0. Before the template is applied there is no box, so
+            // only the PageSet is set.
+            if (_textBoxCurrentPage == null)
+            {
+                if (PageSet != null)
+                    PageSet.CurrentPage = Math.Min(1, PageSet.PageCount);
+                return;
+            }
             ResetValue(_textBoxCurrentPage, 1);
         }
 
