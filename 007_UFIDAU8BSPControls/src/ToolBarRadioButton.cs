@@ -200,7 +200,7 @@ namespace UFIDA.U8.BSP.Controls
             {
                 button._image.Source = e.NewValue as ImageSource;
                 // A null source collapses the image so it takes no space.
-                button._image.Visibility = e.NewValue == null ? Visibility.Collapsed : Visibility.Visible;
+                button._image.Visibility = e.NewValue == null || button._displayStyle == ButtonDisplayStyle.Text ? Visibility.Collapsed : Visibility.Visible;
             }
             button.SetImageStyle();
         }
@@ -237,7 +237,7 @@ namespace UFIDA.U8.BSP.Controls
             {
                 button._textBlock.Text = (string) e.NewValue;
                 // Empty or null text collapses the text block.
-                button._textBlock.Visibility = string.IsNullOrEmpty(button._textBlock.Text)
+                button._textBlock.Visibility = string.IsNullOrEmpty(button._textBlock.Text) || button._displayStyle == ButtonDisplayStyle.Image
                                                    ? Visibility.Collapsed
                                                    : Visibility.Visible;
             }
