@@ -82,7 +82,7 @@ namespace UFIDA.U8.ExpressionEditor.Convertor
                             else
                                 m = null;
                         }
-                        else if (textCreator.IsDoubleQuotesStart(text, index) && !textCreator.IsEscapeCharacter(text, index))
+                        else if (!singleQuotes && textCreator.IsDoubleQuotesStart(text, index) && !textCreator.IsEscapeCharacter(text, index))
                         {
                             char ch = textCreator.ReadChar(text, index);
                             if (doubleQuotesStack.Count > 0)
@@ -187,7 +187,7 @@ namespace UFIDA.U8.ExpressionEditor.Convertor
                             else
                                 m = null;
                         }
-                        else if (textCreator.IsDoubleQuotesStart(text, index) && !textCreator.IsEscapeCharacter(text, index))
+                        else if (!singleQuotes && textCreator.IsDoubleQuotesStart(text, index) && !textCreator.IsEscapeCharacter(text, index))
                         {
                             char ch = textCreator.ReadChar(text, index);
                             if (doubleQuotesStack.Count > 0)
@@ -226,11 +226,12 @@ namespace UFIDA.U8.ExpressionEditor.Convertor
                         }
                     }
 
-                    // Any exception thrown while scanning is caught and swallowed.
+                    // Any exception thrown while scanning is passed on to the caller.
                     textCreator.CreateText(sw, text, beginIndex, text.Length - beginIndex);
                 }
                 catch 
                 {
+                    throw;
                 }
                 finally
                 {
@@ -240,7 +241,7 @@ namespace UFIDA.U8.ExpressionEditor.Convertor
                     singleQuotesStack = null;
                 }
 
-                // If the scan threw, only the output written before the failure is returned.
+                // Reached only when the whole text was scanned.
                 return sw.ToString();
             }
         }

@@ -142,6 +142,9 @@ namespace Tests.Expression
             e = Assert.Throws<ConvertorException>(() =>
                 ConvertorFactory.CreateConvertor(ExpressionType.CSharp).Convert("2 * $<Avg>(1)", Context(ExpressionType.CSharp)));
             Assert.Equal(new object[] { 4, 3 }, new object[] { e.Start, e.Lenght });
+            e = Assert.Throws<ConvertorException>(() =>
+                ParserFactory.CreateParser(ExpressionType.CS).InverseParse("1 + $<Avg>(2)", Context(ExpressionType.CS)));
+            Assert.Equal(new object[] { 4, 3 }, new object[] { e.Start, e.Lenght });
         }
 
         [Fact]
