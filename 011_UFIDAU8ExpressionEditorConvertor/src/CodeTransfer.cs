@@ -171,7 +171,7 @@ namespace UFIDA.U8.ExpressionEditor.Convertor
                             parenthesisStacks.Push(ch);
                         }
                     }
-                    else if (textCreator.IsDoubleQuotesStart(text, index) && !textCreator.IsEscapeCharacter(text, index))
+                    else if (!beTagClosed && textCreator.IsDoubleQuotesStart(text, index) && !textCreator.IsEscapeCharacter(text, index))
                     {
                         // preCode is computed here but never read.
                         string preCode = text.Substring(0, index);//前半截代码
@@ -344,6 +344,15 @@ namespace UFIDA.U8.ExpressionEditor.Convertor
                         string preCode = text.Substring(0, index + 1);//前半截代码
                         char ch = TextCreator.ReadChar(text, index);
 
+                        // Text before each parenthesis is written with the depth in force for it,
+                        // so commas inside nested calls stay masked.
+                        string temp = text.Substring(lastIndex, index - lastIndex);
+                        if (parenthesisStacks.Count > 1)
+                            writer.Write(temp.Replace(',', '#'));
+                        else
+                            writer.Write(temp);
+                        lastIndex = index;
+
                         if (parenthesisStacks.Count > 0)
                         {
                             if (parenthesisStacks.Peek() == ch)
@@ -363,7 +372,7 @@ namespace UFIDA.U8.ExpressionEditor.Convertor
                             stop = true;
                         }
                     }
-                    else if (TextCreator.IsDoubleQuotesStart(text, index) && !TextCreator.IsEscapeCharacter(text, index))
+                    else if (!beClosed && TextCreator.IsDoubleQuotesStart(text, index) && !TextCreator.IsEscapeCharacter(text, index))
                     {
                         string preCode = text.Substring(0, index);//前半截代码
                         char ch = TextCreator.ReadChar(text, index);

@@ -71,6 +71,7 @@ namespace Tests.Expression
                 ConvertorFactory.CreateConvertor(ExpressionType.CSharp).Convert(CsStored, ctx));
             Assert.Equal(new[] { "using Demo.Functions;" }, ctx.Cache.Get<Namespace>("NS_CACHE_KEY").Namespaces);
             Assert.Equal(new[] { "Demo.Functions.dll" }, ctx.Cache.Get<Reference>("REF_CACHE_KEY").References);
+            Assert.Equal("return ((1 +  2) +  3);", ConvertorFactory.CreateConvertor(ExpressionType.CSharp).Convert("$<Sum>($<Sum>(1, 2), 3)", Context(ExpressionType.CSharp)));
         }
 
         [Fact] // J4
