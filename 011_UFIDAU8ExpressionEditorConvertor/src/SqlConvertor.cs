@@ -95,7 +95,7 @@ namespace UFIDA.U8.ExpressionEditor.Convertor
                             parenthesesStack.Push(c);
                         }
                     }
-                    else if (tempText.IsDoubleQuotesStart(text, couS) && !tempText.IsEscapeCharacter(text, couS))
+                    else if (!inSQ && tempText.IsDoubleQuotesStart(text, couS) && !tempText.IsEscapeCharacter(text, couS))
                     {
                         string s = text.Substring(0, couS);
                         char c = tempText.ReadChar(text, couS);

@@ -84,6 +84,7 @@ namespace Tests.Expression
             run.Cache.Set("INTERNAL_ARG_CACHE_KEY", new InternalArgument(new Dictionary<string, object> { { "UserId", "o'neil" } }));
             Assert.Equal("DECLARE @Date datetime" + Environment.NewLine + "DECLARE @tv TABLE (Qty decimal, Price decimal)" + Environment.NewLine
                 + "SELECT ABS(Qty) + [dbo].[Func_Tax](@Date) + (Price +  1) + LEN(N'o''neil') FROM @tv", convertor.Convert(SqlStored, run));
+            Assert.Equal("N'say \"hi' + Qty", convertor.Convert("N'say \"hi' + $<Qty@decimal@0>", Context(ExpressionType.SQL)));
         }
 
         [Fact] // J5: only arguments applied by value are listed, with their .NET type
