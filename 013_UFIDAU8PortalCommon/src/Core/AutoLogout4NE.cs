@@ -170,9 +170,9 @@ namespace UFIDA.U8.Portal.Common.Core
                     AutoLogoutTime = GetAutoLogoutTime();
 
                 }
-                // A value of -1 still satisfies this test on the first tick, so a failed read
-                // closes the tabs after about one minute.
-                if (noOperatCount >= AutoLogoutTime && NETabCount > 0)
+                // A value of -1 or 0 never closes the tabs, so a failed read or a disabled
+                // setting keeps them open.
+                if (AutoLogoutTime > 0 && noOperatCount >= AutoLogoutTime && NETabCount > 0)
                 {
                     DBG.DbgTrace("自动注销---------------- begin 执行注销");
                     bool re = CloseNETab();
