@@ -68,12 +68,11 @@ namespace UFIDA.U8.Portal.Common.Core
         }
 
         /// <summary>
-        /// The hash stays based on the reference while Equals compares ItemID. Equal items can
-        /// therefore hash differently, and dictionary and hash-set lookups by value are unreliable.
+        /// The hash is based on ItemID, as Equals is, so equal items hash the same.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return ItemID == null ? 0 : ItemID.GetHashCode();
         }
 
         BizMenuItem CastToBizMenuItem(object obj)
