@@ -98,6 +98,21 @@ namespace Tests.Portal
         }
 
         [Fact]
+        public void StructuredData_SetParentMovesTheNodeFoundDeep()
+        {
+            var root = new StructuredData("root");
+            var a = new StructuredData("a");
+            var b = new StructuredData("b");
+            a.SetParent(a, root);
+            b.SetParent(b, a);
+
+            root.SetParent(new StructuredData("b"), root);      // b, found below a, now hangs under root
+
+            Assert.Same(root, b.Parent);
+            Assert.Same(b, root.Children[root.Children.Count - 1]);
+        }
+
+        [Fact]
         public void CmdDictionary_LoadsProductAndBizEntriesFromIdtXml()
         {
             string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "zh-CN");

@@ -66,8 +66,8 @@ namespace UFIDA.U8.Portal.Common.Core
 
             // Otherwise both ends are resolved inside this node's subtree; if either is not found,
             // nothing changes.
-            Object scChild = QueryFromCurrent(child);
-            Object scNewParent = QueryFromCurrent(newParent);
+            Object scChild = FindOriginal(CastToBeStructured(QueryFromCurrent(child)));
+            Object scNewParent = FindOriginal(CastToBeStructured(QueryFromCurrent(newParent)));
 
             if (IsNotNull(CastToBeStructured(scChild)) && IsNotNull(CastToBeStructured(scNewParent)))
             {
@@ -175,9 +175,10 @@ namespace UFIDA.U8.Portal.Common.Core
         /// <returns></returns>
         public virtual Boolean HasChildren(Object parent)
         {
-            // Throws NullReferenceException when parent is not a StructuredData, because
+            // Gives false when parent is not a StructuredData, because
             // GetChildren then returns null.
-            return GetChildren(parent).Length != 0;
+            Object[] children = GetChildren(parent);
+            return children != null && children.Length != 0;
         }
 
 
@@ -340,7 +341,7 @@ namespace UFIDA.U8.Portal.Common.Core
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return IsNull(Tag) ? 0 : Tag.GetHashCode();
         }
 
         /// <summary>
@@ -662,6 +663,29 @@ namespace UFIDA.U8.Portal.Common.Core
             target.Children = this.Children;
             target.State = this.State;
             target.Visible = this.Visible;
+        }
+
+        /// <summary>
+        /// 取得查询结果对应的树中实际结点
+        /// </summary>
+        /// <param name="found"></param>
+        /// <returns></returns>
+        private StructuredData FindOriginal(StructuredData found)
+        {
+            if (IsNull(found) || IsNull(found.Parent))
+            {
+                return found;
+            }
+
+            foreach (Object obj in found.Parent.Children)
+            {
+                if (IsStructured(obj) && Object.ReferenceEquals(CastToBeStructured(obj).Children, found.Children))
+                {
+                    return CastToBeStructured(obj);
+                }
+            }
+
+            return found;
         }
 
         /// <summary>
