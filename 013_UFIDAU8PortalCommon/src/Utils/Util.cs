@@ -31,7 +31,7 @@ namespace UFIDA.U8.Portal.Common.Utils
             // background threads skip it.
             if (System.Threading.Thread.CurrentThread.IsBackground == false) {
                 //只有在UI线程上执行才有效
-                UFIDA.U8.Portal.Framework.Utils.HtmlProxy.Invoke("ConsoleLog", string.Format(format, args));
+                UFIDA.U8.Portal.Framework.Utils.HtmlProxy.Invoke("ConsoleLog", args.Length == 0 ? format : string.Format(format, args));
             }
         }
 
@@ -45,7 +45,7 @@ namespace UFIDA.U8.Portal.Common.Utils
             }
 
             Trace.WriteLine(format, args);
-            string traceContent = System.DateTime.Now.ToLongTimeString() +":" + string.Format(format, args);
+            string traceContent = System.DateTime.Now.ToLongTimeString() +":" + (args.Length == 0 ? format : string.Format(format, args));
 
             using (System.IO.IsolatedStorage.IsolatedStorageFile isf = System.IO.IsolatedStorage.IsolatedStorageFile.GetUserStoreForApplication())
             {
