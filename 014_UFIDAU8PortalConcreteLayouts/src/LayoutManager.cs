@@ -192,7 +192,7 @@ namespace UFIDA.U8.Portal.Concrete.Layouts
             {
                 _Layout(entry.viewId, entry.state);
                 if (entry.autohide)
-                    autoHideDic.Add(entry.viewId, entry.viewId);
+                    autoHideDic[entry.viewId] = entry.viewId;
             }
 
             foreach (string instanceID in layoutMap.Keys)
