@@ -132,6 +132,10 @@ namespace UFIDA.U8.Portal.ModalPage
                     ActivedNextModal();
                 }
             }
+            else
+            {
+                ActivedNextModal();
+            }
         }
         #endregion
 
