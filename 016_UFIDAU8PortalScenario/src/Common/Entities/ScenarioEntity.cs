@@ -203,7 +203,7 @@ namespace UFIDA.U8.Portal.Scenario.Common.Entities {
         }
 
         public override int GetHashCode() {
-            return base.GetHashCode();
+            return this.ID == null ? 0 : this.ID.GetHashCode();
         }
 
         #region IDisposable 成员
