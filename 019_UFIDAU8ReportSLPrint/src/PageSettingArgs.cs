@@ -101,7 +101,8 @@ namespace UFIDA.U8.Report.SLPrint
             get
             {
                 string pageMargins = parsePCString(_modulesettings, "固定行数");
-                // A missing key yields "", which Convert.ToInt32 rejects with FormatException.
+                // A missing key yields "", which gives 0.
+                if (pageMargins == "") return 0;
                 return Convert.ToInt32(pageMargins);
             }
             set { }

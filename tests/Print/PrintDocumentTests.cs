@@ -148,7 +148,7 @@ namespace Tests.Print
             var portrait = new PageSettingArgs("打印方向=\"纵向\"", "");
             Assert.False(portrait.bLandScape);
             Assert.Equal("A4", portrait.PaperName);
-            Assert.Throws<System.FormatException>(() => portrait.FixedRowsPerPage);
+            Assert.Equal(0, portrait.FixedRowsPerPage);
         }
 
         [Fact]
