@@ -534,10 +534,10 @@ namespace UFIDA.U8.Report.SLPrint
                     {
                         listKey.Add(k);
                     }
-                    // Keys are sorted as strings, so "activeText10" comes before "activeText2".
+                    // Keys are sorted by their numeric suffix, so "activeText2" comes before "activeText10".
                     // The %G column numbers made in GetValueFromSemiRow follow insertion order, so
-                    // with ten or more entries the sorted order no longer matches those numbers.
-                    listKey.Sort();
+                    // the sorted order matches those numbers.
+                    listKey.Sort((a, b) => int.Parse(a.Substring("activeText".Length)).CompareTo(int.Parse(b.Substring("activeText".Length))));
                     foreach (String kStr in listKey)
                     {
                         XElement node = new XElement("单元");
@@ -690,7 +690,7 @@ namespace UFIDA.U8.Report.SLPrint
                     {
                         listKey.Add(k);
                     }
-                    listKey.Sort();
+                    listKey.Sort((a, b) => int.Parse(a.Substring("activeText".Length)).CompareTo(int.Parse(b.Substring("activeText".Length))));
                     foreach (String kStr in listKey)
                     {
                         alTableRows.Add(activeTextHt[kStr].ToString());

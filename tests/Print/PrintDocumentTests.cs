@@ -134,6 +134,21 @@ namespace Tests.Print
         }
 
         [Fact]
+        public void DataDocument_ElevenRowTexts_ColumnsInTheOrderOfTheirNumbers()
+        {
+            Report2 report = Report();
+            for (int i = 1; i <= 10; i++)
+                report.Sections[SectionType.PrintPageSummary].Cells.Add(Exp("t" + i, "text" + i, FormulaType.PrintPageSum, fromRows: true));
+            var cache = new ClientService();
+            cache.Put("c1", new[] { Row("A", 3, 2, SectionType.Detail, true) });
+            var tasks = (U8PrintTasks)new U8PrintDataProvider(report, cache).PrepareData(false);
+            XDocument data = new XMLDataGenerater().generatePrintDataXML(report, tasks[0]);
+            // %G numbers are given in this order (pagesum first, then text1..text10), so the row's extra columns follow it
+            Assert.Equal(new[] { "pagesum(\"qty\")" }.Concat(Enumerable.Range(1, 10).Select(i => "text" + i)),
+                data.Root.Element("表体").Element("表体行").Elements("单元").Skip(4).Select(c => (string)c.Attribute("sCellName")));
+        }
+
+        [Fact]
         public void PageSettingArgs_ParseTheConsoleSettings()
         {
             var args = new PageSettingArgs("纸张类型=\"13\" 页边距=\"10,10,10,10\" 打印方向=\"横向\"", "固定行数=\"20\"");
