@@ -87,9 +87,9 @@ namespace UFIDA.U8.Report.SLPrint
             // summary block is then placed its own height above that. For example, paper 1100,
             // footer 50 and summary rows 30 give 1050, then 1020.
             int calcPrintPageSummaryHeight = Convert.ToInt32(paperHeigth) - calcHeight(pageFooterSection);
-            // This subtracts the print page title section's height, not the summary section's, so
-            // the footer fields sit above the bottom by the title height.
-            int calcPrintPageTitleTop = calcPrintPageSummaryHeight - calcHeight(printPageTitleSection);
+            // This subtracts the print page summary section's own height, so the footer fields end
+            // at the footer-area top.
+            int calcPrintPageTitleTop = calcPrintPageSummaryHeight - calcHeight(printPageSummarySection);
 
             #region 页眉
             if (pageHeaderSection != null)
@@ -176,9 +176,9 @@ namespace UFIDA.U8.Report.SLPrint
 
             int iRowHeigth = 0;
             int iRowTopMargin = 0;
-            // First pass finds the smallest nonzero Y among all report header cells. A zero Y is
-            // replaced by the next cell's Y, so zero never stays as the minimum unless every cell
-            // is at zero.
+            bool bFirstCell = true;
+            // First pass finds the smallest Y among all report header cells, starting from the
+            // first cell's Y.
             for (int rowIndex = 0; rowIndex < rows.Count; rowIndex++)
             {
                 Cells cells = rows[rowIndex].Cells;
@@ -187,9 +187,10 @@ namespace UFIDA.U8.Report.SLPrint
                 {
                     foreach (Cell cell in cells)
                     {
-                        if (iRowHeigth == 0)
+                        if (bFirstCell)
                         {
                             iRowHeigth = cell.Y;
+                            bFirstCell = false;
                         }
 
                         if (iRowHeigth > cell.Y)
