@@ -90,7 +90,7 @@ namespace UFReportService
 			//Configuration channel's properties
 			BinaryServerFormatterSinkProvider _serverprovider = new BinaryServerFormatterSinkProvider();
 			BinaryClientFormatterSinkProvider _clientprovider = new BinaryClientFormatterSinkProvider();
-			_serverprovider.TypeFilterLevel = TypeFilterLevel.Full;
+			_serverprovider.TypeFilterLevel = TypeFilterLevel.Low;
 
 			IDictionary _pr = new Hashtable();
 			_pr["name"]  = "UFReportServiceChannel";
