@@ -22,10 +22,10 @@ namespace UFIDA.U8.UAP.Services.BizDAE.ConfigureServices
         [DataMember]
         public string DBConnStr
         {
-            // The indexer throws KeyNotFoundException if the key was never set.
             get
             {
-                return _htExtensionInfos["DBConnStr"] as string;
+                object found;
+                return _htExtensionInfos != null && _htExtensionInfos.TryGetValue("DBConnStr", out found) ? found as string : null;
             }
             set
             {
@@ -44,7 +44,8 @@ namespace UFIDA.U8.UAP.Services.BizDAE.ConfigureServices
         {
             get
             {
-                return _htExtensionInfos["AppDBConnStr"] as string;
+                object found;
+                return _htExtensionInfos != null && _htExtensionInfos.TryGetValue("AppDBConnStr", out found) ? found as string : null;
             }
             set
             {
@@ -63,7 +64,8 @@ namespace UFIDA.U8.UAP.Services.BizDAE.ConfigureServices
         {
             get
             {
-                return _htExtensionInfos["CacheServiceInfo"] as RemotingObjectInfo;
+                object found;
+                return _htExtensionInfos != null && _htExtensionInfos.TryGetValue("CacheServiceInfo", out found) ? found as RemotingObjectInfo : null;
             }
             // Unlike the connection-string setters, this one does not recreate a null dictionary.
             set
