@@ -80,6 +80,13 @@ namespace Tests.BizDAE
             Assert.Equal("select * from t where a<1", childBack.SQLScript);
             Assert.True(childBack.UseTempTable);
 
+            // A business object keeps a name and entity with markup characters and quotes.
+            var bo = new BusinessObject("A&B \"1\"", "ent<1>", "d");
+            var boBack = new BusinessObject();
+            boBack.Deserialize(bo.Serialize());
+            Assert.Equal("A&B \"1\"", boBack.Name);
+            Assert.Equal("ent<1>", boBack.EntityID);
+
             // Boolean travels in data contracts like every other data type; a new extension bag
             // serializes with its connection strings unset.
             Assert.Equal(DataTypeEnum.Boolean, BizDAEJobTests.RoundTrip(DataTypeEnum.Boolean));

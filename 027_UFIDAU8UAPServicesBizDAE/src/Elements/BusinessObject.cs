@@ -334,15 +334,15 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
                 }
             }
 
-            // Name and EntityID are written without encoding, so a quote or ampersand in them
-            // produces XML that Deserialize cannot parse.
+            // Name and EntityID are encoded like the descriptions, so a quote or ampersand in them
+            // still produces XML that Deserialize can parse.
             return string.Format("<BusinessObject name=\"{0}\" description=\"{1}\" descriptionCN=\"{2}\" descriptionTW=\"{3}\" descriptionUS=\"{4}\" entityID=\"{5}\">\r\n{6}</BusinessObject>",
-                this.Name,
+                XmlEncodingUtil.Encode(this.Name),
                 XmlEncodingUtil.Encode(this.Description),
                 XmlEncodingUtil.Encode(this.DescriptionCN),
                 XmlEncodingUtil.Encode(this.DescriptionTW),
                 XmlEncodingUtil.Encode(this.DescriptionUS),
-                this.EntityID,
+                XmlEncodingUtil.Encode(this.EntityID),
                 funcs.ToString());
         }
 
