@@ -63,7 +63,11 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
 		}
 		public void AddRange(TableColumn[] columns)
 		{
-			this.AddRange(columns, "");
+			if(columns == null) return;
+			foreach(TableColumn c in columns)
+			{
+				this.Add(c);
+			}
 		}
 		/// <summary>
 		/// Keeps the column's own project number, whereas Add with no project number uses the one
