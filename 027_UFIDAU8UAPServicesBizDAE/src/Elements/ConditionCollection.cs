@@ -25,7 +25,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
 
         public override void AddRange(object[] conditions)
         {
-            this.AddRange((Condition[])conditions, "");
+            this.AddRange(Array.ConvertAll(conditions, c => (Condition)c), "");
         }
 
         public override void Insert(int index, object condition)
@@ -35,7 +35,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
 
         public override void InertRange(int index, object[] conditions)
         {
-            this.InsertRange(index, (Condition[])conditions, "");
+            this.InsertRange(index, Array.ConvertAll(conditions, c => (Condition)c), "");
         }
         
 
