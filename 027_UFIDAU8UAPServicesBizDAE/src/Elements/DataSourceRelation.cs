@@ -65,9 +65,10 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
         [DataMember]
         public RelationCustomSetting CustomSetting
         {
-            // CustomSetting is read-only; the constructor always creates it disabled, and
+            // CustomSetting is read-only to callers; the constructor always creates it disabled, and
             // Deserialize fills the same instance in place.
             get { return _customSetting; }
+            private set { _customSetting = value; }
         }
 
         private string _xpath;
