@@ -207,6 +207,7 @@ namespace Tests.BizDAE
         {
             Assert.Equal(DataTypeEnum.String, DataTypeUtil.Parse(" NVarChar "));
             Assert.Equal(42L, DataTypeUtil.ConvertTo("42", DataTypeEnum.Int64));
+            Assert.Equal(0L, DataTypeUtil.ConvertTo("", DataTypeEnum.Int64));
             Assert.Equal("datetime", DataTypeUtil.ToSqlDbType(DataTypeEnum.DateTime));
             string enc = XmlEncodingUtil.Encode("a<b & c");
             Assert.Equal("a&lt;b &amp; c", enc);

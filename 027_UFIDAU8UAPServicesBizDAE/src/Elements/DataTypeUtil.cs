@@ -41,7 +41,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
 		}
 		/// <summary>
 		/// An empty string gives a default only for Byte, Int32, Int64, Single, Boolean and
-		/// DateTime. For those number types the default is a boxed Int32 zero, not the target type.
+		/// DateTime. For those number types the default is a zero of the target type.
 		/// </summary>
 		public static object ConvertTo(object value, DataTypeEnum type)
 		{
@@ -49,7 +49,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
 			{
 				case DataTypeEnum.Byte:
                     if (value is string && (string)value == "")
-                        return 0;
+                        return (byte)0;
                     else
                         return Convert.ToByte(value);
 				case DataTypeEnum.Int16:
@@ -61,12 +61,12 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
 					    return Convert.ToInt32(value);
 				case DataTypeEnum.Int64:
                     if (value is string && (string)value == "")
-                        return 0;
+                        return (Int64)0;
                     else
 					    return Convert.ToInt64(value);
 				case DataTypeEnum.Single:
                     if (value is string && (string)value == "")
-                        return 0;
+                        return (Single)0f;
                     else
 					    return Convert.ToSingle(value);
 				case DataTypeEnum.Decimal:
