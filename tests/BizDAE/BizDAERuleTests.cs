@@ -87,6 +87,12 @@ namespace Tests.BizDAE
             Assert.Equal("A&B \"1\"", boBack.Name);
             Assert.Equal("ent<1>", boBack.EntityID);
 
+            // An ER child query keeps its script with markup characters.
+            var erChild = new ERChildQuerySetting("E", "") { SQLScript = "select * from t where a<1" };
+            var erChildBack = new ERChildQuerySetting();
+            erChildBack.Deserialize(erChild.Serialize());
+            Assert.Equal("select * from t where a<1", erChildBack.SQLScript);
+
             // Boolean travels in data contracts like every other data type; a new extension bag
             // serializes with its connection strings unset.
             Assert.Equal(DataTypeEnum.Boolean, BizDAEJobTests.RoundTrip(DataTypeEnum.Boolean));
