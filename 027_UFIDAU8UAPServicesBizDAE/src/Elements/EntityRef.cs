@@ -73,6 +73,8 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
                 }
                 return false;
             }
+            // Computed from ChildBOID, which is a data member itself; the value read back is not needed.
+            private set { }
         }
         #endregion
 
@@ -179,11 +181,12 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
                 return false;
             }
             bool theSame = false;
-            // For non-child references, equality looks only at alias and id; differences in
-            // function or query names are ignored. The hash below splits the same way.
+            // For non-child references, equality needs the other to be non-child too and then looks
+            // only at alias and id; differences in function or query names are ignored. The hash
+            // below splits the same way.
             if (!this.bChildQuery)
             {
-                theSame = er.Alias == this.Alias && er.EntityID == this.EntityID;
+                theSame = !er.bChildQuery && er.Alias == this.Alias && er.EntityID == this.EntityID;
             }
             else
             {
