@@ -136,12 +136,12 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
         }
 
         /// <summary>
-        /// The hash uses only the forward field order and ignores the custom setting, so a relation
-        /// and its reverse usually hash differently although Equals returns true.
+        /// The hash combines both ends without regard to order and ignores the custom setting, so a
+        /// relation and its reverse hash alike.
         /// </summary>
         public override int GetHashCode()
         {
-            return this.ToString().GetHashCode();
+            return (this.EntityID + ":" + this.PropertyName).GetHashCode() ^ (this.RefEntityID + ":" + this.RefPropertyName).GetHashCode();
         }
 
         public override string ToString()
