@@ -150,6 +150,10 @@ namespace Tests.BizDAE
             Assert.Equal("e1", back.EnumID);
             Assert.Equal("Closed", back.EnumItems["2"]);
             Assert.Equal("Other", back.EnumItems["otheritem"]);
+            m.EnumItems["3"] = "A & \"B\"";
+            var back2 = new EnumMeta();
+            back2.Deserialize(m.Serialize());
+            Assert.Equal("A & \"B\"", back2.EnumItems["3"]);
         }
 
         [Fact] // J7
