@@ -321,7 +321,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
 
           public override void AddRange(object[] _conditions)
           {
-               AddRange((FilterCondition[])_conditions, "");
+               AddRange(_conditions == null ? null : Array.ConvertAll<object, FilterCondition>(_conditions, c => (FilterCondition)c), "");
           }
 
           public override void Insert(int index, object condition)
@@ -331,7 +331,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
 
           public override void InertRange(int index, object[] _conditions)
           {
-               InsertRange(index, (FilterCondition[])_conditions, "");
+               InsertRange(index, _conditions == null ? null : Array.ConvertAll<object, FilterCondition>(_conditions, c => (FilterCondition)c), "");
           }
 
           #endregion Override
