@@ -90,6 +90,10 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
         /// <summary>使用空参构造分组项实例</summary>
         public GroupItem()
         {
+            _includeSecDevInfo = true;
+            _secDevItems = new List<SecDevItem>();
+            _secDevProjectNo = "";
+            _xpath = "";
             DataSourceAlias = "";
             PropertyName = "";
         }
@@ -160,7 +164,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
         /// <param name="items"></param>
         public override void AddRange(object[] items)
         {
-            AddRange((GroupItem[])items, "");
+            AddRange(Array.ConvertAll(items, i => (GroupItem)i), "");
         }
 
         /// <summary>在集合指定索引位置插入分组项实例</summary>
@@ -171,7 +175,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
 
         public override void InertRange(int index, object[] items)
         {
-            InsertRange(index, (GroupItem[])items, "");
+            InsertRange(index, Array.ConvertAll(items, i => (GroupItem)i), "");
         }
 
         #region 实现安全开发专用的函数
