@@ -78,6 +78,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
         public RelationCustomSetting CustomSetting
         {
             get { return _customSetting; }
+            private set { _customSetting = value; }
         }
 
         public PhysicsTableRelation()
