@@ -50,8 +50,8 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
         bool IXmlFormatter.IncludeSecDevInfo
         {
             get { return ((IXmlFormatter)_query).IncludeSecDevInfo; }
-            // Any assignment sets the query's flag to true, whatever value is passed in.
-            set { ((IXmlFormatter)_query).IncludeSecDevInfo = true; }
+            // Any assignment sets the query's flag to the value passed in.
+            set { ((IXmlFormatter)_query).IncludeSecDevInfo = value; }
         }
 
         #region 构造函数
