@@ -15,6 +15,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
         /// <summary>
         /// 二开工程号。
         /// </summary>
+        [DataMember]
         public string ProjectNo
         {
             get
@@ -32,6 +33,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
         /// <summary>
         /// XPath。
         /// </summary>
+        [DataMember]
         public string XPath
         {
             get
@@ -49,6 +51,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
         /// <summary>
         /// 内容XML。
         /// </summary>
+        [DataMember]
         public string ContentXml
         {
             get
