@@ -34,14 +34,14 @@ namespace SelsaRo.U8.Framework.Resource
                     int count = resCache.Count;
                     if (count > 0)
                     {
-                        long accessCounts = 0;
+                        long accessCounts = long.MaxValue;
                         ResourcePackage resPkg = null;
                         int removeIdx = -1;
                         int i;
                         ResourcePackage tempResPkg;
                         // Picks the package with the lowest AccessCount; "<=" makes the last of
-                        // equal counts win. The floor starts at 0, so only packages with a count
-                        // of 0 or below can be chosen.
+                        // equal counts win. The floor starts at the largest value, so any
+                        // package can be chosen.
                         for (i = 0; i < count; i++)
                         {
                             tempResPkg = resCache[i] as ResourcePackage;

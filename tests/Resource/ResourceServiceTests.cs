@@ -63,6 +63,16 @@ namespace Tests.Resource
         }
 
         [Fact]
+        public void AccessCountStrategyReplacesTheLeastUsedPackage()
+        {
+            ResourcePackage used = new ResourcePackage(), rare = new ResourcePackage(), fresh = new ResourcePackage();
+            used.AddAccCount(); used.AddAccCount(); rare.AddAccCount();
+            System.Collections.IList cache = new System.Collections.ArrayList { used, rare };
+            new AccessCountReplaceStrategy().ResPkgReplace(ref cache, fresh);
+            Assert.Equal(new object[] { used, fresh }, cache);
+        }
+
+        [Fact]
         public void MissReturnsTheKey()
         {
             Assert.Equal("U8.AA.No.Such", ResourceHelper.GetString("U8.AA.No.Such", "zh-CN"));
