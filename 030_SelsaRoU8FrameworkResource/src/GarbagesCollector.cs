@@ -48,6 +48,7 @@ namespace SelsaRo.U8.Framework.Resource
 
         private Timer _garbagesCollectTimer;
         private bool _stoped = false;
+        private readonly object _stopLock = new object();
         /// <summary>
         /// Packages not accessed for this many hours are unloaded. The default is 5 and can be
         /// overridden by the "over" attribute.
@@ -128,14 +129,17 @@ namespace SelsaRo.U8.Framework.Resource
             //资源检查
             if (_resCache != null && _resCache.Count > 0 )
             {
-                if (_wakeCollsForDay != null && _wakeCollsForDay.Count > 0)
+                lock (_stopLock)
                 {
-                    int minInterval = GetMinInterval();
-                    if (minInterval > 0)
+                    if (!_stoped && _wakeCollsForDay != null && _wakeCollsForDay.Count > 0)
                     {
-                        // A due time of 0 fires the callback at once. The callback stops the timer
-                        // and calls Run again, so minInterval only serves as the period.
-                        _garbagesCollectTimer.Change(0, minInterval * 60000);
+                        int minInterval = GetMinInterval();
+                        if (minInterval > 0)
+                        {
+                            // The callback fires once after minInterval minutes. It stops the timer
+                            // and calls Run again, which arms the next wake-up.
+                            _garbagesCollectTimer.Change(minInterval * 60000, Timeout.Infinite);
+                        }
                     }
                 }
                 
@@ -272,9 +276,6 @@ namespace SelsaRo.U8.Framework.Resource
 
         private void GarbagesCollect_Elapsed(object state)
         {
-            // The timer is stopped first so callbacks cannot overlap while Collect runs.
-            _garbagesCollectTimer.Change(Timeout.Infinite, 0);
-
             if (_stoped)
             {
                 return;
@@ -334,10 +335,13 @@ namespace SelsaRo.U8.Framework.Resource
             {
                 // The flag is set before the timer is disposed, so a callback already running
                 // returns early.
-                _stoped = true;
-                _garbagesCollectTimer.Change(Timeout.Infinite, 0);
-                _garbagesCollectTimer.Dispose();
-                _wakeCollsForDay.Clear();
+                lock (_stopLock)
+                {
+                    _stoped = true;
+                    _garbagesCollectTimer.Change(Timeout.Infinite, 0);
+                    _garbagesCollectTimer.Dispose();
+                    _wakeCollsForDay.Clear();
+                }
             }
             catch (Exception e)
             {
