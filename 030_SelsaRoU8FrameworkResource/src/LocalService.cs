@@ -151,7 +151,9 @@ namespace SelsaRo.U8.Framework.Resource
         /// <returns></returns>
         public static System.Globalization.CultureInfo GetCultureInfo(String cultureName)
         {
-            // The cache is a plain Dictionary with no lock, so concurrent first calls can race.
+            // The cache is a plain Dictionary, so every access to it is taken under a lock.
+            lock (__cultureInfoTbl)
+            {
             if (__cultureInfoTbl.ContainsKey(cultureName))
             {
                 Object o = __cultureInfoTbl[cultureName];
@@ -163,6 +165,7 @@ namespace SelsaRo.U8.Framework.Resource
             System.Globalization.CultureInfo  cultureInfo = new System.Globalization.CultureInfo(cultureName);
             __cultureInfoTbl[cultureName] = cultureInfo;
             return cultureInfo;
+            }
         }
 
         /// <summary>
