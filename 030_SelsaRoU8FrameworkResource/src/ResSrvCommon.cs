@@ -374,8 +374,8 @@ namespace SelsaRo.U8.Framework.Resource
             return inputStr;
         }
         /// <summary>
-        /// Doubles a lone single quote for SQL; quotes that already sit next to another quote are
-        /// left alone.
+        /// Adds one single quote to each run of an odd number of single quotes for SQL; runs of
+        /// even length are left alone.
         /// </summary>
         public static string ReplaceSymbolForSQLScript(string inputStr)
         {
@@ -414,12 +414,16 @@ namespace SelsaRo.U8.Framework.Resource
                                 {
                                     bFlag = true;
                                 }
+                                else if (QuoteRunIsOdd(inputStr, i))
+                                {
+                                    bFlag = true;
+                                }
                             }
                         }
                         else
                         {
-                            //最后一个字符,前一个位置非转义时才处理
-                            if (i == 0 || inputStr[i - 1] != '\'')
+                            //最后一个字符,前一个位置非转义或连续单引号个数为奇数时才处理
+                            if (i == 0 || inputStr[i - 1] != '\'' || QuoteRunIsOdd(inputStr, i))
                             {
                                 bFlag = true;
                             }
@@ -441,6 +445,16 @@ namespace SelsaRo.U8.Framework.Resource
             }
 
             return inputStr;
+        }
+
+        private static bool QuoteRunIsOdd(string s, int end)
+        {
+            int start = end;
+            while (start > 0 && s[start - 1] == '\'')
+            {
+                start--;
+            }
+            return (end - start) % 2 == 0;
         }
         #endregion
 

@@ -60,6 +60,7 @@ namespace Tests.Resource
         {
             Assert.Equal("你好 {0}\n第二行", ResourceHelper.GetString("U8.Common.Hello", "zh-CN"));
             Assert.Equal("It''s", ResourceHelper.GetStringForSQL("U8.Common.Quote", "zh-CN"));
+            Assert.Equal("a''b''c''''d", ResSrvCommon.ReplaceSymbolForSQLScript("a'b''c'''d"));
         }
 
         [Fact]
