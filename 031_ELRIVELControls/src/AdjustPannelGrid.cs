@@ -283,6 +283,8 @@ namespace ELRIVEL.Controls
             // reads the current grid.
             int desCol = panel.ColumnSpan - columnSpan;
 
+            columnIndexAdded = new List<DragPanel>();
+            columnIndexAdded.Add(panel);
             delFollowPanelColumnIndex(panel, desCol);
             List<DragPanel> spanSrc = getRowSpanPanels(panel);
             foreach (var p in spanSrc)
@@ -331,6 +333,13 @@ namespace ELRIVEL.Controls
                 if (p.Type == panelType.Active)
                 {
                     p.ColumnIndex -= stepping;
+                    columnIndexAdded.Add(p);
+                }
+
+                if (p.Type == panelType.Expand && p.SpanSource != null && !columnIndexAdded.Contains(p.SpanSource))
+                {
+                    p.SpanSource.ColumnIndex -= stepping;
+                    columnIndexAdded.Add(p.SpanSource);
                 }
             }
         }
@@ -367,6 +376,8 @@ namespace ELRIVEL.Controls
             // Panels below move up before the span change, while the grid still shows the old
             // layout. Empty trailing rows are trimmed afterwards.
             int desRow = panel.RowSpan - rowSpan;
+            rowIndexAdded = new List<DragPanel>();
+            rowIndexAdded.Add(panel);
             delFollowPanelRowIndex(panel, desRow);
             List<DragPanel> spanSrc = getColSpanPanels(panel);
             foreach (var p in spanSrc)
@@ -413,6 +424,13 @@ namespace ELRIVEL.Controls
                 if (p.Type == panelType.Active)
                 {
                     p.RowIndex -= stepping;
+                    rowIndexAdded.Add(p);
+                }
+
+                if (p.Type == panelType.Expand && p.SpanSource != null && !rowIndexAdded.Contains(p.SpanSource))
+                {
+                    p.SpanSource.RowIndex -= stepping;
+                    rowIndexAdded.Add(p.SpanSource);
                 }
             }
         }
@@ -573,6 +591,8 @@ namespace ELRIVEL.Controls
             int oldTargetColIndex = target.ColumnIndex;
             int oldTargetRowIndex = target.RowIndex;
 
+            columnIndexAdded = new List<DragPanel>();
+            columnIndexAdded.Add(target);
             addFollowPanelColIndex(target, colspanAdd);
 
             // Panels under the target are shifted only when the source covers more than one row.
@@ -619,6 +639,8 @@ namespace ELRIVEL.Controls
             int oldTargetColIndex = target.ColumnIndex;
             int oldTargetRowIndex = target.RowIndex;
 
+            rowIndexAdded = new List<DragPanel>();
+            rowIndexAdded.Add(target);
             addFollowPanelRowIndex(target, rowSpanAdd);
 
             // Panels beside the target are shifted only when the source covers more than one
