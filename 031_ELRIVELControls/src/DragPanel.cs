@@ -662,8 +662,7 @@ namespace ELRIVEL.Controls
         /// <summary>
         /// All spans are reset to 1 first so that spans left over from an earlier title position do
         /// not linger. The header and cell take columns or rows 0 and 2, and index 1 holds the
-        /// splitter. Left and Top make their own splitter visible, while Right and Bottom only
-        /// collapse the other one.
+        /// splitter. Each position makes its own splitter visible and collapses the other one.
         /// </summary>
         private void placePanelElement()
         {
@@ -701,6 +700,7 @@ namespace ELRIVEL.Controls
                     break;
                 case TitlePosition.Right:
                     horiSplitter.Visibility = Visibility.Collapsed;
+                    vertSplitter.Visibility = Visibility.Visible;
                    
                     Grid.SetColumn(HeaderBorder, 2);
                     Grid.SetRowSpan(HeaderBorder, 3);
@@ -711,6 +711,7 @@ namespace ELRIVEL.Controls
                     break;
                 case TitlePosition.Bottom:
                     vertSplitter.Visibility = Visibility.Collapsed;
+                    horiSplitter.Visibility = Visibility.Visible;
                     Grid.SetColumn(HeaderBorder, 0);
                     Grid.SetColumnSpan(HeaderBorder, 3);
                     Grid.SetRow(HeaderBorder, 2);
