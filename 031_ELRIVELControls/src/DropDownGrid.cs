@@ -52,11 +52,21 @@ namespace ELRIVEL.Controls
         /// <summary>
         /// 为DropDownGrid里的Grid设置Height
         /// </summary> 
-        public double GridHeight { get; set; }
+        double _gridheight;
+        public double GridHeight
+        {
+            get { return _gridheight; }
+            set { _gridheight = value; if (value != 0.0) { _grid.Height = value; } else { _grid.Height = 300; } }
+        }
         /// <summary>
         /// 为DropDownGrid里的Grid设置Width
         /// </summary>
-        public double GridWidth { get; set; }
+        double _gridwidth;
+        public double GridWidth
+        {
+            get { return _gridwidth; }
+            set { _gridwidth = value; if (value != 0.0) { _grid.Width = value; } }
+        }
         /// <summary>
         /// 为DropDownGrid里的Grid的Columns集合
         /// </summary>
@@ -106,8 +116,8 @@ namespace ELRIVEL.Controls
             _grid.ItemsSource = GridItemsSource;
             _grid.ShowFrozenColumnsSeparator = false;
             // The constructor calls this before any property can be set, so GridHeight and
-            // GridWidth are still 0 here: the grid always gets the default height of 300, and
-            // setting them later has no effect on it.
+            // GridWidth are still 0 here: the grid gets the default height of 300, and their
+            // setters push later values onto the grid directly.
             if (this.GridHeight != 0.0) { _grid.Height = this.GridHeight; } else { _grid.Height = 300; }
             if (this.GridWidth != 0.0) { _grid.Width = this.GridWidth; }
             _grid.SelectionChanged += new SelectionChangedEventHandler(_grid_SelectionChanged);
