@@ -117,6 +117,7 @@ namespace ELRIVEL.Controls
             {
                 System.Reflection.PropertyInfo[] props = TheType.GetProperties(
                     System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
+                TendGriddataproperty.Clear();
                 foreach (PropertyInfo pi in props)
                 {
                     TendGridDataProperty tgdp = new TendGridDataProperty();
@@ -141,8 +142,7 @@ namespace ELRIVEL.Controls
                             tgdp.ColumnOrder = od.Value;
                         }
                     }
-                    // Results are added to a field that is never cleared, so calling this twice
-                    // would list each property twice.
+                    // Results are added to a field that is cleared at the start of each call.
                     TendGriddataproperty.Add(tgdp);
                 }
                 return TendGriddataproperty;
