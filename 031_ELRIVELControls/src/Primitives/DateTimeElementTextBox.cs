@@ -245,6 +245,10 @@ namespace ELRIVEL.Controls.Primitives
         void DateTimeElementTextBox_KeyDown(object sender, KeyEventArgs e)
         {
             Key key = e.Key;
+            if (ValueRange == null && key != Key.Left && key != Key.Right)
+            {
+                return;
+            }
             if (_keyNumDictionary.ContainsKey(key))
             {
                 int num = _keyNumDictionary[key];
@@ -345,7 +349,7 @@ namespace ELRIVEL.Controls.Primitives
 
         void ValidateInput()
         {
-            if (_textblock == null)
+            if (_textblock == null || ValueRange == null)
             {
                 return;
             }
