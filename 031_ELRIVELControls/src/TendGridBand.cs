@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -29,9 +30,12 @@ namespace ELRIVEL.Controls
 			{
 				if (col.key == null)
 				{
-					// A column without a key gets the current column count as text, so with 3
-					// columns it becomes "3".
-					col.key = _columns.Count.ToString();
+					// A column without a key gets, as text, the first number from the current
+					// column count upward that no other column uses, so with 3 columns it starts at "3".
+					int n = _columns.Count;
+					while (_columns.Any(c => c.key == n.ToString()))
+						n++;
+					col.key = n.ToString();
 				}
 			}
 
