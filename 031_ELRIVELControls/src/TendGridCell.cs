@@ -663,7 +663,7 @@ namespace ELRIVEL.Controls
 			}
 			if (IsEnabled)
 			{
-				VisualStates.GoToState(this, animate, VisualStates.StateNormal);
+				VisualStates.GoToState(this, animate, IsMouseOver ? VisualStates.StateMouseOver : VisualStates.StateNormal, VisualStates.StateNormal);
 			}
 			else
 			{
