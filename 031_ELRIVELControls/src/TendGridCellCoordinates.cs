@@ -33,7 +33,7 @@ namespace ELRIVEL.Controls
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return unchecked((this.ColumnIndex * 397) ^ this.Slot);
         }
     }
 }
