@@ -81,11 +81,11 @@ namespace ELRIVEL.Controls
                 style = cell.OwningColumn.CellStyle;
             }
 
-            if (style == null && cell.OwningGrid != null && cell.OwningGrid.DataConnection.DataSourceProvide != null)
+            if (style == null && cell.OwningGrid != null)
             {
                 style = cell.OwningGrid.CellStyle;
 
-                if (style == null)
+                if (style == null && cell.OwningGrid.DataConnection.DataSourceProvide != null)
                 {
                     cellStyle = cell.OwningGrid.DataConnection.DataSourceProvide
                     .GetColumnStyle(column.BindingPath, cell.OwningGrid.BandLevel);
@@ -93,6 +93,7 @@ namespace ELRIVEL.Controls
                     if (cellStyle != null)
                     {
                         cell.SetStyle(cellStyle);
+                        style = cellStyle;
                         // The data-source column style is cached on the column, so later cells
                         // take it as the column style.
                         column.CellStyle = cellStyle;
