@@ -186,6 +186,7 @@ namespace ELRIVEL.Controls
                
                 String initValue = "";
               
+                comboBox.Tag = initText;
                 object o = this.OwningGrid.DataConnection.GetData(_currentCell.OwningRow.Slot, key + "___value");
 
                 if(o!=null)
@@ -298,7 +299,7 @@ namespace ELRIVEL.Controls
                 this.OwningGrid.DataConnection.SetData(_currentCell.OwningRow.Slot, key + "___value", selected.Tag, BindingPath + "___value");
                 return selected.Content;
             }
-            return selectItemContent;
+            return comboBox.Tag as string ?? selectItemContent;
         }
 
         #region DataSource
