@@ -191,6 +191,10 @@ namespace ELRIVEL.Controls
             _codePopup.Closed += new EventHandler(_codePopup_Closed);
 
             //在画布的最外面添加一个Canvas ,不显示Popup
+            if (_outsideCanvas != null)
+            {
+                _outsideCanvas.Children.Clear();
+            }
             _outsideCanvas = new Canvas();
             _outsidePopupCanvas = new Canvas();
             // Transparent but not null, so the canvas still gets hit-tested and catches clicks
@@ -204,6 +208,7 @@ namespace ELRIVEL.Controls
             if (_innerControl != null)
             {
                 _outsideCanvas.Children.Add(_innerControl);
+                _innerControl.LostFocus -= new RoutedEventHandler(_innerControl_LostFocus);
                 _innerControl.LostFocus += new RoutedEventHandler(_innerControl_LostFocus);
             }
             //Popup显示的容器_outsideCanvas
@@ -277,9 +282,14 @@ namespace ELRIVEL.Controls
                 if (value != null)
                 {
                     _innerControl = value;
+                    _innerControl.SizeChanged -= new SizeChangedEventHandler(_innerControl_SizeChanged);
                     _innerControl.SizeChanged += new SizeChangedEventHandler(_innerControl_SizeChanged);
                     if (_codePopup != null)
                     {
+                        if (_outsideCanvas != null)
+                        {
+                            _outsideCanvas.Children.Clear();
+                        }
                         _outsideCanvas = new Canvas();
                         _outsidePopupCanvas = new Canvas();
                         _outsidePopupCanvas.Background = new SolidColorBrush(Color.FromArgb(0, 255, 255, 255));
@@ -287,6 +297,7 @@ namespace ELRIVEL.Controls
                         _outsideCanvas.Children.Add(_outsidePopupCanvas);
 
                         _outsideCanvas.Children.Add(_innerControl);
+                        _innerControl.LostFocus -= new RoutedEventHandler(_innerControl_LostFocus);
                         _innerControl.LostFocus += new RoutedEventHandler(_innerControl_LostFocus);
                         _codePopup.Child = _outsideCanvas;
                     }
