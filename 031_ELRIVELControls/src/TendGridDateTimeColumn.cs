@@ -158,10 +158,10 @@ namespace ELRIVEL.Controls
 
             if (datePicker != null)
             {
-                DateTime previousDateTime;
-                // Convert.ToDateTime turns a null unedited value into DateTime.MinValue, not an
-                // empty selection. A value that cannot be converted throws here.
-                previousDateTime = Convert.ToDateTime(uneditedValue);
+                DateTime? previousDateTime;
+                // A null unedited value leaves the picker empty. A value that cannot be converted
+                // throws here.
+                previousDateTime = (uneditedValue == null) ? (DateTime?)null : Convert.ToDateTime(uneditedValue);
                 datePicker.SelectedDate = previousDateTime;
                 // Re-applies the column's current pattern and input mode so the restored picker
                 // follows the column settings.
