@@ -56,8 +56,7 @@ namespace UFIDA.U8.Portal.Common.Core
             set;
         }
         /// <summary>
-        /// Equals is overridden but GetHashCode is not, so equal modules can land in different hash
-        /// buckets.
+        /// Equals and GetHashCode both go by ModuleID, so equal modules hash alike.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -67,6 +66,11 @@ namespace UFIDA.U8.Portal.Common.Core
                 return true;
             }
             return false;
+        }
+
+        public override int GetHashCode()
+        {
+            return ModuleID == null ? 0 : ModuleID.GetHashCode();
         }
     }
 }
