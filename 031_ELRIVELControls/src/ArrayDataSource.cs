@@ -92,6 +92,7 @@ namespace ELRIVEL.Controls
             // types are expanded into per-slot columns.
             if (dType != null && !DataTypeIsPrimitive(dType))
             {
+                TendGriddataproperty.Clear();
                 for (int i = 0; i < tempd.Length; i++)
                 {
                     TendGridDataProperty tdgp = new TendGridDataProperty();
@@ -105,8 +106,7 @@ namespace ELRIVEL.Controls
                         // A null in the first row leaves that column's type unknown.
                         tdgp.PropertyType = null;
                     }
-                    // Adds to the same list on every call, so a second call appends duplicate
-                    // columns after the first set.
+                    // The list is cleared at the start of each call.
                     TendGriddataproperty.Add(tdgp);
                 }
                 return TendGriddataproperty;
