@@ -72,7 +72,7 @@ namespace UFIDA.U8.ExpressionEditor.Convertor
                             match = null;
                         }
                     }
-                    else if (tempText.IsDoubleQuotesStart(text, couS) && !tempText.IsEscapeCharacter(text, couS))
+                    else if (!inSQ && tempText.IsDoubleQuotesStart(text, couS) && !tempText.IsEscapeCharacter(text, couS))
                     {
                         string s = text.Substring(0, couS);
                         char c = tempText.ReadChar(text, couS);
@@ -187,7 +187,7 @@ namespace UFIDA.U8.ExpressionEditor.Convertor
                             match = null;
                         }
                     }
-                    else if (tempText.IsDoubleQuotesStart(text, couS) && !tempText.IsEscapeCharacter(text, couS))
+                    else if (!inSQ && tempText.IsDoubleQuotesStart(text, couS) && !tempText.IsEscapeCharacter(text, couS))
                     {
                         string s = text.Substring(0, couS);
                         char c = tempText.ReadChar(text, couS);
@@ -232,7 +232,7 @@ namespace UFIDA.U8.ExpressionEditor.Convertor
             }
             catch
             {
-
+                throw;
             }
             finally
             {
@@ -242,8 +242,7 @@ namespace UFIDA.U8.ExpressionEditor.Convertor
                 sqStack = null;
             }
 
-            // If any step threw, the exception was swallowed and only the text written before it
-            // is returned.
+            // Reached only when the whole text was scanned.
             return writer.ToString();
         }
     }
