@@ -125,7 +125,7 @@ namespace UFIDA.U8.ExpressionEditor.Convertor
                             parenthesesStack.Push(ch);
                         }
                     }
-                    else if (creator.IsDoubleQuotesStart(text, index) && !creator.IsEscapeCharacter(text, index))
+                    else if (!isSingleQuotes && creator.IsDoubleQuotesStart(text, index) && !creator.IsEscapeCharacter(text, index))
                     {
                         content = text.Substring(0, index);
                         ch = creator.ReadChar(text, index);
