@@ -102,7 +102,7 @@ namespace UFIDA.U8.ExpressionEditor.Convertor
                             BuildArgument(context, match, arguments);
                         else match = null;
                     }
-                    else if (IsDoubleQuotesStart(text, index) && !IsEscapeCharacter(text, index))
+                    else if (!isSingleQuotes && IsDoubleQuotesStart(text, index) && !IsEscapeCharacter(text, index))
                     {
                         content = text.Substring(0, index);
                         ch = ReadChar(text, index);
