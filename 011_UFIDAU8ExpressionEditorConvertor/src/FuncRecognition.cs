@@ -141,7 +141,7 @@ namespace UFIDA.U8.ExpressionEditor.Convertor
                         // stops after stepping past it.
                         if (parenthesesStack.Count == 0) isEndLocate = true;
                     }
-                    else if (IsDoubleQuotesStart(text, couS) && !IsEscapeCharacter(text, couS))
+                    else if (!inSQ && IsDoubleQuotesStart(text, couS) && !IsEscapeCharacter(text, couS))
                     {
                         string tempText = text.Substring(0, couS);
                         char c = ReadChar(text, couS);
