@@ -25,7 +25,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE
             XmlWriter xw = XmlWriter.Create(sw, settings);
             xw.WriteString(text);
             xw.Flush();
-            return sw.ToString();
+            return sw.ToString().Replace("\"", "&quot;");
         }
         /// <summary>
         /// 解码xml文本信息
