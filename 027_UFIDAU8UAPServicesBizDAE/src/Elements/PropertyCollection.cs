@@ -62,13 +62,14 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
             Insert(this.Count, property, curProjectNo);
         }
 
-        /// <summary>
-        /// Passes an empty project number, which is not null, so every added property has its own
-        /// project number cleared and then reads its owner's.
-        /// </summary>
         public new void AddRange(Property[] properties)
         {
-            this.AddRange(properties, "");
+            if (properties == null)
+                return;
+            foreach (Property p in properties)
+            {
+                this.Add(p);
+            }
         }
         public new void AddRange(Property[] properties, string curProjectNo)
         {
