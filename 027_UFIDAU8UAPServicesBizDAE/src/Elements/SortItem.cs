@@ -175,7 +175,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
         /// <param name="items"></param>
         public override void AddRange(object[] items)
         {
-            AddRange((SortItem[])items, "");
+            AddRange(Array.ConvertAll(items, i => (SortItem)i), "");
         }
 
         /// <summary>在集合指定索引位置插入排序项实例</summary>
@@ -186,7 +186,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
 
         public override void InertRange(int index, object[] items)
         {
-            InsertRange(index, (SortItem[])items, "");
+            InsertRange(index, Array.ConvertAll(items, i => (SortItem)i), "");
         }
 
         #region 实现安全开发专用的函数
