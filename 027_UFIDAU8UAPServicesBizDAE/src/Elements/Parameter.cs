@@ -373,7 +373,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
 
           public override void AddRange(object[] _params)
           {
-               AddRange((Parameter[])_params, "");
+               AddRange(Array.ConvertAll(_params, p => (Parameter)p), "");
           }
 
           public override void Insert(int index, object param)
@@ -383,7 +383,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
 
           public override void InertRange(int index, object[] _params)
           {
-               InsertRange(index, (Parameter[])_params, "");
+               InsertRange(index, Array.ConvertAll(_params, p => (Parameter)p), "");
           }
 
           #endregion Override
