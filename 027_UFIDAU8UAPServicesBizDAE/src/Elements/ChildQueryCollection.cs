@@ -25,7 +25,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
         }
         public override void AddRange(object[] childQuerys)
         {
-            this.AddRange((QuerySetting[])childQuerys, "");
+            this.AddRange(Array.ConvertAll(childQuerys, q => (QuerySetting)q), "");
         }
 
         public override void Insert(int index, object childQuery)
@@ -34,7 +34,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
         }
         public override void InertRange(int index, object[] childQuerys)
         {
-            this.InsertRange(index, (QuerySetting[])childQuerys, "");
+            this.InsertRange(index, Array.ConvertAll(childQuerys, q => (QuerySetting)q), "");
         }
 
         #region VBSupport
