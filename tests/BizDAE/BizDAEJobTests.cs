@@ -42,7 +42,7 @@ namespace Tests.BizDAE
             return q;
         }
 
-        [Fact] // J1
+        [Fact]
         public void BusinessObjectWithQueryFunctionRoundTrips()
         {
             var bo = new BusinessObject("Bo", "ent.order", "orders");
@@ -64,7 +64,7 @@ namespace Tests.BizDAE
             Assert.Equal(xml, back.Serialize());
         }
 
-        [Fact] // J2
+        [Fact]
         public void SqlQueryAssemblesAndRoundTrips()
         {
             var script = new SQLScript(true, "SELECT a,b", "FROM t", "WHERE a>1", "ORDER BY a", "GROUP BY a,b", "HAVING count(*)>1", 10);
@@ -86,7 +86,7 @@ namespace Tests.BizDAE
             Assert.Equal("info", cBack.TypeInfo);
         }
 
-        [Fact] // J3
+        [Fact]
         public void ErQueryFollowsAliasRenameAndRoundTrips()
         {
             var q = ErQuery();
@@ -104,7 +104,7 @@ namespace Tests.BizDAE
             Assert.Equal("o", back.BaseSetting.GetRelationByDataSourceAlias("b")[0].DataSourceAlias);
         }
 
-        [Fact] // J4
+        [Fact]
         public void EntityWithThreePropertyKindsFollowsTableRename()
         {
             var e = new Entity("Order", "orders");
@@ -125,7 +125,7 @@ namespace Tests.BizDAE
             Assert.Equal("m", back.BaseSetting.GetMainTable().Alias);
         }
 
-        [Fact] // J5
+        [Fact]
         public void PhysicsTableKeepsOnePrimaryKeyAndRoundTrips()
         {
             var t = new PhysicsTable("SO_Main", "orders");
@@ -140,7 +140,7 @@ namespace Tests.BizDAE
             Assert.Equal(DataTypeEnum.Int32, back.Columns["id"].DataType);
         }
 
-        [Fact] // J6
+        [Fact]
         public void EnumMetaRoundTrips()
         {
             var m = new EnumMeta();
@@ -156,7 +156,7 @@ namespace Tests.BizDAE
             Assert.Equal("A & \"B\"", back2.EnumItems["3"]);
         }
 
-        [Fact] // J7
+        [Fact]
         public void RequestContractsCarryTypedParametersAndToken()
         {
             var r = new QueryRequest("bo1", "F", "app", "meta", QueryActionEnum.GetData);
@@ -176,7 +176,7 @@ namespace Tests.BizDAE
             Assert.NotEqual(a.GetCacheStr(), new DynamicQuerySetting("Q", "select a", "where a>1", "", "", "", false, false, 1, 30).GetCacheStr());
         }
 
-        [Fact] // J8
+        [Fact]
         public void RegexUtilFindsAndRewritesTokens()
         {
             var u = new RegexUtil();
@@ -189,7 +189,7 @@ namespace Tests.BizDAE
             Assert.Equal("SELECT DISTINCT TOP 5 a", u.ReplaceTopNum("SELECT DISTINCT TOP 100 a", 5));
         }
 
-        [Fact] // J9
+        [Fact]
         public void ConnectionStringsAndEndpointsParse()
         {
             var u = new RegexUtil();
@@ -206,7 +206,7 @@ namespace Tests.BizDAE
             Assert.Equal("app", RoundTrip(ext).AppDBConnStr);
         }
 
-        [Fact] // J10
+        [Fact]
         public void TypeHelpersAndCaseInsensitiveTable()
         {
             Assert.Equal(DataTypeEnum.String, DataTypeUtil.Parse(" NVarChar "));
@@ -222,7 +222,7 @@ namespace Tests.BizDAE
             Assert.Equal(1, h["key"]);
         }
 
-        [Fact] // J11
+        [Fact]
         public void RegistryResolvesQueristsAndRegisteredProcessors()
         {
             var reg = ConfigurationUtil.Instance;
@@ -237,7 +237,7 @@ namespace Tests.BizDAE
             Assert.Equal(typeof(CustomQuerySetting), reg.GetQuerySettingType("CustomQuerist"));
         }
 
-        [Fact] // J12
+        [Fact]
         public void PartnerItemsKeptAsSecDevItemsAreRestoredOnLoad()
         {
             var bo = new BusinessObject("Bo", "ent", "d");

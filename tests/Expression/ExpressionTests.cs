@@ -51,7 +51,7 @@ namespace Tests.Expression
         const string SqlUser = "$<绝对值>($<数量>) + $<税额>($<日期>) + $<求和>($<单价>, 1) + LEN($<用户>)";
         const string SqlStored = "$<ABS>($<Qty@decimal@0>) + $<[dbo].[Func_Tax]>($<@Date@datetime@0>) + $<Sum>($<Price@decimal@1>, 1) + LEN($<UserId@string@2>)";
 
-        [Fact] // J1, J2
+        [Fact]
         public void UserTextToStoredFormAndBack()
         {
             var cs = Context(ExpressionType.CS);
@@ -62,7 +62,7 @@ namespace Tests.Expression
             Assert.Equal(SqlUser, ParserFactory.CreateParser(ExpressionType.Sql).InverseParse(SqlStored, sql));
         }
 
-        [Fact] // J3
+        [Fact]
         public void StoredFormToCSharpScript()
         {
             var ctx = Context(ExpressionType.CSharp);
@@ -74,7 +74,7 @@ namespace Tests.Expression
             Assert.Equal("return ((1 +  2) +  3);", ConvertorFactory.CreateConvertor(ExpressionType.CSharp).Convert("$<Sum>($<Sum>(1, 2), 3)", Context(ExpressionType.CSharp)));
         }
 
-        [Fact] // J4
+        [Fact]
         public void StoredFormToSqlInDebugAndRunMode()
         {
             var convertor = ConvertorFactory.CreateConvertor(ExpressionType.SQL);
@@ -87,7 +87,7 @@ namespace Tests.Expression
             Assert.Equal("N'say \"hi' + Qty", convertor.Convert("N'say \"hi' + $<Qty@decimal@0>", Context(ExpressionType.SQL)));
         }
 
-        [Fact] // J5: only arguments applied by value are listed, with their .NET type
+        [Fact] // only arguments applied by value are listed, with their .NET type
         public void ArgumentTypeMap()
         {
             var types = ArgBuilderFactory.Create(ExpressionType.CS).Build<IDictionary<string, Type>>(CsStored, Context(ExpressionType.CS));
@@ -95,7 +95,7 @@ namespace Tests.Expression
             Assert.Null(ArgBuilderFactory.Create(ExpressionType.Sql));
         }
 
-        [Fact] // J6
+        [Fact]
         public void FunctionUnderTheCursor()
         {
             string text = "1 + $<求和>($<数量>, 'a,b') * 2";
@@ -116,7 +116,7 @@ namespace Tests.Expression
             Assert.Equal(new[] { "$<求和>(1, 2)", " 3" }, f.Arguments);
         }
 
-        [Fact] // J7
+        [Fact]
         public void DisplayHelpers()
         {
             Assert.Equal("$<求和>(,)", FunctionHelper.GetUserViewFormate(Sum));
