@@ -66,30 +66,30 @@ namespace UFIDA.U8.Audit.ServiceProxy
             // between, so no subscription is lost.
             add
             {
-                ServiceProxyEventHandler handler2;
+                ServiceProxyEventHandler expected;
                 ServiceProxyEventHandler afterBatchAudit = this._afterBatchAudit;
                 do
                 {
-                    handler2 = afterBatchAudit;
-                    ServiceProxyEventHandler handler3 = (ServiceProxyEventHandler)Delegate.Combine(handler2, value);
-                    afterBatchAudit = System.Threading.Interlocked.CompareExchange<ServiceProxyEventHandler>(ref this._afterBatchAudit, handler3, handler2);
+                    expected = afterBatchAudit;
+                    ServiceProxyEventHandler combined = (ServiceProxyEventHandler)Delegate.Combine(expected, value);
+                    afterBatchAudit = System.Threading.Interlocked.CompareExchange<ServiceProxyEventHandler>(ref this._afterBatchAudit, combined, expected);
                 }
-                while (afterBatchAudit != handler2);
+                while (afterBatchAudit != expected);
             
             }
             // Same compare-and-swap loop as add; removing a handler that was never added leaves
             // the list unchanged.
             remove
             {
-                ServiceProxyEventHandler handler2;
+                ServiceProxyEventHandler expected;
                 ServiceProxyEventHandler afterBatchAudit = this._afterBatchAudit;
                 do
                 {
-                    handler2 = afterBatchAudit;
-                    ServiceProxyEventHandler handler3 = (ServiceProxyEventHandler)Delegate.Remove(handler2, value);
-                    afterBatchAudit = System.Threading.Interlocked.CompareExchange<ServiceProxyEventHandler>(ref this._afterBatchAudit, handler3, handler2);
+                    expected = afterBatchAudit;
+                    ServiceProxyEventHandler reduced = (ServiceProxyEventHandler)Delegate.Remove(expected, value);
+                    afterBatchAudit = System.Threading.Interlocked.CompareExchange<ServiceProxyEventHandler>(ref this._afterBatchAudit, reduced, expected);
                 }
-                while (afterBatchAudit != handler2);
+                while (afterBatchAudit != expected);
             }
         }
 
