@@ -20,8 +20,7 @@ namespace UFIDA.U8.ExpressionEditor.Convertor
             {
                 case ExpressionType.CS:
                     {
-                        ArgumentBuilderBase b = new CSharpArgumentBuilder();
-                        return b;
+                        return new CSharpArgumentBuilder();
                     }
                 case ExpressionType.Sql:
                     {
