@@ -9,9 +9,7 @@ namespace UFIDA.U8.Portal.Scenario.Runtime {
     /// </summary>
     public class PageShowUtil {
         public static int getTotalPageCount(IScenario scenario) {
-            int result = 0;
-
-            return result;
+            return 0;
         }
 
         /// <summary>

@@ -53,8 +53,7 @@ namespace UFIDA.U8.Portal.Scenario.Runtime {
             // Every entity becomes the docking layout's EditorScenario, whatever its Type; the type
             // is taken from the type-name map.
             System.Type type = System.Type.GetType(GetScenarioType("DockingLayout"), true);
-            IScenario scenario = (IScenario)System.Activator.CreateInstance(type, scenarioEntity);
-            return scenario;
+            return (IScenario)System.Activator.CreateInstance(type, scenarioEntity);
         }
     }
 }
