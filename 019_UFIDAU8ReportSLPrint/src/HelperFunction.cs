@@ -320,8 +320,7 @@ namespace UFIDA.U8.Report.SLPrint
                 //key = 关键字，
                 sb.Append(node.Attribute("关键字").Value);
                 sb.Append("']");
-                XElement targetEle = docTarget.XPathSelectElement(sb.ToString());
-                return targetEle;
+                return docTarget.XPathSelectElement(sb.ToString());
             }
             return null;
         }

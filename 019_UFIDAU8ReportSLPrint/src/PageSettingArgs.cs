@@ -50,8 +50,7 @@ namespace UFIDA.U8.Report.SLPrint
             string sRight_to_key = sSource.Substring(pos);
             int p1 = sRight_to_key.IndexOf('"');
             int p2 = sRight_to_key.IndexOf('"', p1 + 1);
-            string sxxx = sRight_to_key.Substring(p1 + 1, p2 - p1 - 1);
-            return sxxx;
+            return sRight_to_key.Substring(p1 + 1, p2 - p1 - 1);
         }
 
         /// <summary>
