@@ -440,7 +440,7 @@ namespace UFIDA.U8.Report.SLPrint
         private void processCommonLabel(XElement HeaderNode, Cell cell, int iCellHeight)
         {
             XElement fieldNode = new XElement("字段");
-            ((XElement)HeaderNode).Add(fieldNode);
+            HeaderNode.Add(fieldNode);
 
             U8Font u8Font = cell.ClientFont;
             var FontDic = parseFontValue(u8Font);
@@ -484,7 +484,7 @@ namespace UFIDA.U8.Report.SLPrint
         private void processExpression(XElement HeaderNode, Cell cell, int iCellHeight)
         {
             XElement fieldNode = new XElement("字段");
-            ((XElement)HeaderNode).Add(fieldNode);
+            HeaderNode.Add(fieldNode);
 
             U8Font u8Font = cell.ClientFont;
             var FontDic = parseFontValue(u8Font);
@@ -556,7 +556,7 @@ namespace UFIDA.U8.Report.SLPrint
         private void processImageLabel(XElement HeaderNode, Cell cell, int iCellHeight)
         {
             XElement fieldNode = new XElement("字段");
-            ((XElement)HeaderNode).Add(fieldNode);
+            HeaderNode.Add(fieldNode);
 
             //坐标
             string cellCoord = convertUnit(cell.X);
