@@ -60,7 +60,7 @@ namespace UFReportService
 			DefaultConfigs.CachePath = _cachepath;
 
 			// load config
-			bool binaryChannel = false;
+			bool useHttpChannel = false;
 			string _port = "9023";
             bool _ipAddress = false;
             string _machineName = "";
@@ -78,7 +78,7 @@ namespace UFReportService
 
             XmlElement _aNode = _node.SelectSingleNode("prefix:add[@key='ReportServiceProtocol']", _nsMgr) as XmlElement;
 
-	        binaryChannel = (_aNode.GetAttribute("value") == "tcp" ? false : true);
+	        useHttpChannel = (_aNode.GetAttribute("value") == "tcp" ? false : true);
 
 			_aNode = _node.SelectSingleNode("prefix:add[@key='ReportServicePort']", _nsMgr) as XmlElement;
             _port = _aNode.GetAttribute("value");  
@@ -103,7 +103,7 @@ namespace UFReportService
                 _pr["machineName"] = Dns.GetHostName();
 
 			// register channel
-            if (binaryChannel)
+            if (useHttpChannel)
             {
                 HttpChannel channel = new HttpChannel(_pr, _clientprovider, _serverprovider);
                 ChannelServices.RegisterChannel(channel);
