@@ -416,7 +416,7 @@ namespace UFIDA.U8.UAP.Runtime.JointQuery
                 string filterID = string.Empty;
 
                 string paramter = string.Empty;
-                bool flag = true;
+                bool parameterIsXml = true;
                 // The ''Report'' quotes are already doubled for the SQL literal below, which is
                 // why this value is used there without EscapeSqlValue; the XML parse further down
                 // turns them back into single quotes before reading it.
@@ -425,8 +425,8 @@ namespace UFIDA.U8.UAP.Runtime.JointQuery
                 string strMenuSql = string.Format("select a.cMenu_id,b.Caption,a.cSub_id,a.cAuth_id from ua_menu as a left join UFMENU_BUSINESS_LANG as b on a.cMenu_id = b.MenuId where a.Paramters = N'{0}' and b.Localeid = N'{1}' union select a.cMenu_id,b.Caption,a.cSub_id,a.cAuth_id from UFSystem..ua_menu as a left join UFSystem..UFMENU_BUSINESS_LANG as b on a.cMenu_id = b.MenuId where a.Paramters = N'{0}' and b.Localeid = N'{1}'", paramter, uapLogin.Language);
                 DataTable dtResult = BusinessObjectUtil.ExcuteSqlQueryInDataForDataTable(strMenuSql);
                 // If no menu has the property-XML parameter, a second lookup uses
-                // "targetID&filterID" as the Paramters value. flag is cleared so the conditions
-                // are appended as "&<data>..." instead of being added as XML attributes.
+                // "targetID&filterID" as the Paramters value. parameterIsXml is cleared so the
+                // conditions are appended as "&<data>..." instead of being added as XML attributes.
                 if (dtResult.Rows.Count < 1)
                 {
                     GetReportFilterID(uapLogin, targetID, out filterID);
@@ -441,7 +441,7 @@ namespace UFIDA.U8.UAP.Runtime.JointQuery
                     {
                         throw new Exception(string.Format("获得多条Paramters为：{0} 的菜单信息,无法确定菜单数据", paramter));
                     }
-                    flag = false;
+                    parameterIsXml = false;
                 }
 
                 // This check covers the first lookup; the fallback path has already thrown on more
@@ -463,32 +463,32 @@ namespace UFIDA.U8.UAP.Runtime.JointQuery
                 StringBuilder strBuilder = new StringBuilder("<data>");
                 foreach (Condition tmp in joinQuery.ConditionCollections)
                 {
-                    bool flag1 = false;
+                    bool itemOpened = false;
                     if (tmp.SourceField1Type != ConditionFieldType.NULL)
                     {
                         strBuilder.Append(string.Format("<item name='{0}' value='{1}' ", tmp.ConditionStr, tmp.SourceField1Value));
-                        flag1 = true;
+                        itemOpened = true;
                     }
                     if (tmp.SourceField2Type != ConditionFieldType.NULL)
                     {
-                        if (flag1)
+                        if (itemOpened)
                         {
                             strBuilder.Append(string.Format(" value2='{0}' ", tmp.SourceField2Value));
                         }
                         else
                         {
                             strBuilder.Append(string.Format("<item name='{0}' value='' value2='{1}'", tmp.ConditionStr, tmp.SourceField2Value));
-                            flag1 = true;
+                            itemOpened = true;
                         }
                     }
-                    if (flag1)
+                    if (itemOpened)
                     {
                         strBuilder.Append(" />");
                     }
                 }
                 strBuilder.Append("</data>");
 
-                if (flag)
+                if (parameterIsXml)
                 {
                     //将参数解析成xml并添加'strBuilder'属性
                     try
