@@ -104,19 +104,19 @@ namespace UFIDA.U8.UAP.Runtime.JointQuery
 
                 if (conditionItem.SourceField1Type == ConditionFieldType.Time)
                 {
-                    conditionItem.SourceField1Value = uapLogin.GetDateVerbValue((string)conditionItem.SourceField1);
+                    conditionItem.SourceField1Value = uapLogin.GetDateVerbValue(conditionItem.SourceField1);
                 }
                 if (conditionItem.SourceField2Type == ConditionFieldType.Time)
                 {
-                    conditionItem.SourceField2Value = uapLogin.GetDateVerbValue((string)conditionItem.SourceField2);
+                    conditionItem.SourceField2Value = uapLogin.GetDateVerbValue(conditionItem.SourceField2);
                 }
                 if (conditionItem.SourceField1Type == ConditionFieldType.LoginUser)
                 {
-                    conditionItem.SourceField1Value = uapLogin.GetLoginUserVerbValue((string)conditionItem.SourceField1); ;
+                    conditionItem.SourceField1Value = uapLogin.GetLoginUserVerbValue(conditionItem.SourceField1); ;
                 }
                 if (conditionItem.SourceField2Type == ConditionFieldType.LoginUser)
                 {
-                    conditionItem.SourceField2Value = uapLogin.GetLoginUserVerbValue((string)conditionItem.SourceField2);
+                    conditionItem.SourceField2Value = uapLogin.GetLoginUserVerbValue(conditionItem.SourceField2);
                 }
 
                 conditionCollections.Add(conditionItem);
