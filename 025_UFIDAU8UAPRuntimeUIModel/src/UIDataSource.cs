@@ -395,8 +395,8 @@ namespace UFIDA.U8.UAP.Runtime.UIModel
                                         IsInteger = false,
                                         Format = bizColumn.FormatData,
                                         MaxLenght = !bizColumn.MaxLength.HasValue ? int.MaxValue : bizColumn.MaxLength.Value,
-                                        MaxValue = !bizColumn.MaxValue.HasValue ? decimal.MaxValue : (decimal)bizColumn.MaxValue.Value,
-                                        MinValue = !bizColumn.MinValue.HasValue ? decimal.MinValue : (decimal)bizColumn.MinValue.Value,
+                                        MaxValue = !bizColumn.MaxValue.HasValue ? decimal.MaxValue : bizColumn.MaxValue.Value,
+                                        MinValue = !bizColumn.MinValue.HasValue ? decimal.MinValue : bizColumn.MinValue.Value,
                                         NullAble = bizColumn.NullAllowable,
                                         Digits = !bizColumn.NumPoint.HasValue ?2:bizColumn.NumPoint.Value,
                                         ShowSummary = bizColumn.NeedSum
@@ -410,8 +410,8 @@ namespace UFIDA.U8.UAP.Runtime.UIModel
                                         IsInteger = true,
                                         Format = bizColumn.FormatData,
                                         MaxLenght = !bizColumn.MaxLength.HasValue ? int.MaxValue : bizColumn.MaxLength.Value,
-                                        MaxValue = !bizColumn.MaxValue.HasValue ? decimal.MaxValue : (decimal)bizColumn.MaxValue.Value,
-                                        MinValue = !bizColumn.MinValue.HasValue ? decimal.MinValue : (decimal)bizColumn.MinValue.Value,
+                                        MaxValue = !bizColumn.MaxValue.HasValue ? decimal.MaxValue : bizColumn.MaxValue.Value,
+                                        MinValue = !bizColumn.MinValue.HasValue ? decimal.MinValue : bizColumn.MinValue.Value,
                                         NullAble = bizColumn.NullAllowable
                                     };
                                     businessInfo.AllowZero = bizColumn.ZeroAllowable;
@@ -785,7 +785,7 @@ namespace UFIDA.U8.UAP.Runtime.UIModel
         /// <param name="value"></param>
         public void SetData(int rowIndex, string columnKey, object value)
         {
-            SetData((object)_dataSource[rowIndex][RowKeyField], columnKey, value);
+            SetData(_dataSource[rowIndex][RowKeyField], columnKey, value);
         }
 
         #endregion
