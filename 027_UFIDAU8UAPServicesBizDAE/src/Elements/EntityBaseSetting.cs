@@ -473,9 +473,8 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
             string tablesXPath = GetTableRefXPath();
             foreach (PhysicsTableRef r in _alTables)
             {
-                IXmlFormatter t_d = r;
                 bool isSecDev = false;
-                string curXml = SecDevUtil.Serialize(t_d, th, tablesXPath, ref isSecDev);
+                string curXml = SecDevUtil.Serialize(r, th, tablesXPath, ref isSecDev);
                 // Non-customisation entries are always written; customisation entries only when
                 // the owner's IncludeSecDevInfo is set.
                 if ((isSecDev && th.IncludeSecDevInfo) || !isSecDev)
@@ -487,9 +486,8 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
             string relationsXPath = GetRelationXPath();
             foreach (PhysicsTableRelation r in _alRelations)
             {
-                IXmlFormatter t_d = r;
                 bool isSecDev = false;
-                string curXml = SecDevUtil.Serialize(t_d, th, relationsXPath, ref isSecDev);
+                string curXml = SecDevUtil.Serialize(r, th, relationsXPath, ref isSecDev);
                 if ((isSecDev && th.IncludeSecDevInfo) || !isSecDev)
                 {
                     xmlRelations += curXml;
