@@ -206,7 +206,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
         /// </summary>
         public void Deserialize(XElement node)
         {
-            IXmlFormatter th = this;
+            IXmlFormatter owner = this;
             foreach (XElement n in node.Elements())
             {
                 if (n.Name == "DataSources")
@@ -215,7 +215,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
                     {
                         DataSourceRef r = NewDataSource(nChild.Name.LocalName);
                         if (r == null) continue;
-                        SecDevUtil.Deserialize(r, th, GetDataSourceXPath(nChild.Name.LocalName), nChild);
+                        SecDevUtil.Deserialize(r, owner, GetDataSourceXPath(nChild.Name.LocalName), nChild);
                         this.AddDataSource(r);
                     }
                 }
@@ -225,7 +225,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
                     {
                         if (nChild.Name != "Relation") continue;
                         DataSourceRelation r = new DataSourceRelation();
-                        SecDevUtil.Deserialize(r, th, GetRelationXPath(), nChild);
+                        SecDevUtil.Deserialize(r, owner, GetRelationXPath(), nChild);
                         this.AddRelation(r);
                     }
                 }
@@ -234,29 +234,29 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
             foreach (string kind in new string[] { "Entity", "ChildQuery" })
             {
                 string xpath = GetDataSourceXPath(kind);
-                foreach (SecDevItem item in SecDevUtil.FindByXPath(th.SecDevItems, xpath))
+                foreach (SecDevItem item in SecDevUtil.FindByXPath(owner.SecDevItems, xpath))
                 {
                     DataSourceRef r = NewDataSource(kind);
-                    SecDevUtil.Deserialize(r, th, xpath, item.ContentXml);
+                    SecDevUtil.Deserialize(r, owner, xpath, item.ContentXml);
                     this.AddDataSource(r, item.ProjectNo);
                 }
             }
-            foreach (SecDevItem item in SecDevUtil.FindByXPath(th.SecDevItems, GetRelationXPath()))
+            foreach (SecDevItem item in SecDevUtil.FindByXPath(owner.SecDevItems, GetRelationXPath()))
             {
                 DataSourceRelation r = new DataSourceRelation();
-                SecDevUtil.Deserialize(r, th, GetRelationXPath(), item.ContentXml);
+                SecDevUtil.Deserialize(r, owner, GetRelationXPath(), item.ContentXml);
                 this.AddRelation(r, item.ProjectNo);
             }
         }
         public string Serialize()
         {
-            IXmlFormatter th = this;
+            IXmlFormatter owner = this;
             string xmlDataSources = "";
             foreach (DataSourceRef r in _alDataSources)
             {
                 bool isSecDev = false;
-                string curXml = SecDevUtil.Serialize(r, th, GetDataSourceXPath(r is ChildQueryRef ? "ChildQuery" : "Entity"), ref isSecDev);
-                if ((isSecDev && th.IncludeSecDevInfo) || !isSecDev)
+                string curXml = SecDevUtil.Serialize(r, owner, GetDataSourceXPath(r is ChildQueryRef ? "ChildQuery" : "Entity"), ref isSecDev);
+                if ((isSecDev && owner.IncludeSecDevInfo) || !isSecDev)
                 {
                     xmlDataSources += curXml;
                 }
@@ -265,8 +265,8 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
             foreach (DataSourceRelation r in _alRelations)
             {
                 bool isSecDev = false;
-                string curXml = SecDevUtil.Serialize(r, th, GetRelationXPath(), ref isSecDev);
-                if ((isSecDev && th.IncludeSecDevInfo) || !isSecDev)
+                string curXml = SecDevUtil.Serialize(r, owner, GetRelationXPath(), ref isSecDev);
+                if ((isSecDev && owner.IncludeSecDevInfo) || !isSecDev)
                 {
                     xmlRelations += curXml;
                 }

@@ -413,7 +413,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
         /// </summary>
         public void Deserialize(XElement node)
         {
-            IXmlFormatter th = this;
+            IXmlFormatter owner = this;
             string tablesXPath = GetTableRefXPath();
             string relationsXPath = GetRelationXPath();
 
@@ -429,7 +429,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
                         if (nChild.Name != "Table") continue;
                         PhysicsTableRef r = new PhysicsTableRef();
                         IXmlFormatter t_undev = r;
-                        SecDevUtil.Deserialize(t_undev, th, tablesXPath, nChild);
+                        SecDevUtil.Deserialize(t_undev, owner, tablesXPath, nChild);
                         this.AddTable(r);
                     }
                 }
@@ -440,7 +440,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
                         if (nChild.Name != "Relation") continue;
                         PhysicsTableRelation r = new PhysicsTableRelation();
                         IXmlFormatter t_undev = r;
-                        SecDevUtil.Deserialize(t_undev, th, relationsXPath, nChild);
+                        SecDevUtil.Deserialize(t_undev, owner, relationsXPath, nChild);
                         this.AddRelation(r);
                     }
                 }
@@ -448,36 +448,36 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
 
             // Customisation entries come from the owner's item list under the same path used when
             // writing, not from the XML itself.
-            SecDevItem[] itemTables = SecDevUtil.FindByXPath(th.SecDevItems, tablesXPath);
+            SecDevItem[] itemTables = SecDevUtil.FindByXPath(owner.SecDevItems, tablesXPath);
             foreach (SecDevItem items in itemTables)
             {
                 PhysicsTableRef r = new PhysicsTableRef();
                 IXmlFormatter t_undev = r;
-                SecDevUtil.Deserialize(t_undev, th, tablesXPath, items.ContentXml);
+                SecDevUtil.Deserialize(t_undev, owner, tablesXPath, items.ContentXml);
                 this.AddTable(r, items.ProjectNo);
             }
 
-            SecDevItem[] itemRelas = SecDevUtil.FindByXPath(th.SecDevItems, relationsXPath);
+            SecDevItem[] itemRelas = SecDevUtil.FindByXPath(owner.SecDevItems, relationsXPath);
             foreach (SecDevItem items in itemRelas)
             {
                 PhysicsTableRelation r = new PhysicsTableRelation();
                 IXmlFormatter t_undev = r;
-                SecDevUtil.Deserialize(t_undev, th, relationsXPath, items.ContentXml);
+                SecDevUtil.Deserialize(t_undev, owner, relationsXPath, items.ContentXml);
                 this.AddRelation(r, items.ProjectNo);
             }
         }
         public string Serialize()
         {
-            IXmlFormatter th = this;
+            IXmlFormatter owner = this;
             string xmlTables = "";
             string tablesXPath = GetTableRefXPath();
             foreach (PhysicsTableRef r in _alTables)
             {
                 bool isSecDev = false;
-                string curXml = SecDevUtil.Serialize(r, th, tablesXPath, ref isSecDev);
+                string curXml = SecDevUtil.Serialize(r, owner, tablesXPath, ref isSecDev);
                 // Non-customisation entries are always written; customisation entries only when
                 // the owner's IncludeSecDevInfo is set.
-                if ((isSecDev && th.IncludeSecDevInfo) || !isSecDev)
+                if ((isSecDev && owner.IncludeSecDevInfo) || !isSecDev)
                 {
                     xmlTables += curXml;
                 }
@@ -487,8 +487,8 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
             foreach (PhysicsTableRelation r in _alRelations)
             {
                 bool isSecDev = false;
-                string curXml = SecDevUtil.Serialize(r, th, relationsXPath, ref isSecDev);
-                if ((isSecDev && th.IncludeSecDevInfo) || !isSecDev)
+                string curXml = SecDevUtil.Serialize(r, owner, relationsXPath, ref isSecDev);
+                if ((isSecDev && owner.IncludeSecDevInfo) || !isSecDev)
                 {
                     xmlRelations += curXml;
                 }
