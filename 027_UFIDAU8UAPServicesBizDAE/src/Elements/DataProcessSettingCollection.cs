@@ -115,7 +115,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
 
         public void RemoveAt(int index)
         {
-            DataProcessSetting setting = this[index] as DataProcessSetting;
+            DataProcessSetting setting = this[index];
             this.Remove(setting);
         }
 

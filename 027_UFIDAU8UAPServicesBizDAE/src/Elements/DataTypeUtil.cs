@@ -66,7 +66,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
 					    return Convert.ToInt64(value);
 				case DataTypeEnum.Single:
                     if (value is string && (string)value == "")
-                        return (Single)0f;
+                        return 0f;
                     else
 					    return Convert.ToSingle(value);
 				case DataTypeEnum.Decimal:
@@ -119,15 +119,15 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
 				case DataTypeEnum.Int16:
 					return (Int16)0;
 				case DataTypeEnum.Int32:
-					return (Int32)0;
+					return 0;
 				case DataTypeEnum.Int64:
 					return (Int64)0;
 				case DataTypeEnum.Single:
-					return (Single)0f;
+					return 0f;
 				case DataTypeEnum.Decimal:
-                    return (Decimal)0m;
+                    return 0m;
 				case DataTypeEnum.Double:
-					return (Double)0d;
+					return 0d;
 				case DataTypeEnum.Boolean:
 					return false;
 				case DataTypeEnum.DateTime:
