@@ -127,9 +127,9 @@ namespace SelsaRo.U8.Framework.Resource
 
                         string localId = LocalService.GetLocalID();
                         string fileName = _resFileName + "." + localId;
-                        MemoryStream assemblyPart = new MemoryStream();
-                        using (Stream s = ResSrvCommon.GetFileStream(ResSrvCommon.SL_RESOURCEPATH + fileName + ".dll")) s.CopyTo(assemblyPart);
-                        Assembly resAssemblyMgr = Assembly.Load(assemblyPart.ToArray());
+                        MemoryStream assemblyBytes = new MemoryStream();
+                        using (Stream s = ResSrvCommon.GetFileStream(ResSrvCommon.SL_RESOURCEPATH + fileName + ".dll")) s.CopyTo(assemblyBytes);
+                        Assembly resAssemblyMgr = Assembly.Load(assemblyBytes.ToArray());
 
                         if (resAssemblyMgr == null)
                         {
@@ -230,9 +230,9 @@ namespace SelsaRo.U8.Framework.Resource
             {
                 string localId = cultureName;
                 string fileName = _resFileName + "." + localId;
-                MemoryStream assemblyPart = new MemoryStream();
-                using (Stream s = ResSrvCommon.GetFileStream(ResSrvCommon.SL_RESOURCEPATH + fileName + ".dll")) s.CopyTo(assemblyPart);
-                Assembly resAssemblyMgr = Assembly.Load(assemblyPart.ToArray());
+                MemoryStream assemblyBytes = new MemoryStream();
+                using (Stream s = ResSrvCommon.GetFileStream(ResSrvCommon.SL_RESOURCEPATH + fileName + ".dll")) s.CopyTo(assemblyBytes);
+                Assembly resAssemblyMgr = Assembly.Load(assemblyBytes.ToArray());
                 if (resAssemblyMgr == null)
                 {
                     string Msg = "加载资源dll:" + ResSrvCommon.SL_RESOURCEPATH + fileName + "失败";
