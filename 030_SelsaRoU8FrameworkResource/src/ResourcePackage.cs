@@ -228,8 +228,7 @@ namespace SelsaRo.U8.Framework.Resource
 
             try
             {
-                string localId = cultureName;
-                string fileName = _resFileName + "." + localId;
+                string fileName = _resFileName + "." + cultureName;
                 MemoryStream assemblyBytes = new MemoryStream();
                 using (Stream s = ResSrvCommon.GetFileStream(ResSrvCommon.SL_RESOURCEPATH + fileName + ".dll")) s.CopyTo(assemblyBytes);
                 Assembly resAssemblyMgr = Assembly.Load(assemblyBytes.ToArray());
