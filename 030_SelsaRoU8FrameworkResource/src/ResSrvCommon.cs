@@ -103,7 +103,7 @@ namespace SelsaRo.U8.Framework.Resource
                 if (configuration != null)
                 {
                     XElement appSettings = 
-                        configuration.Element("appSettings") as XElement;
+                        configuration.Element("appSettings");
                     if (appSettings != null)
                     {
                         var con = from n in appSettings.Elements("add")
