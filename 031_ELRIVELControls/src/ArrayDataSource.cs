@@ -32,17 +32,17 @@ namespace ELRIVEL.Controls
         /// <returns></returns>
         public object GetData(int rowIndex, string columnKey, int bandLevel)
         {
-            // A row that is not an object array makes tempd null, and the lookup below then throws
-            // once a column name matches.
-            object[] tempd = _datasource[rowIndex] as object[];
+            // A row that is not an object array makes rowValues null, and the lookup below then
+            // throws once a column name matches.
+            object[] rowValues = _datasource[rowIndex] as object[];
             int i = 0;
             // Column order in TendGriddataproperty matches array slot order, so the match position
-            // is the slot index; for example "Data2" reads tempd[2].
+            // is the slot index; for example "Data2" reads rowValues[2].
             foreach(TendGridDataProperty tdgp in TendGriddataproperty)
             {
                 if (tdgp.Name == columnKey)
                 {
-                    object obj = tempd[i];
+                    object obj = rowValues[i];
                     return obj;
                 }
                 i++;
@@ -71,19 +71,19 @@ namespace ELRIVEL.Controls
         public ObservableCollection<TendGridDataProperty> GetColumnsInfo()
         {
             Type dType = this.DataType;
-            object[] tempd;
+            object[] rowValues;
             // Column names and types come from the first row only, so an empty list yields null
             // and later rows are assumed to share its shape.
             if (GetCount() > 0)
             {
-                tempd = _datasource[0] as object[];
+                rowValues = _datasource[0] as object[];
             }
             else
             {
                 return null;
             }
 
-            if (tempd == null)
+            if (rowValues == null)
             {
                 return null;
             }
@@ -93,13 +93,13 @@ namespace ELRIVEL.Controls
             if (dType != null && !DataTypeIsPrimitive(dType))
             {
                 TendGriddataproperty.Clear();
-                for (int i = 0; i < tempd.Length; i++)
+                for (int i = 0; i < rowValues.Length; i++)
                 {
                     TendGridDataProperty tdgp = new TendGridDataProperty();
                     tdgp.Name = "Data" + i.ToString(); ;
-                    if (tempd[i] != null)
+                    if (rowValues[i] != null)
                     {
-                        tdgp.PropertyType = tempd[i].GetType();
+                        tdgp.PropertyType = rowValues[i].GetType();
                     }
                     else
                     {

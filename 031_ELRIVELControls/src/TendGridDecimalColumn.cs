@@ -42,8 +42,8 @@ namespace ELRIVEL.Controls
 
         protected override object EnsureCellEdit(System.Windows.FrameworkElement editedElement)
         {
-            TextBox textBox2 = editedElement as TextBox;
-            string text = textBox2.Text;
+            TextBox textBox = editedElement as TextBox;
+            string text = textBox.Text;
             // A lone dot passes the pattern while typing, but it is committed as an empty string.
             if (text != null && text.Trim() == ".")
             {
