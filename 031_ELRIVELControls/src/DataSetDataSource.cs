@@ -142,8 +142,7 @@ namespace ELRIVEL.Controls
             {
                 return null;
             }
-            var str = cell.First().Value;
-            return str;
+            return cell.First().Value;
         }
 
         #region IDataSource 成员
