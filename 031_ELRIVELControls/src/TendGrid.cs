@@ -265,7 +265,7 @@ namespace ELRIVEL.Controls {
         // taken as the width available to columns, and the snap check in MouseMove relies on it.
         // This throws if the template has no "Root" Grid.
         void _frozenColumnsSeparator_MouseLeftButtonDown(object sender, MouseButtonEventArgs e) {
-            Grid element = (Grid)(this.GetTemplateChild("Root") as Grid);
+            Grid element = this.GetTemplateChild("Root") as Grid;
             _visibleColumnsWidth = element.ColumnDefinitions[1].ActualWidth;
             this._frozenColumnsSeparator.CaptureMouse();
             // Starts from the current value, so a click without movement commits the same count
@@ -285,7 +285,7 @@ namespace ELRIVEL.Controls {
             TendGridRow row = this.TotalSummaryRow;
             if (row == null) {
                 row = new TendGridRow();
-                Grid element = (Grid)(this.GetTemplateChild("Root") as Grid);
+                Grid element = this.GetTemplateChild("Root") as Grid;
                 if (element != null) {
                     // Header and row styles come from resources on the template's "Root" grid. A
                     // missing key leaves the default style in place.

@@ -65,7 +65,7 @@ namespace ELRIVEL.Controls
                 _dropdowngrid.GridItemsSource = GridItemsSource;
             }
 
-            DropDownGrid dropdowngridObject = _dropdowngrid as DropDownGrid;
+            DropDownGrid dropdowngridObject = _dropdowngrid;
 
             _grid = dropdowngridObject.Grid;
 
