@@ -4,7 +4,6 @@
 using System.Collections.Generic;
 using System.Xml;
 using Newtonsoft.Json.Linq;
-using U8Login;
 using UFIDA.U8.UAP.Services.ReportData;
 
 namespace UFIDA.U8.UAP.Services.UAPMobileService
@@ -19,7 +18,7 @@ namespace UFIDA.U8.UAP.Services.UAPMobileService
 
         internal static JObject Request(U8LoginInfor login, string action, Dictionary<string, string> args)
         {
-            JObject request = new JObject(new JProperty("action", action), new JProperty("user", ((_clsLogin)login.U8LoginClass).cUserId));
+            JObject request = new JObject(new JProperty("action", action), new JProperty("user", login.U8LoginClass.cUserId));
             JObject values = new JObject();
             foreach (KeyValuePair<string, string> arg in args)
                 values.Add(arg.Key, arg.Value);
@@ -55,7 +54,7 @@ namespace UFIDA.U8.UAP.Services.UAPMobileService
     {
         public string GetReportList(U8LoginInfor login)
         {
-            return MobileAnswer.Envelope(new JObject(new JProperty("user", ((_clsLogin)login.U8LoginClass).cUserId), new JProperty("reports", new JArray())));
+            return MobileAnswer.Envelope(new JObject(new JProperty("user", login.U8LoginClass.cUserId), new JProperty("reports", new JArray())));
         }
     }
 
