@@ -400,7 +400,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
         /// </summary>
         protected override string SerializeContent()
         {
-            IXmlFormatter owner = this as IXmlFormatter;
+            IXmlFormatter owner = this;
             string sortXPath = this.GetSortXPath();
             string groupXPath = this.GetGroupXPath();
             string conditionXPath = this.GetConditionXPath();
@@ -414,7 +414,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
             {
                 foreach (SortItem sortItem in Sorts)
                 {
-                    IXmlFormatter formatItem = sortItem as IXmlFormatter;
+                    IXmlFormatter formatItem = sortItem;
                     bool isDefSecDevItem = false;
                     string sorts = SecDevUtil.Serialize(formatItem, owner, sortXPath, ref isDefSecDevItem);
                     // An item belonging to a customisation layer is written only when the owner
@@ -432,7 +432,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
             {
                 foreach (GroupItem groupItem in Groups)
                 {
-                    IXmlFormatter formatItem = groupItem as IXmlFormatter;
+                    IXmlFormatter formatItem = groupItem;
                     bool isDefSecDevItem = false;
                     string groups = SecDevUtil.Serialize(formatItem, owner, groupXPath, ref isDefSecDevItem);
                     if ((isDefSecDevItem && owner.IncludeSecDevInfo) || !isDefSecDevItem)
@@ -447,7 +447,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
             {
                 foreach (Condition condition in Conditions)
                 {
-                    IXmlFormatter formatItem = condition as IXmlFormatter;
+                    IXmlFormatter formatItem = condition;
                     bool isDefSecDevItem = false;
                     string conditions = SecDevUtil.Serialize(formatItem, owner, conditionXPath, ref isDefSecDevItem);
                     if ((isDefSecDevItem && owner.IncludeSecDevInfo) || !isDefSecDevItem)
@@ -462,7 +462,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
             {
                 foreach (GroupCondition condition in GroupConditions)
                 {
-                    IXmlFormatter formatItem = condition as IXmlFormatter;
+                    IXmlFormatter formatItem = condition;
                     bool isDefSecDevItem = false;
                     string conditions = SecDevUtil.Serialize(formatItem, owner, groupConditionXPath, ref isDefSecDevItem);
                     if ((isDefSecDevItem && owner.IncludeSecDevInfo) || !isDefSecDevItem)
@@ -477,7 +477,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
             {
                 foreach (RowAuthInfo rowauth in UsedRowAuthInfos)
                 {
-                    IXmlFormatter formatItem = rowauth as IXmlFormatter;
+                    IXmlFormatter formatItem = rowauth;
                     bool isDefSecDevItem = false;
                     string auths = SecDevUtil.Serialize(formatItem, owner, authXPath, ref isDefSecDevItem);
                     if ((isDefSecDevItem && owner.IncludeSecDevInfo) || !isDefSecDevItem)
@@ -492,7 +492,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
             {
                 foreach (QuerySetting childQuery in ChildQueries)
                 {
-                    IXmlFormatter formatItem = childQuery as IXmlFormatter;
+                    IXmlFormatter formatItem = childQuery;
                     bool isDefSecDevItem = false;
                     string auths = SecDevUtil.Serialize(formatItem, owner, childQueryXPath, ref isDefSecDevItem);
                     if ((isDefSecDevItem && owner.IncludeSecDevInfo) || !isDefSecDevItem)

@@ -348,7 +348,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
         /// </summary>
         public void Deserialize(XElement node)
         {
-            IXmlFormatter thisIXmlFormatter = (IXmlFormatter)this;
+            IXmlFormatter thisIXmlFormatter = this;
             thisIXmlFormatter.SecDevItems = SecDevUtil.GetSecDevItemFromXml(node);
             // These XPaths are the keys that link SecDevItems to properties and row rules. They
             // must match the element names written by Serialize.
@@ -410,7 +410,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
                                 // before it is deserialized, so it can resolve its own layered
                                 // content.
                                 RowAuthInfo newRowAuthInfo = new RowAuthInfo();
-                                IXmlFormatter thisFromatter = (IXmlFormatter)newRowAuthInfo;
+                                IXmlFormatter thisFromatter = newRowAuthInfo;
                                 thisFromatter.IncludeSecDevInfo = thisIXmlFormatter.IncludeSecDevInfo;
                                 thisFromatter.SecDevItems = thisIXmlFormatter.SecDevItems;
                                 thisFromatter.XPath = rowAuthXPath;
@@ -435,7 +435,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
             foreach (SecDevItem secDevItem in secDevItemsOfRowAuth)
             {
                 RowAuthInfo newRowAuthInfo = new RowAuthInfo();
-                IXmlFormatter thisFromatter = (IXmlFormatter)newRowAuthInfo;
+                IXmlFormatter thisFromatter = newRowAuthInfo;
                 thisFromatter.IncludeSecDevInfo = thisIXmlFormatter.IncludeSecDevInfo;
                 thisFromatter.SecDevItems = thisIXmlFormatter.SecDevItems;
                 thisFromatter.XPath = rowAuthXPath;
@@ -465,8 +465,8 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
                 // Any other recognised type, not only ColumnProperty, becomes a ColumnProperty.
                 result = new ColumnProperty();
             }
-            IXmlFormatter thisIXmlFormatter = (IXmlFormatter)this;
-            IXmlFormatter propFormatter = (IXmlFormatter)result;
+            IXmlFormatter thisIXmlFormatter = this;
+            IXmlFormatter propFormatter = result;
             propFormatter.IncludeSecDevInfo = thisIXmlFormatter.IncludeSecDevInfo;
             propFormatter.SecDevItems = thisIXmlFormatter.SecDevItems;
             propFormatter.XPath = xpath;
@@ -475,7 +475,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
         }
         public string Serialize()
         {
-            IXmlFormatter thisIXmlFormatter = (IXmlFormatter)this;
+            IXmlFormatter thisIXmlFormatter = this;
             // Layer items are cleared so that this pass starts from an empty list and items from
             // an earlier load are not carried over.
             thisIXmlFormatter.SecDevItems.Clear();
@@ -487,7 +487,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
                 string xpath = GetPropertyXPath();
                 foreach (Property prop in this.Properties)
                 {
-                    IXmlFormatter propFormatter = (IXmlFormatter)prop;
+                    IXmlFormatter propFormatter = prop;
                     bool isSecDevItem = false;
                     string propertyXml = SecDevUtil.Serialize(propFormatter, thisIXmlFormatter, xpath,ref isSecDevItem);
                     // Base items are always written. Layer items are written only when
@@ -507,7 +507,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
                 string xpath = GetRowAuthXPath();
                 foreach (RowAuthInfo prop in this.RowAuthInfos)
                 {
-                    IXmlFormatter propFormatter = (IXmlFormatter)prop;
+                    IXmlFormatter propFormatter = prop;
                     bool isSecDevItem = false;
                     string propertyXml = SecDevUtil.Serialize(propFormatter, thisIXmlFormatter, xpath,ref isSecDevItem);
                     if (isSecDevItem && thisIXmlFormatter.IncludeSecDevInfo || !isSecDevItem)

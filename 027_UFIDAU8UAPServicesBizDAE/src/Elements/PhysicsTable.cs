@@ -123,7 +123,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
 
         public override void Deserialize(XElement node)
         {
-            IXmlFormatter ixf = (IXmlFormatter)this;
+            IXmlFormatter ixf = this;
             // The items are taken from the node before the base class reads the rest of the node.
             ixf.SecDevItems = SecDevUtil.GetSecDevItemFromXml(node);            
 
@@ -139,7 +139,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
         public override string Serialize()
         {
             //基因库“实体”节点的开始结束区域的节点，在物理表没有节点，所以去掉。
-            IXmlFormatter ixf = (IXmlFormatter)this;
+            IXmlFormatter ixf = this;
             // Clears the items for good, not just for this output, so they are gone from the
             // object after serializing.
             ixf.SecDevItems.Clear();
