@@ -794,7 +794,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
             // The script is placed as XML-escaped element text, and the flags are written
             // with bool.ToString, as "True" or "False", which Convert.ToBoolean reads back.
             return base.SerializeContent() +
-                string.Format(" <Runtime useTempTable=\"{0}\" tempTableShared=\"{1}\">{2}</Runtime>", this.UseTempTable,this.TempTableShared,System.Security.SecurityElement.Escape(this.SQLScript));
+                string.Format(" <Runtime useTempTable=\"{0}\" tempTableShared=\"{1}\">{2}</Runtime>", this.UseTempTable,this.TempTableShared,XmlEncodingUtil.Encode(this.SQLScript));
         }
 
         #region IXmlFormatter 成员

@@ -222,11 +222,11 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
                 // so such a value cannot round-trip as a normal item.
                 if (ei.ToLower() != "otheritem")
                 {
-                    enumItemsStr += string.Format(@"<enumitem caption=""{0}"" value=""{1}""/>", EscapeAttr((string)this.EnumItems[ei]), EscapeAttr(ei));
+                    enumItemsStr += string.Format(@"<enumitem caption=""{0}"" value=""{1}""/>", XmlEncodingUtil.Encode((string)this.EnumItems[ei]), XmlEncodingUtil.Encode(ei));
                 }
                 else
                 {
-                    enumItemsStr += string.Format(@"<otheritem caption=""{0}""/>", EscapeAttr((string)this.EnumItems[ei]));
+                    enumItemsStr += string.Format(@"<otheritem caption=""{0}""/>", XmlEncodingUtil.Encode((string)this.EnumItems[ei]));
                 }
             }
 
@@ -234,13 +234,8 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
             // kept here, and the fixed version is not read back.
             string xml = string.Format(@"<enumdef id=""{0}"" version=""1.0.0.0"">
                                     <enum type=""{1}"" name=""{2}"" >{3}</enum>
-                                   </enumdef>", EscapeAttr(this.EnumID), EscapeAttr(this.EnumType), EscapeAttr(this.Name), enumItemsStr);
+                                   </enumdef>", XmlEncodingUtil.Encode(this.EnumID), XmlEncodingUtil.Encode(this.EnumType), XmlEncodingUtil.Encode(this.Name), enumItemsStr);
             return xml;
-        }
-        private static string EscapeAttr(string s)
-        {
-            if (s == null) return "";
-            return s.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("\"", "&quot;");
         }
 
     }
