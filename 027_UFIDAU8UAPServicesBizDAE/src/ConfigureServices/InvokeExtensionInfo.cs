@@ -24,8 +24,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.ConfigureServices
         {
             get
             {
-                object found;
-                return _htExtensionInfos != null && _htExtensionInfos.TryGetValue("DBConnStr", out found) ? found as string : null;
+                return FindInfo("DBConnStr") as string;
             }
             set
             {
@@ -44,8 +43,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.ConfigureServices
         {
             get
             {
-                object found;
-                return _htExtensionInfos != null && _htExtensionInfos.TryGetValue("AppDBConnStr", out found) ? found as string : null;
+                return FindInfo("AppDBConnStr") as string;
             }
             set
             {
@@ -64,8 +62,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.ConfigureServices
         {
             get
             {
-                object found;
-                return _htExtensionInfos != null && _htExtensionInfos.TryGetValue("CacheServiceInfo", out found) ? found as RemotingObjectInfo : null;
+                return FindInfo("CacheServiceInfo") as RemotingObjectInfo;
             }
             // Unlike the connection-string setters, this one does not recreate a null dictionary.
             set
@@ -75,6 +72,16 @@ namespace UFIDA.U8.UAP.Services.BizDAE.ConfigureServices
         }
 
         #endregion
+
+        /// <summary>
+        /// The value stored under key, or null when the key was never set or the dictionary is
+        /// missing (deserialization skips the constructor).
+        /// </summary>
+        private object FindInfo(object key)
+        {
+            object found;
+            return _htExtensionInfos != null && _htExtensionInfos.TryGetValue(key, out found) ? found : null;
+        }
 
         public object this[object key]
         {
