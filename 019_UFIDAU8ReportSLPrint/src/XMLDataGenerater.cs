@@ -237,6 +237,14 @@ namespace UFIDA.U8.Report.SLPrint
             }
         }
 
+        /// <summary>
+        /// Orders "activeText" keys by their number, so "activeText2" comes before "activeText10".
+        /// </summary>
+        private static int CompareActiveTextKeys(string a, string b)
+        {
+            return int.Parse(a.Substring("activeText".Length)).CompareTo(int.Parse(b.Substring("activeText".Length)));
+        }
+
         private void GetValueFromSemiRow(Expression exprssion, XElement HeaderNode, Report2 report)
         {
             string text = exprssion.Formula.FormulaExpression;
@@ -537,7 +545,7 @@ namespace UFIDA.U8.Report.SLPrint
                     // Keys are sorted by their numeric suffix, so "activeText2" comes before "activeText10".
                     // The %G column numbers made in GetValueFromSemiRow follow insertion order, so
                     // the sorted order matches those numbers.
-                    listKey.Sort((a, b) => int.Parse(a.Substring("activeText".Length)).CompareTo(int.Parse(b.Substring("activeText".Length))));
+                    listKey.Sort(CompareActiveTextKeys);
                     foreach (String kStr in listKey)
                     {
                         XElement node = new XElement("单元");
@@ -690,7 +698,7 @@ namespace UFIDA.U8.Report.SLPrint
                     {
                         listKey.Add(k);
                     }
-                    listKey.Sort((a, b) => int.Parse(a.Substring("activeText".Length)).CompareTo(int.Parse(b.Substring("activeText".Length))));
+                    listKey.Sort(CompareActiveTextKeys);
                     foreach (String kStr in listKey)
                     {
                         alTableRows.Add(activeTextHt[kStr].ToString());
