@@ -229,10 +229,6 @@ namespace UFIDA.U8.ExpressionEditor.Convertor
                     // Any exception thrown while scanning is passed on to the caller.
                     textCreator.CreateText(sw, text, beginIndex, text.Length - beginIndex);
                 }
-                catch 
-                {
-                    throw;
-                }
                 finally
                 {
                     doubleQuotesStack.Clear();

@@ -230,10 +230,6 @@ namespace UFIDA.U8.ExpressionEditor.Convertor
 
                 tempText.CreateText(writer, text, couBeforeS, text.Length - couBeforeS);
             }
-            catch
-            {
-                throw;
-            }
             finally
             {
                 dqStack.Clear();
