@@ -208,7 +208,7 @@ namespace salereport
                             {
                                 if (!string.IsNullOrEmpty(mySflt[strInvCode].Value1))
                                 {
-                                    sRe = " and " + strWhere + " in (" + mySflt[strInvCode].Value1 + ") ";
+                                    sRe = " and " + strWhere + " in ('" + EscapeQuotes(mySflt[strInvCode].Value1).Replace(",", "','") + "') ";
                                 }
                                 break;
                             }
