@@ -87,6 +87,7 @@ namespace Tests.Portal
             b.SetParent(b, a);
 
             Assert.Same(root, a.Parent);
+            Assert.Same(root, b.Root);
             Assert.Equal(new object[] { a }, root.GetChildren(root));
             Assert.True(root.HasThisElement(new StructuredData("b")));       // found deep, by tag
             Assert.Same(a, root.GetParent(new StructuredData("b")));

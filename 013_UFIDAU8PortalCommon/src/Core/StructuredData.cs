@@ -285,9 +285,9 @@ namespace UFIDA.U8.Portal.Common.Core
                 StructuredData root = this;
 
 
-                // The walk stops one level below the topmost node: for a chain A→B→C, C.Root is B,
-                // and A.Root is A itself.
-                while (root.Parent != null && root.Parent.Parent != null)
+                // The walk goes up to the topmost node: for a chain A→B→C, C.Root is A, and A.Root
+                // is A itself.
+                while (root.Parent != null)
                 {
                     root = root.Parent;
                 }
