@@ -152,7 +152,8 @@ namespace UFIDA.U8.Portal.Common
         public static void PreLoadIcons()
         {
             PreLoadIconsDelegate pl = new PreLoadIconsDelegate(dopreloadicons);
-            pl.BeginInvoke(null, null);
+            // Queued on the UI thread, which the bitmaps are bound to; startup does not wait for it.
+            System.Windows.Application.Current.Dispatcher.BeginInvoke(pl);
         }
         /// <summary>
         /// Keyed by file name with the default case-sensitive comparer, so "save.PNG" and
