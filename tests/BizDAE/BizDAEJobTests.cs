@@ -213,6 +213,7 @@ namespace Tests.BizDAE
             Assert.Equal(42L, DataTypeUtil.ConvertTo("42", DataTypeEnum.Int64));
             Assert.Equal(0L, DataTypeUtil.ConvertTo("", DataTypeEnum.Int64));
             Assert.Equal("datetime", DataTypeUtil.ToSqlDbType(DataTypeEnum.DateTime));
+            Assert.Equal("tinyint", DataTypeUtil.ToSqlDbType(DataTypeUtil.Parse("tinyint")));
             string enc = XmlEncodingUtil.Encode("a<b & c");
             Assert.Equal("a&lt;b &amp; c", enc);
             Assert.Equal("a<b & c", XmlEncodingUtil.Decode(enc));
@@ -252,6 +253,7 @@ namespace Tests.BizDAE
 
             string plain = bo.Serialize();
             Assert.DoesNotContain("partner", plain);
+            Assert.Equal(System.Xml.Linq.XDocument.Parse(plain).Root.ToString(), SecDevUtil.AddSecDevInfo(plain, new List<SecDevItem>()));
             string xml = SecDevUtil.AddSecDevInfo(plain, ((IXmlFormatter)bo).SecDevItems);
 
             var back = new BusinessObject();

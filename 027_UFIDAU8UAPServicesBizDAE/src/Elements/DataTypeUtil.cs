@@ -157,9 +157,7 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
 				case DataTypeEnum.Boolean:
 					return "bit";
 				case DataTypeEnum.Byte:
-					// Byte maps to varbinary(8000), not tinyint, although Parse reads tinyint as
-					// Byte.
-					return "varbinary(8000)";
+					return "tinyint";
 				case DataTypeEnum.DateTime:
 					return "datetime";
 				case DataTypeEnum.Decimal:

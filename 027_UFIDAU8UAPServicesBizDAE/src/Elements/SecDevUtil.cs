@@ -247,9 +247,9 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
         /// <returns>处理后的工作流元素XML字符串。</returns>
         public static string AddSecDevInfo(XElement elementNode, string secDevXml)
         {
-            // Throws on "" from ToSecDevItemXml, so an empty add-on list cannot be passed through
-            // the List overloads.
-            elementNode.Add(XElement.Parse(secDevXml));
+            // "" from ToSecDevItemXml (an empty add-on list) leaves the element as it is.
+            if (!string.IsNullOrEmpty(secDevXml))
+                elementNode.Add(XElement.Parse(secDevXml));
             return elementNode.ToString();
         }
 
