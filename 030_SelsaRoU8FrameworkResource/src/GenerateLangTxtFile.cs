@@ -227,10 +227,11 @@ namespace SelsaRo.U8.Framework.Resource
 			else
 				__localId = localID;
 			
+			FileStream fs = null;
 			try
 			{
 				// FileMode.Create truncates any existing language file before it is regenerated.
-				FileStream fs = new FileStream(langFilePath, FileMode.Create, FileAccess.Write);
+				fs = new FileStream(langFilePath, FileMode.Create, FileAccess.Write);
 				__desStream = new StreamWriter(fs, GetEncoding());
 				// Handlers are keyed by flag and AddHandler skips duplicates, so calling this
 				// again does not register a handler twice.
@@ -243,6 +244,8 @@ namespace SelsaRo.U8.Framework.Resource
             }
             catch (Exception e)
             {
+                // The half-written file is closed and removed, so it is not taken as the language file later.
+                if (fs != null) { fs.Close(); File.Delete(langFilePath); }
                 // Wrapping the exception keeps only the message of the original error.
                 throw new Exception("Create layout file[" + langFilePath + "] failed!" + e.Message);
             }

@@ -300,7 +300,7 @@ namespace SelsaRo.U8.Framework.Resource
                     {
                         if (ResSrvCommon.customizeEnabled)
                         {
-                            FileStream fs = new FileStream(@"c:\FormAndResourceLog.txt", FileMode.OpenOrCreate, FileAccess.Write);
+                            FileStream fs = new FileStream(@"c:\FormAndResourceLog.txt", FileMode.Append, FileAccess.Write);
                             StreamWriter strmWriter = new StreamWriter(fs);
                             strmWriter.WriteLine(resId + "," + this.ResFileName + ".xml");
                             strmWriter.Close();
@@ -325,16 +325,18 @@ namespace SelsaRo.U8.Framework.Resource
         /// </summary>
         private void PushToCacheThread()
         {
-            if (this != null && _resCache != null)
+            // Read once: UnLoad may clear the field while this thread runs.
+            System.Collections.IList resCache = _resCache;
+            if (this != null && resCache != null)
             {
-                if (!_resCache.Contains(this))
+                if (!resCache.Contains(this))
                 {
-                    if (_resCache.Count >= ResSrvCommon.ResCacheSize)
+                    if (resCache.Count >= ResSrvCommon.ResCacheSize)
                     {
                         IReplaceStrategy res = ResSrvCommon.GetResReplaceStrategy();
                         if (res != null)
                         {
-                            res.ResPkgReplace(ref _resCache, this);
+                            res.ResPkgReplace(ref resCache, this);
                             return;
                         }
                     }
@@ -343,16 +345,16 @@ namespace SelsaRo.U8.Framework.Resource
                         bool __lock__ = false;
                         try
                         {
-                            Monitor.Enter(_resCache.SyncRoot, ref __lock__);
+                            Monitor.Enter(resCache.SyncRoot, ref __lock__);
                             try
                             {
-                                _resCache.Add(this);
+                                resCache.Add(this);
                             }
                             catch { }
                         }
                         finally
                         {
-                            if (__lock__) Monitor.Exit(_resCache.SyncRoot);
+                            if (__lock__) Monitor.Exit(resCache.SyncRoot);
                         }
                     }
                 }

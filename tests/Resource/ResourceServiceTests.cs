@@ -64,6 +64,27 @@ namespace Tests.Resource
         }
 
         [Fact]
+        public void CustomizationLogKeepsEveryFetchedId()
+        {
+            string log = @"c:\FormAndResourceLog.txt";
+            File.Delete(log);
+            ResSrvCommon.customizeEnabled = true;
+            try
+            {
+                ResourceHelper.GetString("U8.Common.Hello", "zh-CN");
+                ResourceHelper.GetString("U8.Common.Quote", "zh-CN");
+            }
+            finally
+            {
+                ResSrvCommon.customizeEnabled = false;
+            }
+            string text = File.ReadAllText(log);
+            File.Delete(log);
+            Assert.Contains("U8.Common.Hello,", text);
+            Assert.Contains("U8.Common.Quote,", text);
+        }
+
+        [Fact]
         public void AccessCountStrategyReplacesTheLeastUsedPackage()
         {
             ResourcePackage used = new ResourcePackage(), rare = new ResourcePackage(), fresh = new ResourcePackage();
@@ -165,6 +186,9 @@ namespace Tests.Resource
             Assert.Equal("<a title=\"登录\" lang=\"zh-CN\">报表 No.Such {x}</a>", new GenerateLangTxtFile().GetLangFileContent(template, zh, "zh-cn"));
             new GenerateLangTxtFile().GeneralLangFile(template, en, "en-US");
             Assert.Equal("<a title=\"Login &lt;now&gt;\" lang=\"en-US\">Report No.Such {x}</a>", File.ReadAllText(en));
+            string half = Path.Combine(dir, "m.en-US.xml");
+            Assert.ThrowsAny<Exception>(() => new GenerateLangTxtFile().GeneralLangFile(Path.Combine(dir, "m.xml"), half, "en-US"));
+            Assert.False(File.Exists(half));
             Directory.Delete(dir, true);
         }
 
