@@ -354,11 +354,10 @@ namespace UFIDA.U8.Report.SLPrint
                 ReplaceAttribute(node, targetEle);
 
 
-            foreach (XNode childrenNode in node.Nodes())
+            // Only element children are followed; text and comments carry no attributes.
+            foreach (XElement childrenNode in node.Elements())
             {
-                // Text and comment children cast to null here, and the recursion then fails in
-                // GetXPath.
-                ProcessNode(childrenNode as XElement, docTarget);
+                ProcessNode(childrenNode, docTarget);
             }
         }
         /// <summary>

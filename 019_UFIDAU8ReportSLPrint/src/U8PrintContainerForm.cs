@@ -1,9 +1,9 @@
 namespace UFIDA.U8.Report.SLPrint
 {
     /// <summary>
-    /// Instantiated in Initialize but has no members.
+    /// Instantiated in Initialize; the page U8PrintContainerForm.xaml gives the rest of the class.
     /// </summary>
-    public class U8PrintContainerForm
+    public partial class U8PrintContainerForm
     {
     }
 }

@@ -171,7 +171,7 @@ namespace Tests.Print
         {
             // Update merges Report2.PageSetting into the generated style this way
             XDocument style = XDocument.Parse("<格式 版本=\"2.0\"><表格><表头><字段 关键字=\"title\" 颜色=\"#000000\" 宽=\"508\"/>"
-                + "<字段 关键字=\"note\" 宽=\"203\"/></表头><页脚 高=\"51\"/></表格></格式>");
+                + "<字段 关键字=\"note\" 宽=\"203\"/></表头><页脚 高=\"51\">第 1 页<!-- 页码 --></页脚></表格></格式>");
             XDocument stored = XDocument.Parse("<格式 版本=\"2.0\"><表格><表头><字段 关键字=\"title\" 颜色=\"#FF0000\"/></表头></表格></格式>");
             HelperFunction.SyncXML(style, stored);
             var fields = style.Root.Element("表格").Element("表头").Elements("字段").ToList();
