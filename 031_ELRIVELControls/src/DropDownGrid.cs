@@ -70,7 +70,11 @@ namespace ELRIVEL.Controls
         /// <summary>
         /// 为DropDownGrid里的Grid的Columns集合
         /// </summary>
-        public ObservableCollection<TendGridColumn> Columns { get; set; }
+        public ObservableCollection<TendGridColumn> Columns
+        {
+            get { return _grid.Columns; }
+            set { _grid.Columns.Clear(); foreach (TendGridColumn column in value) { _grid.Columns.Add(column); } }
+        }
         /// <summary>
         /// 设置需要返回Text的属性键，此属性未赋值时使用第一列的键
         /// </summary>

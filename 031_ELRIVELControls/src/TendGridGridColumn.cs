@@ -56,13 +56,14 @@ namespace ELRIVEL.Controls
         protected override FrameworkElement GenerateEditingElement(TendGridCell cell, object dataItem)
         {
             // One DropDownGrid is made per column and reused for every edited cell. The data
-            // source type and items are copied only here, so later changes to them do not reach
+            // source type, items and columns are copied only here, so later changes to them do not reach
             // the existing drop-down.
             if (_dropdowngrid == null)
             {
                 _dropdowngrid = new DropDownGrid();
                 _dropdowngrid.GridDataSourceType = GridDataSourceType;
                 _dropdowngrid.GridItemsSource = GridItemsSource;
+                if (Columns != null) _dropdowngrid.Columns = Columns;
             }
 
             DropDownGrid dropdowngridObject = _dropdowngrid;
