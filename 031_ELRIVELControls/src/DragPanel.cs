@@ -1044,8 +1044,7 @@ namespace ELRIVEL.Controls
         {
             if (dragging)
             {
-                // Measured against the panel's parent, which does not move with the drag.
-                var pos = e.GetPosition(this.Parent as UIElement);
+                var pos = e.GetPosition(sender as UIElement);
                 var ev = DragMoved;
                 if (ev != null)
                     ev(this, e);
@@ -1055,8 +1054,9 @@ namespace ELRIVEL.Controls
                 // Canvas, because Canvas.GetLeft and GetTop give NaN when nothing has been set.
                 UpdatePosition(new Point(Canvas.GetLeft(this) + pos.X - LastDragPosition.X,
                   Canvas.GetTop(this) + pos.Y - LastDragPosition.Y));
-                // The next delta is measured from this pointer position.
-                this.LastDragPosition = pos;
+                // The position is read again after UpdatePosition, so the next delta is measured
+                // from where the pointer sits relative to the panel after it has moved.
+                this.LastDragPosition = e.GetPosition(sender as UIElement);
             }
 
         }
@@ -1093,7 +1093,7 @@ namespace ELRIVEL.Controls
             {
                 (sender as FrameworkElement).CaptureMouse();
 
-                this.LastDragPosition = e.GetPosition(this.Parent as UIElement);
+                this.LastDragPosition = e.GetPosition(sender as UIElement);
                 dragging = true;
                 if (DragStarted != null) DragStarted(this, e);
                 e.Handled = true;

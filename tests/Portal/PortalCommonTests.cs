@@ -111,6 +111,7 @@ namespace Tests.Portal
 
             Assert.Same(root, b.Parent);
             Assert.Same(b, root.Children[root.Children.Count - 1]);
+            Assert.False(a.HasChildren(a));
         }
 
         [Fact]

@@ -694,8 +694,9 @@ namespace UFIDA.U8.Portal.Common.Core
         /// <param name="newParent"></param>
         private void MakeBilateralRelation(Object child, Object newParent)
         {
-            // The child is appended with no duplicate check and stays in any previous parent's
-            // Children.
+            // The child leaves its previous parent's Children and is appended to newParent's.
+            if (CastToBeStructured(child).Parent != null)
+                CastToBeStructured(child).Parent.Children.Remove(child);
             CastToBeStructured(child).Parent = CastToBeStructured(newParent);
             CastToBeStructured(newParent).Children.Add(child);
         }
