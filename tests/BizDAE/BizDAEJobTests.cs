@@ -212,6 +212,7 @@ namespace Tests.BizDAE
             Assert.Equal(DataTypeEnum.String, DataTypeUtil.Parse(" NVarChar "));
             Assert.Equal(42L, DataTypeUtil.ConvertTo("42", DataTypeEnum.Int64));
             Assert.Equal(0L, DataTypeUtil.ConvertTo("", DataTypeEnum.Int64));
+            Assert.Equal(new object[] { (short)0, 0m, 0d }, new[] { DataTypeEnum.Int16, DataTypeEnum.Decimal, DataTypeEnum.Double }.Select(t => DataTypeUtil.ConvertTo("", t)));
             Assert.Equal("datetime", DataTypeUtil.ToSqlDbType(DataTypeEnum.DateTime));
             Assert.Equal("tinyint", DataTypeUtil.ToSqlDbType(DataTypeUtil.Parse("tinyint")));
             string enc = XmlEncodingUtil.Encode("a<b & c");

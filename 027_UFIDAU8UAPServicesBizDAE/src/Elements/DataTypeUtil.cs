@@ -40,8 +40,8 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
 				return DataTypeEnum.Object;
 		}
 		/// <summary>
-		/// An empty string gives a default only for Byte, Int32, Int64, Single, Boolean and
-		/// DateTime. For those number types the default is a zero of the target type.
+		/// An empty string gives a default for the number types, Boolean and DateTime. For the
+		/// number types the default is a zero of the target type.
 		/// </summary>
 		public static object ConvertTo(object value, DataTypeEnum type)
 		{
@@ -53,7 +53,10 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
                     else
                         return Convert.ToByte(value);
 				case DataTypeEnum.Int16:
-					return Convert.ToInt16(value);
+                    if (value is string && (string)value == "")
+                        return (Int16)0;
+                    else
+					    return Convert.ToInt16(value);
 				case DataTypeEnum.Int32:
                     if (value is string && (string)value == "")
                         return 0;
@@ -70,9 +73,15 @@ namespace UFIDA.U8.UAP.Services.BizDAE.Elements
                     else
 					    return Convert.ToSingle(value);
 				case DataTypeEnum.Decimal:
-					return Convert.ToDecimal(value);
+                    if (value is string && (string)value == "")
+                        return 0m;
+                    else
+					    return Convert.ToDecimal(value);
 				case DataTypeEnum.Double:
-					return Convert.ToDouble(value);
+                    if (value is string && (string)value == "")
+                        return 0d;
+                    else
+					    return Convert.ToDouble(value);
 				case DataTypeEnum.Boolean:
                     if (value is string && (string)value == "")
                         return false;
