@@ -147,7 +147,8 @@ namespace SelsaRo.U8.Framework.Resource
             FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read);
 
             long fileLen = fs.Length;
-            StreamReader sr = new StreamReader(fs);
+            // Read in the encoding GeneralLangFile wrote it in.
+            StreamReader sr = new StreamReader(fs, GetEncoding() ?? System.Text.Encoding.UTF8);
             fs.Position = 0;
 
             

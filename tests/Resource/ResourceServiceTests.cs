@@ -186,6 +186,8 @@ namespace Tests.Resource
             Assert.Equal("<a title=\"登录\" lang=\"zh-CN\">报表 No.Such {x}</a>", new GenerateLangTxtFile().GetLangFileContent(template, zh, "zh-cn"));
             new GenerateLangTxtFile().GeneralLangFile(template, en, "en-US");
             Assert.Equal("<a title=\"Login &lt;now&gt;\" lang=\"en-US\">Report No.Such {x}</a>", File.ReadAllText(en));
+            Assert.Equal("<a title=\"登录\" lang=\"zh-CN\">报表 No.Such {x}</a>",
+                new GenerateLangTxtFile { UEncoding = "gb2312" }.GetLangFileContent(template, Path.Combine(dir, "t.gb.xml"), "zh-CN"));
             string half = Path.Combine(dir, "m.en-US.xml");
             Assert.ThrowsAny<Exception>(() => new GenerateLangTxtFile().GeneralLangFile(Path.Combine(dir, "m.xml"), half, "en-US"));
             Assert.False(File.Exists(half));
