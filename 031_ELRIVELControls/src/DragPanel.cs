@@ -1052,11 +1052,13 @@ namespace ELRIVEL.Controls
                 // The move is the change in pointer position since the last event, added to the
                 // current Canvas offsets. It only has meaning when the panel is placed on a
                 // Canvas, because Canvas.GetLeft and GetTop give NaN when nothing has been set.
+                Point before = new Point(Canvas.GetLeft(this), Canvas.GetTop(this));
                 UpdatePosition(new Point(Canvas.GetLeft(this) + pos.X - LastDragPosition.X,
                   Canvas.GetTop(this) + pos.Y - LastDragPosition.Y));
-                // The position is read again after UpdatePosition, so the next delta is measured
-                // from where the pointer sits relative to the panel after it has moved.
-                this.LastDragPosition = e.GetPosition(sender as UIElement);
+                // The next delta is measured from where the pointer sits relative to the panel
+                // after it has moved. The panel is laid out at its new place only later, so that
+                // is worked out from the move instead of read from the pointer.
+                this.LastDragPosition = new Point(pos.X - Canvas.GetLeft(this) + before.X, pos.Y - Canvas.GetTop(this) + before.Y);
             }
 
         }

@@ -1246,6 +1246,9 @@ namespace ELRIVEL.Controls
             if (oldHost != null)
                 oldHost.Content = null;
             cell.Content = element;
+            // The editor's template parts (the custom button's text box) must exist before the
+            // column prepares it.
+            element.ApplyTemplate();
             RowData data = row.DataContext as RowData;
             _uneditedHiddenValue = data != null && column.key != null ? data[column.key + VALUE_COLUMNS] : null;
             _uneditedValue = column.PrepareCellForEditInternal(element, editingEventArgs);
