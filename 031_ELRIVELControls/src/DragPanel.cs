@@ -1053,8 +1053,8 @@ namespace ELRIVEL.Controls
                 // current Canvas offsets. It only has meaning when the panel is placed on a
                 // Canvas, because Canvas.GetLeft and GetTop give NaN when nothing has been set.
                 Point before = new Point(Canvas.GetLeft(this), Canvas.GetTop(this));
-                UpdatePosition(new Point(Canvas.GetLeft(this) + pos.X - LastDragPosition.X,
-                  Canvas.GetTop(this) + pos.Y - LastDragPosition.Y));
+                UpdatePosition(new Point(before.X + pos.X - LastDragPosition.X,
+                  before.Y + pos.Y - LastDragPosition.Y));
                 // The next delta is measured from where the pointer sits relative to the panel
                 // after it has moved. The panel is laid out at its new place only later, so that
                 // is worked out from the move instead of read from the pointer.

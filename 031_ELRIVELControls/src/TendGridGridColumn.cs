@@ -56,8 +56,8 @@ namespace ELRIVEL.Controls
         protected override FrameworkElement GenerateEditingElement(TendGridCell cell, object dataItem)
         {
             // One DropDownGrid is made per column and reused for every edited cell. The data
-            // source type, items and columns are copied only here, so later changes to them do not reach
-            // the existing drop-down.
+            // source type, items and columns are copied only here, so later changes to them do
+            // not reach the existing drop-down.
             if (_dropdowngrid == null)
             {
                 _dropdowngrid = new DropDownGrid();
